@@ -1,0 +1,8 @@
+using UnityEngine;
+
+/// <summary>
+/// No behaviour; attaching it has no effect.
+/// </summary>
+public class FPSDisplay : MonoBehaviour
+{
+}

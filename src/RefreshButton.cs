@@ -1,0 +1,7 @@
+using UnityEngine;
+
+/// <summary>
+/// Has no members and adds no behaviour.
+/// </summary>
+public class RefreshButton : MonoBehaviour {
+}

@@ -1,0 +1,8 @@
+using UnityEngine;
+
+/// <summary>
+/// Empty; it only marks an object.
+/// </summary>
+public class ScrollPosSaver : MonoBehaviour {
+
+}
