@@ -1,0 +1,16 @@
+// Stands in for UnityEngine.Screen and SleepTimeout (a fixed 720x1280 portrait phone screen).
+namespace UnityEngine
+{
+    public sealed class Screen
+    {
+        public static int width { get { return 720; } }
+        public static int height { get { return 1280; } }
+        public static int sleepTimeout { get; set; } = SleepTimeout.SystemSetting;
+    }
+
+    public sealed class SleepTimeout
+    {
+        public const int NeverSleep = -1;
+        public const int SystemSetting = -2;
+    }
+}
