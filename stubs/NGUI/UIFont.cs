@@ -1,0 +1,6 @@
+// Stands in for NGUI's UIFont: a bitmap font asset (placeholder).
+using UnityEngine;
+
+public class UIFont : MonoBehaviour
+{
+}

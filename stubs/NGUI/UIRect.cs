@@ -1,0 +1,7 @@
+// Stands in for NGUI's UIRect: the common base of widgets and panels.
+using UnityEngine;
+
+public abstract class UIRect : MonoBehaviour
+{
+    public abstract float alpha { get; set; }
+}

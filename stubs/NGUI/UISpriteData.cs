@@ -1,0 +1,14 @@
+// Stands in for NGUI's UISpriteData: one atlas entry's name, size and padding.
+[System.Serializable]
+public class UISpriteData
+{
+    public string name = "Sprite";
+    public int x;
+    public int y;
+    public int width;
+    public int height;
+    public int paddingLeft;
+    public int paddingRight;
+    public int paddingTop;
+    public int paddingBottom;
+}
