@@ -1,5 +1,4 @@
 using UnityEngine;
-using FenvoVan;
 
 /// <summary>
 /// Shows the notify badge while any achievement is unconfirmed, and re-checks whenever a reward is

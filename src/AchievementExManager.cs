@@ -2,7 +2,6 @@ using UnityEngine;
 using System.Collections;
 using System.Collections.Generic;
 using System;
-using MiniJSON;
 using System.Linq;
 
 
@@ -757,7 +756,7 @@ public class AchievementExManager : Singleton<AchievementExManager>
 		Dictionary<string, int> _watchCountDict = (Dictionary<string, int>)notification.userInfo ["watchCountDict"];
 
 		// Only ads watched to the end with a success result count.
-		if (_result == EAdsResult.success) {
+		if (_result == EAdsResult.Finished) {
 			AddValue(ACHIV_CATEGORY_AD_COUNT, 1);
 		}
 	}

@@ -1,6 +1,5 @@
 using UnityEngine;
 using System.Collections.Generic;
-using CodeStage.AntiCheat.ObscuredTypes;
 
 /// <summary>
 /// Achievement list with one cell per category, a platform achievements button and a cleared/total

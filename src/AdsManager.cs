@@ -4,19 +4,6 @@ using System;
 using System.Collections.Generic;
 using UnityEngine;
 
-public enum EAdsResult
-{
-    Finished,
-    Skipped,
-    Failed,
-}
-
-public enum EAdsReadyState
-{
-    NotReady,
-    Ready,
-}
-
 public class AdsManager : MonoBehaviour
 {
     private string[] priority = new string[] { "admob" };

@@ -1,8 +1,6 @@
 using System.Collections.Generic;
 using UnityEngine;
 using System.Linq;
-using UnityEngine.UI;
-using Briberex;
 
 public class AimingManager : SceneSingleton<AimingManager>
 {

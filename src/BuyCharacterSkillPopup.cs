@@ -93,7 +93,7 @@ public class BuyCharacterSkillPopup : PopupNormalBig
         {
             // CanUseMoney only checks funds. Deduction and the count increment happen after the
             // server confirms the purchase.
-            if (Singleton<UserDataManager>.Instance.CanUseMoney(itemMetaData.CurrencyType, itemMetaData.Price) == true)
+            if (UserDataManager.Instance.CanUseMoney(itemMetaData.CurrencyType, itemMetaData.Price) == true)
             {
                 LoadingPanel.Show();
                 LoadingPanel.Status(Localization.Get("loading"));
@@ -125,7 +125,7 @@ public class BuyCharacterSkillPopup : PopupNormalBig
         {
             // Offline, AddMoney with a negative amount both checks and deducts. A false return
             // means nothing was bought.
-            if (Singleton<UserDataManager>.Instance.AddMoney(itemMetaData.CurrencyType, -itemMetaData.Price, ELogPlace.Item) == false)
+            if (UserDataManager.Instance.AddMoney(itemMetaData.CurrencyType, -itemMetaData.Price, ELogPlace.Item) == false)
             {
                 if (itemMetaData.CurrencyType == ECurrencyType.Gem)
                 {

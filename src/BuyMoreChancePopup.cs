@@ -115,7 +115,7 @@ public class BuyMoreChancePopup : PopupSideAppear, IIAPHelperListener
         willBeBuy = false;
         itemEtcData = _data;
 
-        if (_data.EtcItemType == EAfterItemType.AddMoveWhenFail)
+        if (_data.EtcItemType == EAfterItemType.AddMoreMoveWhenFail)
         {
             itemSprite.spriteName = "item_moves_5";
             titleLabel.text = Localization.Get("out_of_moves");
@@ -148,7 +148,7 @@ public class BuyMoreChancePopup : PopupSideAppear, IIAPHelperListener
         {
             descLabel.text = Localization.Get("item_extratime").Replace("##", _data.ItemValue.ToString());
         }
-        else if (_data.EtcItemType == EAfterItemType.AddMoveWhenFail)
+        else if (_data.EtcItemType == EAfterItemType.AddMoreMoveWhenFail)
         {
             descLabel.text = Localization.Get("item_extramove").Replace("##", _data.ItemValue.ToString());
         }
@@ -189,7 +189,7 @@ public class BuyMoreChancePopup : PopupSideAppear, IIAPHelperListener
             else
             {
                 // Server build: funds are checked locally, and payment is made by the server.
-                if (Singleton<UserDataManager>.Instance.CanUseMoney(itemEtcData.CurrencyType, itemEtcData.Price, ELogPlace.Continue))
+                if (UserDataManager.Instance.CanUseMoney(itemEtcData.CurrencyType, itemEtcData.Price, ELogPlace.Continue))
                 {
                     LoadingPanel.Show();
                     LoadingPanel.Status(Localization.Get("loading"));
@@ -231,7 +231,7 @@ public class BuyMoreChancePopup : PopupSideAppear, IIAPHelperListener
             {
                 // Offline: funds are deducted locally. A false return means too little currency
                 // and nothing was taken.
-                if (Singleton<UserDataManager>.Instance.AddMoney(itemEtcData.CurrencyType, itemEtcData.Price * -1, ELogPlace.Item))
+                if (UserDataManager.Instance.AddMoney(itemEtcData.CurrencyType, itemEtcData.Price * -1, ELogPlace.Item))
                 {
                     SoundManager.PlayCoinSound();
                     PurchaseComplete(null);

@@ -1,7 +1,6 @@
 using UnityEngine;
 using System.Collections;
 using System.Collections.Generic;
-using Util;
 
 /// <summary>
 /// Scene-level owner of the player's character beside the board: counts cleared blocks of the
@@ -695,13 +694,13 @@ public class CharacterActor : SceneSingleton<CharacterActor>
         // Toggling the parent's active state forces NGUI to refresh the reparented widget.
         popupParents.SetActive(false);
         popupParents.SetActive(true);
-        tb.PlayAnimation(tb.moveLocalFunc, TransformData<Vector3>.Init(Vector3.down * 300, Vector3.zero, 0.5f, Util.TransformMethod.EaseOut));
+        tb.PlayAnimation(tb.moveLocalFunc, TransformData<Vector3>.Init(Vector3.down * 300, Vector3.zero, 0.5f, TransformMethod.EaseOut));
         
         yield return new WaitForSeconds(0.5f);
         
         yield return new WaitForSeconds(1.5f);
         
-        tb.PlayAnimation(tb.moveLocalFunc, TransformData<Vector3>.Init(Vector3.zero, Vector3.down * 30, 0.3f, Util.TransformMethod.Bounce));
+        tb.PlayAnimation(tb.moveLocalFunc, TransformData<Vector3>.Init(Vector3.zero, Vector3.down * 30, 0.3f, TransformMethod.Bounce));
         
         yield return new WaitForSeconds(0.3f);
         
@@ -713,7 +712,7 @@ public class CharacterActor : SceneSingleton<CharacterActor>
         Vector3 originScale = tb.transform.localScale;
         
         tb.PlayAnimation(tb.moveWorldFunc, TransformData<Vector3>.Init(originPosition, targetPosition, 0.5f));
-        tb.PlayAnimation(tb.moveLocalRelativeFunc, TransformData<Vector3>.Init(Vector3.zero, Vector3.up * 300, 0.25f, Util.TransformMethod.EaseOut));
+        tb.PlayAnimation(tb.moveLocalRelativeFunc, TransformData<Vector3>.Init(Vector3.zero, Vector3.up * 300, 0.25f, TransformMethod.EaseOut));
         tb.PlayAnimation(tb.scaleFunc, TransformData<float>.Init(2.0f, 1.5f, 0.25f));
         
         yield return new WaitForSeconds(0.25f);
@@ -724,12 +723,12 @@ public class CharacterActor : SceneSingleton<CharacterActor>
         tb.PlayAnimation(tb.moveWorldFunc, TransformData<Vector3>.Init(centerPosition, targetPosition, 0.25f));
         // Offset and scale are divided by the area's scale so the motion continues at the same
         // visual size after reparenting.
-        tb.PlayAnimation(tb.moveLocalRelativeFunc, TransformData<Vector3>.Init(Vector3.up * 300 / objectCharacterAreaParent.transform.localScale.y, Vector3.zero, 0.25f, Util.TransformMethod.EaseIn));
+        tb.PlayAnimation(tb.moveLocalRelativeFunc, TransformData<Vector3>.Init(Vector3.up * 300 / objectCharacterAreaParent.transform.localScale.y, Vector3.zero, 0.25f, TransformMethod.EaseIn));
         tb.PlayAnimation(tb.scaleFunc, TransformData<float>.Init(1.5f / objectCharacterAreaParent.transform.localScale.x, 1.0f, 0.25f));
         
         yield return new WaitForSeconds(0.25f);
         
-        tb.PlayAnimation(tb.moveLocalFunc, TransformData<Vector3>.Init(Vector3.zero, Vector3.down * 10, 0.3f, Util.TransformMethod.Bounce));
+        tb.PlayAnimation(tb.moveLocalFunc, TransformData<Vector3>.Init(Vector3.zero, Vector3.down * 10, 0.3f, TransformMethod.Bounce));
         
         yield return new WaitForSeconds(0.3f);
     }
@@ -757,7 +756,7 @@ public class CharacterActor : SceneSingleton<CharacterActor>
         
         yield return new WaitForSeconds(0.5f);
         
-        tb.PlayAnimation(tb.moveLocalFunc, TransformData<Vector3>.Init(Vector3.zero, Vector3.down * 300, 0.5f, Util.TransformMethod.EaseIn));
+        tb.PlayAnimation(tb.moveLocalFunc, TransformData<Vector3>.Init(Vector3.zero, Vector3.down * 300, 0.5f, TransformMethod.EaseIn));
         
         yield return new WaitForSeconds(0.5f);
         

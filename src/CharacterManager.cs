@@ -100,7 +100,7 @@ public class CharacterManager : Singleton<CharacterManager>
 			}
 			
 			// 기본 캐릭은 초기 데이터리스트에 넣음.
-			if (rawCharacterData.CollectionType == CharacterData.ECharacterCollectionType.Initial)
+			if (rawCharacterData.CollectionType == CharacterData.ECharacterCollectionType.Default)
 			{
 				if (!collectedCharacterIndexLevelDict.ContainsKey(rawCharacterData.index))
 				{
@@ -129,7 +129,7 @@ public class CharacterManager : Singleton<CharacterManager>
 		COLLECTED_CHARACTER_LEVEL_INDEX_PATH = "collect_character_level_list";
 		Dictionary<int, int> _collectedCharacterIndexLevelDict = Utility.loadDictionary<int, int>(COLLECTED_CHARACTER_LEVEL_INDEX_PATH);
 		
-		// Locally saved levels are merged by keeping the higher value, so an Initial character
+		// Locally saved levels are merged by keeping the higher value, so a Default character
 		// saved at level 3 stays 3 rather than dropping to its base grade.
 		foreach (KeyValuePair<int, int> _pair in _collectedCharacterIndexLevelDict)
 		{

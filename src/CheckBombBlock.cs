@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 using UnityEngine;
-using Util;
 
 /// <summary>
 /// Bomb using the fixed check area pattern, placed relative to the tile that explodes.

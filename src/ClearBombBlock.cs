@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 using UnityEngine;
-using Util;
 
 /// <summary>
 /// Bomb whose blast covers every board tile except edge, pass and blank tiles, whatever tile it

@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 
-using FenvoVan;
 using UnityEngine;
 
 /// <summary>

@@ -147,7 +147,7 @@ public class DailyMissionPopup : PopupNormalBig
                 }
             }
         }
-        else if (_data.RewardType == EDailyMissionRewardType.InGameItem || _data.RewardType == EDailyMissionRewardType.AfterItem || _data.RewardType == EDailyMissionRewardType.Item)
+        else if (_data.RewardType == EDailyMissionRewardType.InGameItem || _data.RewardType == EDailyMissionRewardType.AfterItem || _data.RewardType == EDailyMissionRewardType.BeforeItem)
         {
             // itemData is looked up but never used; only giftData goes into the message.
             ItemMetaData itemData = null;
@@ -158,7 +158,7 @@ public class DailyMissionPopup : PopupNormalBig
             giftData.display_item_vlaue = _data.rewardValue;
             giftData.item_index = System.Convert.ToInt32(_data.rewardIndex);
 
-            if (_data.RewardType == EDailyMissionRewardType.Item)
+            if (_data.RewardType == EDailyMissionRewardType.BeforeItem)
             {
                 global::EItemUID itemUid = global::Utility.FindItemType(System.Convert.ToInt32(_data.rewardIndex), global::EItemCategory.BeforeGame);
 

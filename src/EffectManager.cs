@@ -527,7 +527,7 @@ public class EffectManager : SceneSingleton<EffectManager>
 						Debug.Log(trail.GetComponent<Renderer>().sharedMaterial.renderQueue);
 						trail.transform.parent = effectParent.transform;
 						trail.transform.localScale = Vector3.one;
-						trail.Set(actor.aimingTile.transform.localPosition, targetTile.transform.localPosition, targetTile, distance * 0.1f);
+						trail.Set(actor.aimingTile.transform.localPosition, targetTile.transform.localPosition, targetTile, distance * 0.1f, 0f);
 					}
 				}
 			}

@@ -678,7 +678,7 @@ public class EventBlockManager : SceneSingleton<EventBlockManager>
     {
         TimerBlock timerBlock = (TimerBlock)obj;
 
-        if (timerBlock.createType == TimerBlock.CreateType.SET)
+        if (timerBlock.createType == ETimerBlockCreateType.OnTile)
         {
             string setName = timerBlock.createBlockSet;
 
@@ -715,7 +715,7 @@ public class EventBlockManager : SceneSingleton<EventBlockManager>
             }
         }
 
-        // This runs for every create type. Only SET also places new blocks.
+        // This runs for every create type. Only OnTile also places new blocks.
         timerBlock.Destroy();
         yield return null;
 

@@ -8,6 +8,7 @@ public enum EStageType
     Boss,
     Monster,
     Match,
+    Rune,
 }
 
 public enum ETicketUnlockType

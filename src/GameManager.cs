@@ -69,6 +69,7 @@ public class GameManager : SceneSingleton<GameManager>
         GameFailPopup,
         GameFail,
         GameSuccess,
+        Pause,
     }
     public GameState newState;
     public GameState lastNewState;
@@ -1954,7 +1955,7 @@ public class GameManager : SceneSingleton<GameManager>
         EItemUID itemType = (EItemUID)notification.userInfo["itemType"];
         // A pre-game extra-move item is applied at once and reported finished here, so it never
         // enters UseInGameItem.
-        if (itemType == EItemUID.InGame_IncreaseMove)
+        if (itemType == EItemUID.BGame_AddMoveCount)
         {
             int increaseMoveTurnCount = (int)notification.userInfo["increaseMoveTurnCount"];
             IncreaseMoveCount(increaseMoveTurnCount);
@@ -1967,7 +1968,7 @@ public class GameManager : SceneSingleton<GameManager>
     private void On_After_Item_Use(Notification notification)
     {
         EAfterItemType etcItemType = (EAfterItemType)notification.userInfo["etcItemType"];
-        if (etcItemType == EAfterItemType.AfterItem_IncreaseMove)
+        if (etcItemType == EAfterItemType.AddMoreMoveWhenFail)
         {
             int increaseMoveTurnCount = (int)notification.userInfo["increaseMoveTurnCount"];
             IncreaseMoveCount(increaseMoveTurnCount);

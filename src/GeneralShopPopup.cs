@@ -87,7 +87,7 @@ public class GeneralShopPopup : PopupNormalBig {
 	
 	public void OnCloseButtonClicked()
 	{
-		MoveOut();
+		MoveOutAuto();
 	}
 	
 	public void OnLifeTabButtonClicked()
@@ -121,23 +121,23 @@ public class GeneralShopPopup : PopupNormalBig {
 		if ( zoneId == EAdsZoneId.LifeRewardVideo.ToString() )
 		{
 			// life reward video.
-			if ( result == EAdsResult.FINISHED )
+			if ( result == EAdsResult.Finished )
 			{
 				UserDataManager.Instance.AddLife(1);
 				SoundManager.PlayMapSceneSound(EMapSceneSound.LifeGet);
-				MoveOut();
+				MoveOutAuto();
 			}
 		}
 	}
 	
 	private void On_Coin_Buy_Complete(Notification notification)
 	{
-		MoveOut ();
+		MoveOutAuto ();
 	}
 	
 	private void On_Gem_Buy_Complete(Notification notification)
 	{
-		MoveOut ();
+		MoveOutAuto ();
 	}
 	
 	/// <summary>
@@ -148,7 +148,7 @@ public class GeneralShopPopup : PopupNormalBig {
 		Debug.Log (this);
 		Debug.Log (this.gameObject);
 		if ( this.gameObject != null ){
-			MoveOut ();
+			MoveOutAuto ();
 		}
 	}
 }

@@ -120,11 +120,11 @@ public class InviteFriendsPopup : PopupNormalBig {
 	
 	public void okButtonClicked ()
 	{
-		MoveOut ();
+		MoveOutAuto ();
 	}
 	public void closeButtonClicked ()
 	{
-		MoveOut ();
+		MoveOutAuto ();
 	}
 
 
@@ -348,7 +348,7 @@ public class InviteFriendsPopup : PopupNormalBig {
 			resultString = "Empty Response\n";
 		}
 		
-		MoveOut ();
+		MoveOutAuto ();
 	}
 
 	public void ClickSelectAllButton ()
@@ -384,7 +384,7 @@ public class InviteFriendsPopup : PopupNormalBig {
 	
 	public void CloseButtonClicked()
 	{
-		MoveOut ();
+		MoveOutAuto ();
 	}
 
 	#region parse

@@ -233,9 +233,9 @@ public class ItemUnlockPopup : PopupSmallAppear {
 	
 	protected override void nextButtonAppear ()
 	{
-		// IDLE or Loading shows the ad button at once; any other state shows no-ads and polls
+		// Ready or Loading shows the ad button at once; any other state shows no-ads and polls
 		// every frame.
-		if (watchAdsButton.adsReadyState == EAdsReadyState.IDLE || watchAdsButton.adsReadyState == EAdsReadyState.Loading)
+		if (watchAdsButton.adsReadyState == EAdsReadyState.Ready || watchAdsButton.adsReadyState == EAdsReadyState.Loading)
 		{
 			SetHasAds ();
 		}
@@ -255,8 +255,8 @@ public class ItemUnlockPopup : PopupSmallAppear {
 		{
 			yield return null;
 			
-			// The poll stops only at IDLE; Loading shows the ad layout again but keeps polling.
-			if (watchAdsButton.adsReadyState == EAdsReadyState.IDLE)
+			// The poll stops only at Ready; Loading shows the ad layout again but keeps polling.
+			if (watchAdsButton.adsReadyState == EAdsReadyState.Ready)
 			{
 				SetHasAds ();
 				yield break;
@@ -279,7 +279,7 @@ public class ItemUnlockPopup : PopupSmallAppear {
 		//only for item.
 		if (zoneId == EAdsZoneId.tryForFreeItem.ToString ())
 		{
-			if (result == EAdsResult.FINISHED)
+			if (result == EAdsResult.Finished)
 			{
 				AfterAds (true);
 				adViewFinished = true;

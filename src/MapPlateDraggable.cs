@@ -708,11 +708,11 @@ public class MapPlateDraggable : MonoBehaviour
 		
 		if( facebookNativeAdMap == null )
 		{
-			Utility.GetMapGuide( currentChapter, out bgTextureName, out positions, out last, out nextChapter );
+			Utility.GetMapGuide( currentChapter, ref bgTextureName, ref positions, ref last, ref nextChapter );
 		}
 		else
 		{
-			Utility.GetMapGuide( currentChapter, out bgTextureName, out positions, out last, out nextChapter, out adPosition );
+			Utility.GetMapGuide( currentChapter, ref bgTextureName, ref positions, ref last, ref nextChapter, ref adPosition );
 		}
 		
 		// A chapter with no guide data sends the player back one chapter.

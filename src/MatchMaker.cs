@@ -1674,7 +1674,6 @@ public class MatchMaker : SceneSingleton<MatchMaker>
         // Only these item types lead to a rescan. Any other item finishes without a board check
         // from this class.
         if (itemType == EItemUID.BGame_8_Combo ||
-            itemType == EItemUID.BGame_Rainbow ||
             itemType == EItemUID.BGame_MakeSameColor ||
             itemType == EItemUID.BGame_RainbowCarpet)
         {

@@ -16,6 +16,8 @@ public class MessageData {
 		MT_RECV_TICKET = 3,				// 티켓 받기
 		MT_REQ_TICKET = 4,					// 티켓 요청하기
 		MT_RECV_DAILYMISSION_REWARD = 5,	// 일일미션 보상받기
+		Gift_Shield = 6,
+		Gift_AdLife = 7,
 		
 		// RECV 타입이 아닌 local 처리용 type 위치
 		MT_LOCAL_START = 100,

@@ -53,7 +53,7 @@ public class MissionTargetObject : MonoBehaviour
 		string _colorName = null;
 		// Obstacle types take their sprite from the obstacle table; other types use the normal
 		// tile sprite.
-		if (mTargetType > ETileType.OBSTACLE && mTargetType < ETileType.OBSTACLE_END)
+		if (mTargetType > ETileType.__Obstacle_Start__ && mTargetType < ETileType.__Obstacle_End__)
 		{
 			_colorName =TileObsSprite.obsSrc(mTargetType);
 		}

@@ -1,4 +1,3 @@
-using OnDeviceDB;
 using Facebook.MiniJSON;
 using System;
 using System.Collections;

@@ -614,7 +614,7 @@ public class ResultPopup : PopupNormalBig
                 // plays 0.2 s after it shows.
                 float delayTime = 0.4f * i + 0.2f;
                 // Relies on the star sound enum values being consecutive.
-                EMapSceneSound sound = EMapSceneSound.EndPopup_Star_01 + i;
+                EMapSceneSound sound = EMapSceneSound.Star1 + i;
                 StartCoroutine(DelayStarActiveCoroutine(starSprites[i].gameObject, delayTime, sound));
             }
         }

@@ -28,7 +28,7 @@ public class ReviewPopup : PopupNormalBig
             mapPlateDraggable.reviewPopupClosed();
         }
 
-        MoveOut();
+        MoveOutAuto();
     }
 
     void OnFunSureButtonClicked()
@@ -48,7 +48,7 @@ public class ReviewPopup : PopupNormalBig
             mapPlateDraggable.reviewPopupClosed();
         }
 
-        MoveOut();
+        MoveOutAuto();
     }
 
     void goReviewButtonClicked()
@@ -71,6 +71,6 @@ public class ReviewPopup : PopupNormalBig
             mapPlateDraggable.reviewPopupClosed();
         }
 
-        MoveOut();
+        MoveOutAuto();
     }
 }

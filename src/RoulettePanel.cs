@@ -56,7 +56,7 @@ public class RoulettePanel : TransformBehaviour {
 
 	public WatchAdsButton adsButton = null;
 	
-	protected override void Awake()
+	protected new void Awake()
 	{
 		base.Awake();
 		// Builds a cumulative table so one random draw in [0, totalRatio] picks an entry: weights

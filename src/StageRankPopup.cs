@@ -97,7 +97,7 @@ public class StageRankItemCell :MonoBehaviour {
 		string[] to = id.Split(",".ToCharArray());
 		
 		SceneSingleton<NotificationCenter>.Instance.PostNotification(Message.StageRankItemSell_SendHeart);
-		FB.AppRequest(
+		Facebook.Unity.FB.AppRequest(
 			message: message,
 			to: to,
 			title: title,

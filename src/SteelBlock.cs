@@ -1,5 +1,4 @@
 using UnityEngine;
-using BlockStacking;
 
 /// <summary>
 /// An obstacle that never moves and always has 1 HP, whatever value is assigned.

@@ -2,7 +2,6 @@ using System.Linq;
 using System.Collections.Generic;
 using System;
 using UnityEngine;
-using UnityEngine.UI;
 
 public class TicketManager : Singleton<TicketManager> {
 	private static string FIRST_TICKET_OPEN_TIME_FILENAME = "ticket_first_PopupOpenTime";
@@ -246,7 +245,7 @@ public class TicketManager : Singleton<TicketManager> {
 		
 		if( dataNeedToSend ){
 			int gold = UserDataManager.Instance.TotalStarCount;
-			NetworkHandler.Instance.updateStageProgressForMobile( FacebookManager.Instance.fb_id , maxValueOfTicketAndStage, maxOfServerAndLocal , gold, NetworkHandlerCallback.onUpdateStageProgressForMobile );
+			NetworkHandler.Instance.updateStageProgressForMobile( FacebookManager.Instance.fb_id , maxValueOfTicketAndStage, maxOfServerAndLocal , gold, r => NetworkHandlerCallback.onUpdateStageProgressForMobile(r) );
 		}
 	}
 	
@@ -257,7 +256,7 @@ public class TicketManager : Singleton<TicketManager> {
 		Dictionary<string,int> AdsWatchCountDict = (Dictionary<string,int>) notification.userInfo["watchCountDict"];
 	
 		if( zoneId == "EpisodeUnlockVideo" ){
-			if( result == EAdsResult.Completed ){
+			if( result == EAdsResult.Finished ){
 				int stageNumber = UserDataManager.Instance.MaxReachedStageNumber;
 				// Looks up the ticket by the reached stage number. A stage with no ticket gives
 				// null here.

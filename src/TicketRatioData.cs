@@ -7,4 +7,5 @@ public class TicketRatioData<T>
     /// Relative weight, default 1.
     /// </summary>
     public int ratio = 1;
+    public static TicketRatioData<T> Init(T item, int ratio) { return new TicketRatioData<T> { item = item, ratio = ratio }; }
 }

@@ -744,7 +744,7 @@ public class Tile : MonoBehaviour
                     matchCarpetBlock.Color = blockColor;
                 }
                 nonKinematicBlockContainer.Hit ();
-                var hp = nonKinematicBlockContainer.HP;
+                hp = nonKinematicBlockContainer.HP;
                 if (hp <= 0) {
                     bool ret = nonKinematicBlockContainer.CheckAndDestroy();
                     if (ret) {

@@ -2504,7 +2504,7 @@ public class TileManager : SceneSingleton<TileManager>
 	/// </summary>
 	private void StartDropBlockContainer(Notification notification)
 	{
-		if (SceneSingleton<GameManager>.Instance.newState == GameManager.GameState.Result)
+		if (SceneSingleton<GameManager>.Instance.newState == GameManager.GameState.GameSuccess || SceneSingleton<GameManager>.Instance.newState == GameManager.GameState.GameFail)
 		{
 			return;
 		}

@@ -1,6 +1,5 @@
 using System;
 using UnityEngine;
-using UnityEngine.UI;
 
 /// <summary>
 /// One stage's play counters and dates, stored as a single pipe-separated line of seven fields.

@@ -210,7 +210,7 @@ public class UIManager : SceneSingleton<UIManager>
 		basicGamePanel.SetScoreStarGrade();
 		basicGamePanel.Stage = rawMapData.index + 1;
 
-		if (moveType == GameManager.GameMoveType.Count)
+		if (moveType == GameManager.GameMoveType.BlockMove)
 		{
 			UpdateCounterLabel(rawMapData.maxBlockMoveCount, rawMapData.maxBlockMoveCount);
 
@@ -1104,7 +1104,7 @@ public class UIManager : SceneSingleton<UIManager>
 
 	private void On_GameManager_MoveCount_Decrease(Notification notification)
 	{
-		if (moveType == GameManager.GameMoveType.Count)
+		if (moveType == GameManager.GameMoveType.BlockMove)
 		{
 			int move = (int)notification.userInfo["move"];
 			int maxMove = (int)notification.userInfo["maxMove"];

@@ -6,8 +6,6 @@ using System.Collections.Generic;
 using System.Security.Cryptography;
 using System.Text;
 
-public delegate void WebTextureCacheCallback (Texture2D texture2D);
-
 /// <summary>
 /// Texture cache with three levels: memory, a PNG file named by the URL's MD5, then download. At
 /// most three downloads and three file loads run at once; the rest wait in FIFO lists.
