@@ -1,0 +1,4 @@
+public enum EItemDisplayType
+{
+    ITEM = 0,
+}

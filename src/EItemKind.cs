@@ -1,0 +1,4 @@
+public enum EItemKind
+{
+    ITEM = 0,
+}
