@@ -5,7 +5,7 @@ using UnityEngine.SceneManagement;
 /// One object for the whole run: found, or made on first use, and kept across scene loads. A new
 /// object's Awake has run when Instance returns it.
 /// </summary>
-public class Singleton<T> : MonoBehaviour where T : class
+public class Singleton<T> : MonoBehaviour where T : MonoBehaviour
 {
     // Keeps the last instance even once destroyed, to tell "never made" from "gone".
     private static T instance;
@@ -18,14 +18,14 @@ public class Singleton<T> : MonoBehaviour where T : class
         get
         {
             int sceneHandle = SceneManager.GetActiveScene().handle;
-            if ((instance as Object) != null)
+            if (instance != null)
             {
                 aliveSceneHandle = sceneHandle;
                 return instance;
             }
 
             T found = FindObjectOfType(typeof(T)) as T;
-            if ((found as Object) != null)
+            if (found != null)
             {
                 instance = found;
                 aliveSceneHandle = sceneHandle;
@@ -43,7 +43,7 @@ public class Singleton<T> : MonoBehaviour where T : class
             {
                 GameObject go = new GameObject(typeof(T).Name);
                 DontDestroyOnLoad(go);
-                instance = go.AddComponent(typeof(T)) as T;
+                instance = go.AddComponent<T>();
             }
             finally
             {

@@ -1,5 +1,4 @@
-// Stands in for UnityEngine.Animator and AnimatorStateInfo: no controller or clips; the state last
-// played (or triggered) is the current one, and every state lasts StateLength seconds.
+// Stands in for UnityEngine.Animator and AnimatorStateInfo (no clips: the last state played is current).
 using System.Collections.Generic;
 
 namespace UnityEngine
@@ -13,8 +12,8 @@ namespace UnityEngine
         float stateStart = float.NaN;
         readonly Dictionary<string, object> parameters = new Dictionary<string, object>();
 
-        // Like Unity, the animator starts over from its default state when it is enabled again.
-        void OnEnable()
+        // Back to the default state, time zero (Unity does this when the object is activated again).
+        public void Rebind()
         {
             currentState = null;
             stateStart = Time.time;

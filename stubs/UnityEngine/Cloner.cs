@@ -136,10 +136,61 @@ namespace UnityEngine
                 f.SetValue(dst, CopyValue(f.GetValue(src), f.FieldType, map, 0));
         }
 
+        // As after Unity deserializes a scene or prefab: no serialized string, array, list or
+        // serializable class field is left null.
+        internal static void FillNulls(GameObject root)
+        {
+            foreach (Component c in root.GetComponentsInChildren<Component>(true))
+                FillNulls(c, 0);
+        }
+
+        internal static void FillNulls(object obj, int depth)
+        {
+            foreach (FieldInfo f in SerializedFields(obj.GetType()))
+            {
+                object v = f.GetValue(obj);
+                if (v == null)
+                {
+                    v = Fresh(f.FieldType, depth);
+                    if (v != null)
+                        f.SetValue(obj, v);
+                }
+                else if (Kind(f.FieldType) == FieldKind.Nested && depth < 7)
+                    FillNulls(v, depth + 1);
+            }
+        }
+
+        static object Fresh(Type type, int depth)
+        {
+            switch (Kind(type))
+            {
+                case FieldKind.Plain:
+                    return type == typeof(string) ? "" : null;
+                case FieldKind.Array:
+                    return Array.CreateInstance(type.GetElementType(), 0);
+                case FieldKind.List:
+                    return Activator.CreateInstance(type);
+                case FieldKind.Nested:
+                    if (depth >= 7)
+                        return null;
+                    object r = New(type);
+                    FillNulls(r, depth + 1);
+                    return r;
+                default:
+                    return null;
+            }
+        }
+
+        static object New(Type t)
+        {
+            return t.GetConstructor(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic, null, Type.EmptyTypes, null) != null
+                ? Activator.CreateInstance(t, true) : RuntimeHelpers.GetUninitializedObject(t);
+        }
+
         static object CopyValue(object v, Type type, Dictionary<Object, Object> map, int depth)
         {
             if (v == null)
-                return null;
+                return Fresh(type, depth);
             switch (Kind(type))
             {
                 case FieldKind.Ref:
@@ -168,8 +219,7 @@ namespace UnityEngine
                         if (depth > 7)
                             return null;
                         Type rt = v.GetType();
-                        object r = rt.GetConstructor(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic, null, Type.EmptyTypes, null) != null
-                            ? Activator.CreateInstance(rt, true) : RuntimeHelpers.GetUninitializedObject(rt);
+                        object r = New(rt);
                         foreach (FieldInfo f in SerializedFields(rt))
                             f.SetValue(r, CopyValue(f.GetValue(v), f.FieldType, map, depth + 1));
                         return r;

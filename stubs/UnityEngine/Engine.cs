@@ -23,7 +23,7 @@ namespace UnityEngine
 
         internal static GameObject constructingFor;
         internal static int buildingAssets;
-        static int suspendActivation;
+        internal static int buildingScene;
         static bool initDone;
 
         static readonly List<GameObject> objects = new List<GameObject>();
@@ -107,7 +107,7 @@ namespace UnityEngine
             pendingWww.Clear();
             pendingScene = null;
             pendingSceneOp = null;
-            suspendActivation = 0;
+            buildingScene = 0;
             buildingAssets = 0;
             Resources.ClearCache();
             SceneManager.ResetActive();
@@ -198,7 +198,7 @@ namespace UnityEngine
         // Brings the behaviours under go in line with its activation: Awake, OnEnable, OnDisable.
         internal static void Refresh(GameObject go)
         {
-            if (go.isAsset || go.destroyed || suspendActivation > 0)
+            if (go.isAsset || go.destroyed)
                 return;
             List<GameObject> list = new List<GameObject>();
             Tree(go.transform, list);
@@ -210,7 +210,7 @@ namespace UnityEngine
 
         internal static void Refresh(GameObject go, Component c)
         {
-            if (go.isAsset || go.destroyed || suspendActivation > 0 || !(c is MonoBehaviour))
+            if (go.isAsset || go.destroyed || !(c is MonoBehaviour))
                 return;
             Reconcile((MonoBehaviour)c);
         }
@@ -223,6 +223,8 @@ namespace UnityEngine
             if (go.live && !mb.awoken)
             {
                 mb.awoken = true;
+                if (go.fromScene)
+                    Cloner.FillNulls(mb, 0);
                 Call(mb, "Awake");
                 if (mb.destroyed)
                     return;
@@ -530,13 +532,19 @@ namespace UnityEngine
                     DestroyNow(root);
             SceneManager.SetActive(name);
             Time.LevelLoaded();
-            suspendActivation++;
+            buildingScene++;
             try { build(); }
             catch (Exception e) { Debug.LogException(e); }
-            finally { suspendActivation--; }
-            // The scene's objects wake once all of them are built and linked, as after a scene file loads.
-            foreach (GameObject go in Roots())
-                Refresh(go);
+            finally { buildingScene--; }
+            // Serialized fields of the scene's objects are not null, as after a scene file loads.
+            foreach (GameObject go in objects.ToArray())
+                if (go.fromScene && !go.destroyed)
+                {
+                    go.fromScene = false;
+                    foreach (Component c in go.components.ToArray())
+                        if (!(c is MonoBehaviour) || !((MonoBehaviour)c).awoken)
+                            Cloner.FillNulls(c, 0);
+                }
             if (notify)
             {
                 int index = SceneManager.GetActiveScene().buildIndex;

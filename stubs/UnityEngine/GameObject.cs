@@ -13,6 +13,7 @@ namespace UnityEngine
         internal bool isAsset;
         internal bool dontDestroyOnLoad;
         internal bool destroying;
+        internal bool fromScene;     // made by a scene builder that is still running
         bool m_Active = true;
         Transform m_Transform;
 
@@ -22,6 +23,7 @@ namespace UnityEngine
         {
             this.name = name;
             isAsset = Engine.buildingAssets > 0;
+            fromScene = !isAsset && Engine.buildingScene > 0;
             m_Transform = (Transform)Engine.CreateComponent(typeof(Transform), this);
             components.Add(m_Transform);
             Engine.Register(this);
@@ -108,8 +110,8 @@ namespace UnityEngine
         public Component[] GetComponents(Type type)
         {
             List<Component> list = new List<Component>();
-            Collect(type, list, false, true);
-            return list.ToArray();
+            Collect(type, list, true, true);
+            return Typed(type, list);
         }
 
         public T[] GetComponents<T>() { return Cast<T>(GetComponents(typeof(T))); }
@@ -132,7 +134,7 @@ namespace UnityEngine
         {
             List<Component> list = new List<Component>();
             Collect(type, list, includeInactive, false);
-            return list.ToArray();
+            return Typed(type, list);
         }
 
         public T[] GetComponentsInChildren<T>() { return Cast<T>(GetComponentsInChildren(typeof(T), false)); }
@@ -159,7 +161,7 @@ namespace UnityEngine
             for (Transform t = m_Transform; t != null; t = t.parentInternal)
                 if (includeInactive || t.gameObject.activeInHierarchy)
                     t.gameObject.Collect(type, list, true, true);
-            return list.ToArray();
+            return Typed(type, list);
         }
 
         public T[] GetComponentsInParent<T>() { return Cast<T>(GetComponentsInParent(typeof(T), false)); }
@@ -177,6 +179,14 @@ namespace UnityEngine
                 return;
             foreach (Transform child in m_Transform.children.ToArray())
                 child.gameObject.Collect(type, list, includeInactive, false);
+        }
+
+        // An array of the asked element type, as Unity gives, so "as T[]" works.
+        static Component[] Typed(Type type, List<Component> list)
+        {
+            Component[] r = typeof(Component).IsAssignableFrom(type) ? (Component[])Array.CreateInstance(type, list.Count) : new Component[list.Count];
+            list.CopyTo(r);
+            return r;
         }
 
         static T[] Cast<T>(Component[] src)

@@ -99,7 +99,14 @@ namespace UnityEngine
             return null;
         }
 
-        public static Object[] FindObjectsOfType(Type type) { return new List<Object>(Engine.FindLive(type)).ToArray(); }
+        // The array's element type is the asked type, so "as T[]" works as in Unity.
+        public static Object[] FindObjectsOfType(Type type)
+        {
+            List<Object> list = new List<Object>(Engine.FindLive(type));
+            Object[] r = typeof(Object).IsAssignableFrom(type) ? (Object[])Array.CreateInstance(type, list.Count) : new Object[list.Count];
+            list.CopyTo(r);
+            return r;
+        }
 
         public static T FindObjectOfType<T>() where T : Object { return (T)FindObjectOfType(typeof(T)); }
 

@@ -127,6 +127,8 @@ namespace UnityEngine
             if (!builders.TryGetValue(path, out build))
                 return null;
             o = Engine.BuildAsset(build);
+            if (o is GameObject)
+                Cloner.FillNulls((GameObject)o);
             cache["@" + path] = o;
             return o;
         }
