@@ -23,7 +23,6 @@ namespace RenlavioJSON
 
             JsonSerializerOptions o = new JsonSerializerOptions();
             o.IncludeFields = true;
-            o.PropertyNameCaseInsensitive = true;
             o.AllowTrailingCommas = true;
             o.ReadCommentHandling = JsonCommentHandling.Skip;
             o.NumberHandling = JsonNumberHandling.AllowReadingFromString | JsonNumberHandling.AllowNamedFloatingPointLiterals;
@@ -34,7 +33,8 @@ namespace RenlavioJSON
             return o;
         }
 
-        // Computed getters (Vector2.normalized and the like) are neither saved nor read.
+        // Computed getters (Vector2.normalized and the like) and links to scene objects
+        // (Block, Tile...) are neither saved nor read.
         private static void SkipReadOnlyProperties(JsonTypeInfo info)
         {
             if (info.Kind != JsonTypeInfoKind.Object)
@@ -44,11 +44,34 @@ namespace RenlavioJSON
             for (int i = info.Properties.Count - 1; i >= 0; i--)
             {
                 JsonPropertyInfo p = info.Properties[i];
-                if (p.Set == null && p.AttributeProvider is System.Reflection.PropertyInfo)
+                if ((p.Set == null && p.AttributeProvider is System.Reflection.PropertyInfo) || HoldsSceneObject(p.PropertyType))
                 {
                     info.Properties.RemoveAt(i);
                 }
             }
+        }
+
+        private static bool HoldsSceneObject(Type type)
+        {
+            if (typeof(UnityEngine.Object).IsAssignableFrom(type))
+            {
+                return true;
+            }
+            if (type.IsArray)
+            {
+                return HoldsSceneObject(type.GetElementType());
+            }
+            if (type.IsGenericType)
+            {
+                foreach (Type arg in type.GetGenericArguments())
+                {
+                    if (HoldsSceneObject(arg))
+                    {
+                        return true;
+                    }
+                }
+            }
+            return false;
         }
 
         public static string Serialize(object obj)
