@@ -175,7 +175,7 @@ static class Program
         Engine.Step();
         for (int i = 1; i <= steps; i++)
         {
-            Vector2 next = Vector2.Lerp(from, to, (float)i / steps);
+            Vector2 next = from + (to - from) * ((float)i / steps);
             Input.SetMousePosition(next);
             touch.lastPos = pos;
             touch.delta = next - pos;

@@ -87,7 +87,7 @@ namespace UnityEngine
             {
                 foreach (FieldInfo f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
                 {
-                    if (f.IsInitOnly || f.IsNotSerialized)
+                    if (f.IsInitOnly || f.IsDefined(typeof(NonSerializedAttribute), false))
                         continue;
                     if (!f.IsPublic && !f.IsDefined(typeof(SerializeField), false))
                         continue;
@@ -119,9 +119,9 @@ namespace UnityEngine
             string ns = t.Namespace ?? "";
             if (ns == "System" || ns.StartsWith("System."))
                 return FieldKind.Skip;
-            if (ns == "UnityEngine" && t.IsSerializable)
+            if (ns == "UnityEngine" && t.IsDefined(typeof(SerializableAttribute), false))
                 return FieldKind.Plain; // engine data such as AnimationCurve is shared, it is not changed at run time
-            return t.IsSerializable ? FieldKind.Nested : FieldKind.Skip;
+            return t.IsDefined(typeof(SerializableAttribute), false) ? FieldKind.Nested : FieldKind.Skip;
         }
 
         internal static void CopyFields(object src, object dst, Dictionary<Object, Object> map)
