@@ -68,7 +68,7 @@ public class EdgeTile : Tile
         dropObject.SetActive(false);
         // The drop indicator is hidden until gravity and layout allow a drop, and the child sprite
         // gets its own TransformBehaviour so scale, alpha and wobble tweens play on it.
-        dropObjTB = dropObject.transform.GetComponentInChildren<UISprite>().gameObject.AddComponent<TransformBehaviour>();
+        dropObjTB = dropObject.transform.GetComponentInChildren<UISprite>(true).gameObject.AddComponent<TransformBehaviour>();
     }
 
     void OnDestroy()
