@@ -1,0 +1,44 @@
+using System;
+using System.Diagnostics;
+using System.IO;
+using Xunit;
+
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
+/// <summary>
+/// Runs the player as the README starts it, with its own save folder, feeding it commands.
+/// </summary>
+public class PlayerRun
+{
+    public readonly string SaveDir = Path.Combine(Path.GetTempPath(), "game-test-" + Guid.NewGuid().ToString("N"));
+
+    public string Output { get; private set; }
+
+    public string Log { get; private set; }
+
+    public string Run(string scene, params string[] commands)
+    {
+        string dir = AppContext.BaseDirectory;
+        ProcessStartInfo info = new ProcessStartInfo("dotnet", "\"" + Path.Combine(dir, "Player.dll") + "\"" + (scene != null ? " --scene " + scene : ""))
+        {
+            RedirectStandardInput = true,
+            RedirectStandardOutput = true,
+            RedirectStandardError = true,
+            WorkingDirectory = dir,
+        };
+        info.Environment["GAME_SAVE_DIR"] = SaveDir;
+        info.Environment.Remove("GAME_SERVER_URL");
+        info.Environment.Remove("FB_USER");
+        using (Process p = Process.Start(info))
+        {
+            var err = p.StandardError.ReadToEndAsync();
+            var output = p.StandardOutput.ReadToEndAsync();
+            p.StandardInput.Write(string.Join("\n", commands) + "\n");
+            p.StandardInput.Close();
+            Assert.True(p.WaitForExit(300000), "the player did not end");
+            Output = output.Result;
+            Log = err.Result;
+        }
+        return Output;
+    }
+}
