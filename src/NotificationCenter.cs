@@ -3,7 +3,7 @@ using System.Collections.Generic;
 using UnityEngine;
 
 /// <summary>
-/// The scene's message bus. Observers of a message run in order of priority, higher first, and in
+/// The scene's message bus. Observers of a message run in order of priority, lower first, and in
 /// order of registration within one priority. Send, and Post without a delay, call every observer
 /// before returning; Post with a delay sends on the first frame after that many (scaled) seconds.
 /// </summary>
@@ -58,7 +58,7 @@ public class NotificationCenter : SceneSingleton<NotificationCenter>
         entry.priority = priority;
 
         int index = list.Count;
-        while (index > 0 && list[index - 1].priority < priority)
+        while (index > 0 && list[index - 1].priority > priority)
         {
             index--;
         }
