@@ -201,7 +201,7 @@ static class Program
         UICamera.currentTouch = null;
     }
 
-    // One line per active object: components, world position, label text and sprite name.
+    // One line per active object: components, world and local position, label text and sprite name.
     static void Print(Transform t, int depth)
     {
         if (!t.gameObject.activeInHierarchy)
@@ -228,6 +228,10 @@ static class Program
             }
         }
         sb.Append("] ").Append(t.position.ToString());
+        // The local position too: under the scaled roots it is in UI pixels, and one decimal of world is too coarse.
+        Vector3 lp = t.localPosition;
+        if (lp != Vector3.zero)
+            sb.Append(string.Format(CultureInfo.InvariantCulture, " local=({0:F0}, {1:F0})", lp.x, lp.y));
         foreach (string e in extra)
             sb.Append(' ').Append(e);
         Console.WriteLine(sb.ToString());

@@ -12,6 +12,9 @@ public class PlayerRun
 {
     public readonly string SaveDir = Path.Combine(Path.GetTempPath(), "game-test-" + Guid.NewGuid().ToString("N"));
 
+    /// <summary>Settings for the player's process (GAME_SERVER_URL, FB_USER).</summary>
+    public readonly System.Collections.Generic.Dictionary<string, string> Env = new System.Collections.Generic.Dictionary<string, string>();
+
     public string Output { get; private set; }
 
     public string Log { get; private set; }
@@ -29,6 +32,8 @@ public class PlayerRun
         info.Environment["GAME_SAVE_DIR"] = SaveDir;
         info.Environment.Remove("GAME_SERVER_URL");
         info.Environment.Remove("FB_USER");
+        foreach (var e in Env)
+            info.Environment[e.Key] = e.Value;
         using (Process p = Process.Start(info))
         {
             var err = p.StandardError.ReadToEndAsync();
