@@ -1,3 +1,4 @@
+#define USE_AD
 using UnityEngine;
 using GoogleMobileAds.Api;
 

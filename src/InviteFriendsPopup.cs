@@ -120,11 +120,11 @@ public class InviteFriendsPopup : PopupNormalBig {
 	
 	public void okButtonClicked ()
 	{
-		MoveOutAuto ();
+		MoveOut (true);
 	}
 	public void closeButtonClicked ()
 	{
-		MoveOutAuto ();
+		MoveOut (true);
 	}
 
 
@@ -348,7 +348,7 @@ public class InviteFriendsPopup : PopupNormalBig {
 			resultString = "Empty Response\n";
 		}
 		
-		MoveOutAuto ();
+		MoveOut (true);
 	}
 
 	public void ClickSelectAllButton ()
@@ -384,7 +384,7 @@ public class InviteFriendsPopup : PopupNormalBig {
 	
 	public void CloseButtonClicked()
 	{
-		MoveOutAuto ();
+		MoveOut (true);
 	}
 
 	#region parse

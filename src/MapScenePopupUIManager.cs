@@ -67,6 +67,10 @@ public class MapScenePopupUIManager : SceneSingleton<MapScenePopupUIManager>
     public NotiEventPopup notiEventPopupPrefab;
 
     public FreeLifePopup freeLifePopupPrefab;
+
+    public TokenShopPopup tokenShopPopupPrefab;
+
+    public StarStagePopup starStagePopupPrefab;
     #endregion
 
     #region 함수
@@ -481,10 +485,28 @@ public class MapScenePopupUIManager : SceneSingleton<MapScenePopupUIManager>
     //-------------------------------------------------------------------------
     void On_StarStage_Button_Clicked(Notification noitification)
     {
+        GameObject _popup = NGUITools.AddChild(this.popupParentObject, this.starStagePopupPrefab.gameObject);
+        if (null != _popup)
+        {
+            NGUITools.SetLayer(_popup.gameObject, LayerMask.NameToLayer("Default"));
+
+            StarStagePopup _popupComponent = _popup.GetComponent<StarStagePopup>();
+
+            this.currentAppearedPopup = _popupComponent;
+        }
     }
     //-------------------------------------------------------------------------
     void On_TokenShop_Button_Clicked(Notification noitification)
     {
+        GameObject _popup = NGUITools.AddChild(this.popupParentObject, this.tokenShopPopupPrefab.gameObject);
+        if (null != _popup)
+        {
+            NGUITools.SetLayer(_popup.gameObject, LayerMask.NameToLayer("Default"));
+
+            TokenShopPopup _popupComponent = _popup.GetComponent<TokenShopPopup>();
+
+            this.currentAppearedPopup = _popupComponent;
+        }
     }
     void On_MapOption_Button_Clicked(Notification notification)
     {

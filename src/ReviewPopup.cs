@@ -28,7 +28,7 @@ public class ReviewPopup : PopupNormalBig
             mapPlateDraggable.reviewPopupClosed();
         }
 
-        MoveOutAuto();
+        MoveOut(true);
     }
 
     void OnFunSureButtonClicked()
@@ -48,7 +48,7 @@ public class ReviewPopup : PopupNormalBig
             mapPlateDraggable.reviewPopupClosed();
         }
 
-        MoveOutAuto();
+        MoveOut(true);
     }
 
     void goReviewButtonClicked()
@@ -71,6 +71,6 @@ public class ReviewPopup : PopupNormalBig
             mapPlateDraggable.reviewPopupClosed();
         }
 
-        MoveOutAuto();
+        MoveOut(true);
     }
 }

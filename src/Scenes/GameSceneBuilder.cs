@@ -195,13 +195,14 @@ public static class GameSceneBuilder
 
         CharacterActor actor = ViewBuilder.Child<CharacterActor>(later(ViewBuilder.Child(panel, "CharacterActor")), "Actor");
         ViewBuilder.Fill(actor);
+        RewardPrefabs.SkillParts(actor);
         ViewBuilder.OnClick((UIButton)ViewBuilder.Add(actor.skillButtonObject, typeof(UIButton)), actor, "OnSkillButtonClicked");
 
         ItemUIComponent itemBar = ViewBuilder.Child<ItemUIComponent>(later(ViewBuilder.Child(panel, "ItemBar")), "ItemUIComponent");
         itemBar.sceneType = EItemUIType.GameItem;
         itemBar.unlockPopupSample = ViewBuilder.Prefab<ItemUnlockPopup>("ItemUnlockPopup", p =>
         {
-            PopupButtons(p, "okButton:okButtonClicked");
+            PopupButtons(p, "okButton:okButtonClicked", "buttonBig:okButtonClicked", "buttonSmall:okButtonClicked");
             ViewBuilder.Set(p, "watchAdsButton", ViewBuilder.Child<WatchAdsButton>(p.gameObject, "watchAdsButton"));
         });
         itemBar.itemButtonList = new ItemButton[3];
@@ -237,11 +238,13 @@ public static class GameSceneBuilder
         ViewBuilder.Fill(sound);
         ViewBuilder.Button(sound.gameObject, "BgmButton", sound, "OnBgmButtonClicked");
         ViewBuilder.Button(sound.gameObject, "SfxButton", sound, "OnSfxButtonClicked");
+        SocialPrefabs.Game(panel, ui.basicGamePanel);
 
         // Popups.
         GameScenePopupUIManager popups = (GameScenePopupUIManager)manager(typeof(GameScenePopupUIManager));
         popups.popupParentObject = popupPanel;
         LinkPopupPrefabs(popups);
+        ShopPrefabs.LinkGame(popups, itemBar);
 
         SceneTransformManager transition = (SceneTransformManager)manager(typeof(SceneTransformManager));
         transition.transitionWidget = transitionTexture;
@@ -300,8 +303,12 @@ public static class GameSceneBuilder
                 {
                     block.widget = c.gameObject.AddComponent<UIWidget>();
                     block.sprite = ViewBuilder.Child<UISprite>(c.gameObject, "sprite");
+                    // Points per destroyed block (MissionManager adds point * Score).
+                    block.point = 10;
                 }
                 ViewBuilder.Fill(c, "widget", "widgets");
+                BombBlockGlowEffect glow = c as BombBlockGlowEffect;
+                if (glow != null) { glow.scriptable = ScriptableObject.CreateInstance<BombBlockGlowScriptableObject>(); glow.scriptable.list = new List<Color>(); }
             }));
         }
     }
@@ -457,11 +464,13 @@ public static class GameSceneBuilder
         string[] outGame = { "popupRetryClicked", "popupOKClicked", "closeButtonClicked", "bgmButtonClicked", "sfxButtonClicked" };
         m.outGamePopupSample = PopupPrefab<OutGamePopup>("OutGamePopup", outGame);
         m.outGameStarStagePopupPrefab = PopupPrefab<OutGamePopup>("OutGameStarStagePopup", "popupRetryClickedForStarStage", "popupOKClickedForStarStage", "closeButtonClicked", "bgmButtonClicked", "sfxButtonClicked");
-        m.buyMoreChancePopupSample = PopupPrefab<BuyMoreChancePopup>("BuyMoreChancePopup", "itemBought", "itemCanceled");
-        m.starStageBuyMoreChancePopupSample = PopupPrefab<StarStageBuyMoreChancePopup>("StarStageBuyMoreChancePopup", "itemBought", "itemCanceled");
+        m.buyMoreChancePopupSample = ShopPrefabs.BuyMoreChancePopup<BuyMoreChancePopup>("BuyMoreChancePopup");
+        m.starStageBuyMoreChancePopupSample = ShopPrefabs.BuyMoreChancePopup<StarStageBuyMoreChancePopup>("StarStageBuyMoreChancePopup");
         m.stageRankPopupSample = PopupPrefab<StageRankPopup>("StageRankPopup",
             p => p.objectScrollview = ViewBuilder.Child<UIScrollView>(p.gameObject, "objectScrollview").gameObject, "okButtonClicked", "closeButtonClicked", "facebookButtonClicked", "OnInviteFriendButtonClicked");
         m.guidePopupPrefab = PopupPrefab<GuidePopup>("GuidePopup", "okButton:okButtonClicked");
         m.freeLifePopupPrefab = PopupPrefab<FreeLifePopup>("FreeLifePopup", "OnGetButtonClicked");
+        m.buyCharacterSkillPopupSample = RewardPrefabs.BuyCharacterSkillPopup();
+        m.characterCollectPopupSample = RewardPrefabs.CharacterCollectPopup();
     }
 }

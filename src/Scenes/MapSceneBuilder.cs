@@ -33,7 +33,7 @@ public static class MapSceneBuilder
         map.itemUIPanel = itemUIPanel;
         map.popupSample = GameStartPopupPrefab("GameStartPopup");
         map.popupHardSample = GameStartPopupPrefab("GameStartHardPopup");
-        map.stageRankPopupSample = GameSceneBuilder.PopupPrefab<StageRankPopup>("StageRankPopup", "okButtonClicked", "closeButtonClicked", "facebookButtonClicked", "OnInviteFriendButtonClicked");
+        map.stageRankPopupSample = StageRankPopupPrefab();
 
         MapScenePopupUIManager popups = (MapScenePopupUIManager)s.Manager(typeof(MapScenePopupUIManager));
         popups.popupParentObject = popupPanel.gameObject;
@@ -43,6 +43,7 @@ public static class MapSceneBuilder
         popups.ticketBuyPopupPrefab.ticketUnlockedPopupPrefab = GameSceneBuilder.PopupPrefab<TicketUnlockedPopup>("TicketUnlockedPopup", "okButtonClicked");
         popups.miniMapPopuplPrefab = MiniMapPopupPrefab();
         popups.characterSelectPopupSample = CharacterSelectPopupPrefab();
+        popups.characterCollectPopupSample = CharacterCollectPopupPrefab();
         popups.freeLifePopupPrefab = GameSceneBuilder.PopupPrefab<FreeLifePopup>("FreeLifePopup", "OnGetButtonClicked");
 
         Hud(s.panel);
@@ -205,6 +206,22 @@ public static class MapSceneBuilder
         ViewBuilder.Fill(scroll, "scrollBar", "scrollView", "panel");
     }
 
+    /// <summary>
+    /// The friends' ranking under the start and result popups (map and game scenes); its grid sits
+    /// in a scroll view.
+    /// </summary>
+    public static StageRankPopup StageRankPopupPrefab()
+    {
+        return ViewBuilder.Prefab<StageRankPopup>("StageRankPopup", p =>
+        {
+            GameSceneBuilder.PopupButtons(p, "okButtonClicked", "closeButtonClicked", "facebookButtonClicked", "OnInviteFriendButtonClicked");
+            p.objectScrollview = ViewBuilder.Child<UIPanel>(p.gameObject, "objectScrollview").gameObject;
+            p.objectScrollview.AddComponent<UIScrollView>();
+            p.grid = ViewBuilder.Child<UIGrid>(p.objectScrollview, "grid");
+            p.rankItem = ViewBuilder.Prefab<StageRankItemCell>("StageRankItemCell").gameObject;
+        });
+    }
+
     static DailyBonusPopup DailyBonusPopupPrefab()
     {
         return ViewBuilder.Prefab<DailyBonusPopup>("DailyBonusPopup", p =>
@@ -233,6 +250,19 @@ public static class MapSceneBuilder
             GameSceneBuilder.PopupButtons(p, "CloseButtonClicked");
             p.characterCardSample = CharacterCardPrefab("CharacterCard", "OnSelectButttonClicked").gameObject;
             p.characterDetailPopupSample = CharacterCardPrefab("CharacterDetailCard", "OnSelectButttonClickedAtDetailPopup", "OnCloseButttonClicked").gameObject;
+        });
+    }
+
+    /// <summary>
+    /// The new-character popup (map and game scenes): its collect, close and share buttons; the
+    /// data names no cut scenes.
+    /// </summary>
+    public static CharacterCollectPopup CharacterCollectPopupPrefab()
+    {
+        return ViewBuilder.Prefab<CharacterCollectPopup>("CharacterCollectPopup", p =>
+        {
+            GameSceneBuilder.PopupButtons(p, "OnCollectButtonClicked", "OnCloseButtonClicked", "OnShareButtonClicked");
+            ViewBuilder.Fill(p, 7, "cutSceneAnimationList", "mainPopup", "messageReceiver");
         });
     }
 

@@ -119,7 +119,10 @@ static class GameServer
         if (method == "version")
             return Ok(new JsonObject { ["version"] = version, ["time"] = now });
 
-        string fbid = Str(p, "fbid");
+        // Calls made before the client knows its uid carry only the session from access.
+        string fbid = Str(p, "fbid"), session = Str(p, "session_token");
+        if (fbid == "" && session != "")
+            fbid = state.users.Values.Where(x => x.session == session).Select(x => x.fbid).FirstOrDefault() ?? "";
         if (fbid == "")
             return Fail("400", "no fbid");
         User u;

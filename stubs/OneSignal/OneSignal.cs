@@ -1,11 +1,11 @@
-// Stand-in for the OneSignal push plugin (OneSignal, OSNotificationOpenedResult): accepts calls and logs them.
+// Stand-in for the OneSignal push plugin (OneSignal, OSNotificationOpenedResult): accepts calls and logs them; IdsAvailable answers with made-up ids.
 using UnityEngine;
 
 public class OSNotificationOpenedResult
 {
 }
 
-/// <summary>No device registers for push here, so IdsAvailable never calls back.</summary>
+/// <summary>The device's ids are made up once per run (GUIDs); IdsAvailable hands them back at once.</summary>
 public class OneSignal
 {
     public enum LOG_LEVEL
@@ -51,8 +51,15 @@ public class OneSignal
         return builder;
     }
 
+    private static readonly string playerId = System.Guid.NewGuid().ToString();
+    private static readonly string pushToken = System.Guid.NewGuid().ToString("N");
+
     public static void IdsAvailable(IdsAvailableCallback inIdsAvailableDelegate)
     {
-        Debug.Log("[OneSignal] IdsAvailable");
+        Debug.Log("[OneSignal] IdsAvailable " + playerId);
+        if (inIdsAvailableDelegate != null)
+        {
+            inIdsAvailableDelegate(playerId, pushToken);
+        }
     }
 }

@@ -1,0 +1,226 @@
+using System;
+using System.Diagnostics;
+using System.IO;
+using System.Net;
+using System.Net.Http;
+using System.Net.Sockets;
+using System.Collections.Generic;
+using Xunit;
+
+/// <summary>
+/// Inbox, Facebook and the server stand-in, leaderboard, options, ads, push, back key.
+/// </summary>
+public class SocialTests
+{
+    static readonly string[] toMap = { "click StartButton", "wait 3", "click DailyBonusCell0/getButton", "wait 6", "click closeButton", "wait 2" };
+    // Facebook login on the title, then the map (the invite popup opens after a login).
+    static readonly string[] loginToMap = { "wait 1", "click FacebookButton", "wait 2", "click StartButton", "wait 4", "click CloseButtonClicked", "wait 2" };
+
+    /// <summary>The server stand-in on a free port; its log (one line a call) is kept.</summary>
+    sealed class Server : IDisposable
+    {
+        readonly Process process;
+        public readonly string Url;
+        readonly List<string> log = new List<string>();
+
+        public Server()
+        {
+            TcpListener l = new TcpListener(IPAddress.Loopback, 0);
+            l.Start();
+            int port = ((IPEndPoint)l.LocalEndpoint).Port;
+            l.Stop();
+            Url = "http://127.0.0.1:" + port + "/";
+            var info = new ProcessStartInfo("dotnet", "\"" + Path.Combine(AppContext.BaseDirectory, "GameServer.dll") + "\" --port " + port)
+            { RedirectStandardOutput = true, RedirectStandardError = true };
+            process = Process.Start(info);
+            process.ErrorDataReceived += (s, e) => { if (e.Data != null) lock (log) log.Add(e.Data); };
+            process.BeginErrorReadLine();
+            Assert.StartsWith("listening on", process.StandardOutput.ReadLine());
+        }
+
+        public string Log { get { lock (log) return string.Join("\n", log); } }
+
+        /// <summary>A call as another client makes it (form field token = JSON).</summary>
+        public void Call(string method, string json)
+        {
+            using (var http = new HttpClient())
+                http.PostAsync(Url + method + ".jsp", new FormUrlEncodedContent(new Dictionary<string, string> { { "token", json }, { "d", "y" } })).Result.EnsureSuccessStatusCode();
+        }
+
+        public PlayerRun Player(string fbUser)
+        {
+            var p = new PlayerRun();
+            p.Env["GAME_SERVER_URL"] = Url;
+            if (fbUser != null) p.Env["FB_USER"] = fbUser;
+            return p;
+        }
+
+        public void Dispose() { process.Kill(); process.WaitForExit(); }
+    }
+
+    static string After(string o, string marker) { return o.Substring(o.LastIndexOf(marker)); }
+
+    [Fact]
+    public void InboxGetsHeartAndAnswersRequest()
+    {
+        using (var server = new Server())
+        {
+            server.Player("1002:Bob").Run(null, loginToMap);
+            server.Call("sendMail", "{\"fbid\":\"1002\",\"target_fbids\":[\"1001\"],\"message_type\":0,\"chapter\":-1}");
+            server.Call("sendMail", "{\"fbid\":\"1002\",\"target_fbids\":[\"1001\"],\"message_type\":1,\"chapter\":-1}");
+            var p = server.Player("1001:Alice");
+            string o = p.Run(null, Concat(loginToMap, "click NotificationButton", "wait 2", "tree MessageBoxPopup(Clone)", "click objGetButton", "wait 2",
+                "click objSendButton", "wait 2", "tree MessageBoxPopup(Clone)", "tree HeartManager/heartLabel"));
+            Assert.Contains("text=\"sent you a life\"", o);
+            Assert.Contains("text=\"asks for a life\"", o);
+            Assert.Contains("labelName [UILabel] (0.0, 0.0, 0.0) text=\"Bob\"", o);
+            Assert.DoesNotContain("MessageBoxItemCell", After(o, "MessageBoxPopup(Clone) ["));
+            Assert.Contains("heartLabel [UILabel] (0.0, 0.9, 0.0) text=\"6\"", o);
+            // Both rows were taken from the mailbox; the answer and the thank-you went to Bob.
+            Assert.Contains("[FB] AppRequest \"A life for you\" \"Here is a life!\" to [1002]", p.Log);
+            Assert.Equal(2, server.Log.Split("receiveMail -> 200").Length - 1);
+            Assert.Equal(4, server.Log.Split("sendMail -> 200").Length - 1);
+        }
+    }
+
+    [Fact]
+    public void FacebookLoginSyncsWithServer()
+    {
+        using (var server = new Server())
+        {
+            var p = server.Player("1001:Alice");
+            string o = p.Run(null, Concat(loginToMap, "tree FacebookButton", "tree GemManager", "tree ItemUIPanel"));
+            Assert.Contains("labelButton [UILabel] (-0.3, -0.8, 0.0) text=\"Disconnect\"", o);
+            // One-time login reward of 10 gems on top of the start gems; no friends: the invite popup says so.
+            Assert.Contains("labelGem [UILabel] (-0.3, 0.9, 0.0) text=\"20\"", o);
+            foreach (string call in new[] { "access -> 200", "selectUserDataForMobile -> 200", "updatePropertyForMobile -> 200", "selectFriends -> 200" })
+                Assert.Contains(call, server.Log);
+        }
+        // No FB_USER: login reports cancelled, the button still offers to connect, the game goes on.
+        var q = new PlayerRun();
+        string o2 = q.Run(null, Concat(loginToMap, "tree FacebookButton", "scene"));
+        Assert.Contains("[FB] Login cancelled", q.Log);
+        Assert.Contains("labelButton [UILabel] (-0.3, -0.8, 0.0) text=\"Connect\"", o2);
+        Assert.Contains("Mobile_Map", o2);
+    }
+
+    [Fact]
+    public void ServerDownLeavesGameOffline()
+    {
+        // GAME_SERVER_URL points at a closed port: the login chain stops after Facebook, play goes on.
+        var p = new PlayerRun();
+        p.Env["GAME_SERVER_URL"] = "http://127.0.0.1:9/";
+        p.Env["FB_USER"] = "1001:Alice";
+        string o = p.Run(null, Concat(loginToMap, "tree GemManager", "scene"));
+        Assert.Contains("labelGem [UILabel] (-0.3, 0.9, 0.0) text=\"10\"", o);
+        Assert.Contains("Mobile_Map", o);
+        Assert.DoesNotContain("Exception", p.Log);
+    }
+
+    [Fact]
+    public void PushTokenGoesToServerAfterLogin()
+    {
+        using (var server = new Server())
+        {
+            var p = server.Player("1001:Alice");
+            p.Run(null, "wait 1", "click FacebookButton", "wait 2");
+            Assert.Contains("[OneSignal] IdsAvailable", p.Log);
+            Assert.Contains("insertPushToken -> 200", server.Log);
+        }
+    }
+
+    [Fact]
+    public void LeaderboardShowsMeOnlyWhenLoggedIn()
+    {
+        var p = new PlayerRun();
+        string o = p.Run(null, Concat(toMap, "click LeaderBoardButton", "wait 2", "tree OptionLeaderBoardPopup(Clone)"));
+        Assert.Contains("facebookLoginObject", o);
+        Assert.DoesNotContain("RankItemCell", o);
+        var q = new PlayerRun();
+        q.Env["FB_USER"] = "1001:Alice";
+        o = q.Run(null, Concat(loginToMap, "click LeaderBoardButton", "wait 2", "tree OptionLeaderBoardPopup(Clone)"));
+        Assert.Contains("labelName [UILabel] (0.3, 0.0, 0.0) text=\"Alice\"", o);
+        Assert.DoesNotContain("facebookLoginObject", o);
+    }
+
+    [Fact]
+    public void OptionsSaveSoundSwitchesAndLabelSize()
+    {
+        var p = new PlayerRun();
+        string o = p.Run(null, Concat(toMap, "click MapOptionButton", "wait 1", "click bgmButtonClicked", "tree OptionPopup(Clone)/bgmIconSprite"));
+        Assert.Contains("spriteName=\"icon_option_bgm_off\"", o);
+        // Saved: the game's sound buttons start from it; the magnifier toggles the HUD labels' size.
+        o = p.Run("Mobile_Game", "wait 8", "tree OptionUIManager", "click LabelSizeUpButton", "tree LabelSizeUpButton");
+        Assert.Contains("spriteName=\"ui_bgm_off\"", o);
+        Assert.Contains("spriteName=\"ui_sound_on\"", o);
+        Assert.Contains("spriteName=\"ui_glass_m\"", o);
+    }
+
+    [Fact]
+    public void AdDoublesFreeUnlockedItem()
+    {
+        var p = new PlayerRun();
+        string o = p.Run("Mobile_Game", "wait 8", "tree ItemUnlockPopup(Clone)", "click watchAdsButton", "wait 1", "tree ItemUnlockPopup(Clone)");
+        Assert.Contains("buttonSmall [", o);
+        Assert.Contains("buttonBigLabel [UILabel] (0.0, 0.0, 0.0) text=\"Take 2 items\"", After(o, "ItemUnlockPopup(Clone) ["));
+        Assert.Contains("AdsManager :: Ad Finished", p.Log);
+    }
+
+    [Fact]
+    public void BackKeyByScene()
+    {
+        var p = new PlayerRun();
+        string o = p.Run(null, Concat(toMap, "click MapOptionButton", "wait 1", "key Escape", "wait 1", "tree PopupPanel",
+            "key Escape", "wait 3", "scene", "key Escape", "wait 1"));
+        Assert.DoesNotContain("OptionPopup", o);
+        Assert.Contains("Mobile_Intro", o);
+        Assert.Contains("Application.Quit", p.Log);
+        // In a stage: ignored under the mission popup; then it opens the exit popup.
+        var q = new PlayerRun();
+        o = q.Run(null, "click StartButton", "wait 3", "click DailyBonusCell0/getButton", "wait 6", "click startButton", "wait 4",
+            "key Escape", "wait 1", "tree PopupPanel", "wait 5", "key Escape", "wait 1", "key Escape", "wait 2", "tree PopupPanel");
+        Assert.Contains("GameMissionPopup(Clone)", o);
+        Assert.Contains("OutGamePopup(Clone)", After(o, "PopupPanel ["));
+    }
+
+    // Stage 1 from the map, cleared in two swaps (seeded board), then back to the map; the next
+    // stage's start popup is closed.
+    static readonly string[] clearStage1 = { "click StartButton", "wait 3", "click DailyBonusCell0/getButton", "wait 6", "click startButton", "wait 10",
+        "drag \"Tile:(2.0, 0.0)\" \"Tile:(2.0, 1.0)\"", "wait 4", "drag \"Tile:(4.0, 0.0)\" \"Tile:(4.0, 1.0)\"", "wait 25",
+        "click closeButtonTouched", "wait 6", "click closeButton", "wait 3" };
+
+    [Fact]
+    public void ClearThenLoginSyncsScoresAndLeaderboard()
+    {
+        using (var server = new Server())
+        {
+            var p = server.Player("1001:Alice");
+            string o = p.Run(null, Concat(clearStage1, "click FacebookButton", "wait 5", "click LeaderBoardButton", "wait 2", "tree OptionLeaderBoardPopup(Clone)/ScrollView"));
+            Assert.Contains("Submit Start Count : 3", p.Log);
+            Assert.Contains("updateStageScoreForMobile -> 200", server.Log);
+            Assert.Contains("labelScore [UILabel] (0.3, 0.0, 0.0) text=\"3\"", o);
+            // Another device: the login brings the cleared stage back from the server.
+            o = server.Player("1001:Alice").Run(null, Concat(loginToMap, "tree \"INDEX:0/1-1\""));
+            Assert.Contains("star [UISprite] (-0.2, -0.4, 0.0) spriteName=\"ui_stage_star_3\"", o);
+        }
+    }
+
+    [Fact]
+    public void StageEventNoticeShowsOnceAndPointsAtButton()
+    {
+        var p = new PlayerRun();
+        string o = p.Run(null, Concat(clearStage1, "tree ItemUIPanel", "wait 2", "click okButton", "wait 4", "tree ItemUIPanel", "tree NotificationButton"));
+        Assert.Contains("labelTitle [UILabel] (0.0, 0.0, 0.0) text=\"New: Inbox\"", o);
+        Assert.DoesNotContain("NotiEventPopup", After(o, "ItemUIPanel ["));
+        Assert.Contains("NotificationButton [NotificationButton, BoxCollider, TransformBehaviour]", o);
+        o = p.Run(null, "click StartButton", "wait 8", "tree ItemUIPanel");
+        Assert.DoesNotContain("NotiEventPopup", o);
+    }
+
+    static string[] Concat(string[] a, params string[] b)
+    {
+        var l = new List<string>(a);
+        l.AddRange(b);
+        return l.ToArray();
+    }
+}
