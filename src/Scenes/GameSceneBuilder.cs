@@ -466,10 +466,13 @@ public static class GameSceneBuilder
         m.outGameStarStagePopupPrefab = PopupPrefab<OutGamePopup>("OutGameStarStagePopup", "popupRetryClickedForStarStage", "popupOKClickedForStarStage", "closeButtonClicked", "bgmButtonClicked", "sfxButtonClicked");
         m.buyMoreChancePopupSample = ShopPrefabs.BuyMoreChancePopup<BuyMoreChancePopup>("BuyMoreChancePopup");
         m.starStageBuyMoreChancePopupSample = ShopPrefabs.BuyMoreChancePopup<StarStageBuyMoreChancePopup>("StarStageBuyMoreChancePopup");
-        m.stageRankPopupSample = PopupPrefab<StageRankPopup>("StageRankPopup",
-            p => p.objectScrollview = ViewBuilder.Child<UIScrollView>(p.gameObject, "objectScrollview").gameObject, "okButtonClicked", "closeButtonClicked", "facebookButtonClicked", "OnInviteFriendButtonClicked");
+        m.stageRankPopupSample = MapSceneBuilder.StageRankPopupPrefab();
+        m.gameStartPopupSample = MapSceneBuilder.GameStartPopupPrefab("GameStartPopup");
+        m.gameStartHardPopupSample = MapSceneBuilder.GameStartPopupPrefab("GameStartHardPopup");
+        m.characterSelectPopupSample = MapSceneBuilder.CharacterSelectPopupPrefab();
         m.guidePopupPrefab = PopupPrefab<GuidePopup>("GuidePopup", "okButton:okButtonClicked");
         m.freeLifePopupPrefab = PopupPrefab<FreeLifePopup>("FreeLifePopup", "OnGetButtonClicked");
+        m.inviteFriendPopupPrefab = SocialPrefabs.InviteFriendsPopupPrefab();
         m.buyCharacterSkillPopupSample = RewardPrefabs.BuyCharacterSkillPopup();
         m.characterCollectPopupSample = RewardPrefabs.CharacterCollectPopup();
     }

@@ -11,8 +11,6 @@ public static class IntroSceneBuilder
     static void Register()
     {
         SceneManager.RegisterScene("Mobile_Intro", Build);
-        SceneManager.RegisterScene("Loading", LoadingSceneBuilder.Build);
-        SceneManager.RegisterScene("Mobile_Map", MapSceneBuilder.Build);
     }
 
     public static void Build()

@@ -1,4 +1,5 @@
 using UnityEngine;
+using UnityEngine.SceneManagement;
 
 /// <summary>
 /// The Loading scene between two scenes: a tip texture and label, a skip button, and the transition
@@ -6,6 +7,12 @@ using UnityEngine;
 /// </summary>
 public static class LoadingSceneBuilder
 {
+    [RuntimeInitializeOnLoadMethod]
+    static void Register()
+    {
+        SceneManager.RegisterScene("Loading", Build);
+    }
+
     public static void Build()
     {
         SceneBasics s = new SceneBasics();

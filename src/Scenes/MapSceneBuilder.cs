@@ -1,4 +1,5 @@
 using UnityEngine;
+using UnityEngine.SceneManagement;
 
 /// <summary>
 /// The Mobile_Map scene: the scrolling chapter plate with its stage buttons, the HUD, the managers
@@ -8,6 +9,12 @@ public static class MapSceneBuilder
 {
     // Guide points on the plate; a chapter uses as many as it has stages.
     const int MaxStagesPerChapter = 8;
+
+    [RuntimeInitializeOnLoadMethod]
+    static void Register()
+    {
+        SceneManager.RegisterScene("Mobile_Map", Build);
+    }
 
     public static void Build()
     {
@@ -43,7 +50,6 @@ public static class MapSceneBuilder
         popups.ticketBuyPopupPrefab.ticketUnlockedPopupPrefab = GameSceneBuilder.PopupPrefab<TicketUnlockedPopup>("TicketUnlockedPopup", "okButtonClicked");
         popups.miniMapPopuplPrefab = MiniMapPopupPrefab();
         popups.characterSelectPopupSample = CharacterSelectPopupPrefab();
-        popups.characterCollectPopupSample = CharacterCollectPopupPrefab();
         popups.freeLifePopupPrefab = GameSceneBuilder.PopupPrefab<FreeLifePopup>("FreeLifePopup", "OnGetButtonClicked");
 
         Hud(s.panel);
@@ -57,6 +63,11 @@ public static class MapSceneBuilder
         roulette.roulettePanel.gameObject.SetActive(false);
         ViewBuilder.Fill(roulette.roulettePanel, "adsButton");
         ViewBuilder.Fill(roulette);
+        RewardPrefabs.Roulette(roulette);
+
+        // The reward and shop features' buttons and popups.
+        RewardPrefabs.Map(s.panel, popups);
+        ShopPrefabs.LinkMap(popups, s.panel);
 
         GameObject miniMap = ViewBuilder.Child(s.panel, "MiniMapButton");
         miniMap.AddComponent<BoxCollider>();
@@ -157,7 +168,7 @@ public static class MapSceneBuilder
             GameSceneBuilder.PopupButtons(p, "startButton:startGame", "closeButton:cancelButtonClicked", "CharacterChangeButtonClicked");
             p.stageLabelLocal = ViewBuilder.Child<UILocalizeValue>(p.gameObject, "stageLabelLocal");
             UILabel stageLabel = p.stageLabelLocal.GetComponent<UILabel>() ?? p.stageLabelLocal.gameObject.AddComponent<UILabel>();
-            stageLabel.text = Localization.Get("stage") + " ##";
+            stageLabel.text = Localization.Get("stage");
             p.starSprite = new UISprite[3];
             for (int i = 0; i < 3; i++)
             {
@@ -253,19 +264,6 @@ public static class MapSceneBuilder
         });
     }
 
-    /// <summary>
-    /// The new-character popup (map and game scenes): its collect, close and share buttons; the
-    /// data names no cut scenes.
-    /// </summary>
-    public static CharacterCollectPopup CharacterCollectPopupPrefab()
-    {
-        return ViewBuilder.Prefab<CharacterCollectPopup>("CharacterCollectPopup", p =>
-        {
-            GameSceneBuilder.PopupButtons(p, "OnCollectButtonClicked", "OnCloseButtonClicked", "OnShareButtonClicked");
-            ViewBuilder.Fill(p, 7, "cutSceneAnimationList", "mainPopup", "messageReceiver");
-        });
-    }
-
     static CharacterCard CharacterCardPrefab(string name, params string[] handlers)
     {
         return ViewBuilder.Prefab<CharacterCard>(name, c =>
@@ -281,6 +279,9 @@ public static class MapSceneBuilder
         return ViewBuilder.Prefab<MiniMapPopup>("MiniMapPopup", p =>
         {
             GameSceneBuilder.PopupButtons(p, "okButtonClicked", "closeButtonClicked");
+            p.scrollview = ViewBuilder.Child<UIPanel>(p.gameObject, "scrollview").gameObject.AddComponent<UIScrollView>();
+            p.scrollview.movement = UIScrollView.Movement.Vertical;
+            p.grid = ViewBuilder.Child<UIGrid>(p.scrollview.gameObject, "grid");
             p.miniMapItemSample = ViewBuilder.Prefab<MiniMapItemCell>("MiniMapItemCell", c =>
             {
                 c.gameObject.AddComponent<BoxCollider>();

@@ -38,7 +38,7 @@ public static class RewardPrefabs
     public static void Map(GameObject panel, MapScenePopupUIManager popups)
     {
         GameObject bar = ViewBuilder.Child(panel, "RewardButtons");
-        bar.transform.localPosition = new Vector3(-250f, 400f, 0f);
+        bar.transform.localPosition = new Vector3(250f, 400f, 0f);
 
         DailyMissionButton daily = ViewBuilder.Child<DailyMissionButton>(bar, "DailyMissionButton");
         daily.buttonObject = ViewBuilder.Button(daily.gameObject, "buttonObject", daily, "OnDailyMissionButtonClicked").gameObject;
@@ -56,7 +56,11 @@ public static class RewardPrefabs
 
         ViewBuilder.Fill(ViewBuilder.Child<AchievementButton>(bar, "AchievementButton"));
 
+        // Flying coins, gems and tokens: the sprite names tell the currency back when one lands.
         MoneyAniManager money = ViewBuilder.Child<MoneyAniManager>(panel, "MoneyAniManager");
+        money.coinSrc = "ui_coin";
+        money.gemSrc = "ui_diamond";
+        money.tokenSrc = "ui_token";
         ViewBuilder.Fill(money);
 
         popups.characterCollectPopupSample = CharacterCollectPopup();
@@ -77,6 +81,9 @@ public static class RewardPrefabs
         ViewBuilder.OnClick((UIButton)ViewBuilder.Add(p.spinButtonSprite.gameObject, typeof(UIButton)), p, "OnSpinButtonClicked");
         ViewBuilder.OnClick((UIButton)ViewBuilder.Add(p.resetButtonSprite.gameObject, typeof(UIButton)), p, "OnResetButtonClicked");
         ViewBuilder.Button(p.collectPopup, "okButton", p, "OnOkButtonClicked");
+        // The board and the prize popup come and go by their enable/disable animations.
+        p.spinBoard.AddComponent<Animator>();
+        p.collectPopup.AddComponent<Animator>();
         ViewBuilder.Button(p.spinBoard, "closeButton", p, "OnCloseButtonClicked");
         string[] items = { "100coins", "1heart", "5gem" };
         float[] weights = { 50f, 30f, 20f };
@@ -121,6 +128,8 @@ public static class RewardPrefabs
             {
                 c.objectRewardButton = ViewBuilder.Button(c.gameObject, "objectRewardButton", c, "onRewardButtonClicked").gameObject;
                 ViewBuilder.Fill(c);
+                // The reward icon is sized from its atlas entry.
+                c.spriteGoalRewardIcon.atlas = c.spriteGoalRewardIcon.gameObject.AddComponent<UIAtlas>();
             }).gameObject;
             ViewBuilder.Fill(achievements, "mainPopup", "messageReceiver");
             p.achievementObject = achievements.gameObject;
@@ -129,8 +138,9 @@ public static class RewardPrefabs
             missions.dailyMissionCellPrefab = ViewBuilder.Prefab<DailyMissionCell>("DailyMissionCell", c =>
             {
                 c.collectButton = ViewBuilder.Button(c.gameObject, "collectButton", c, "OnRewardButtonClicked");
-                c.collectButton.gameObject.AddComponent<UISprite>();
-                ViewBuilder.Fill(c, "collectButtonSprite", "collectButtonCollider");
+                c.collectButtonSprite = c.collectButton.gameObject.AddComponent<UISprite>();
+                c.collectButtonCollider = c.collectButton.GetComponent<Collider>();
+                ViewBuilder.Fill(c);
             });
             ViewBuilder.Fill(missions, "mainPopup", "messageReceiver");
             p.dailyBonusObject = missions.gameObject;

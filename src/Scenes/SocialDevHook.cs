@@ -12,6 +12,8 @@ public static class SocialDevHook
             MapSceneBuilder.Build();
             GameObject panel = Object.FindObjectOfType<UIRoot>().transform.Find("Panel").gameObject;
             SocialPrefabs.Map(panel, Object.FindObjectOfType<MapScenePopupUIManager>());
+            RoulettePanel r = Object.FindObjectOfType<RouletteButton>().roulettePanel;
+            r.adsButton = SocialPrefabs.AdsButton(r.gameObject, "adsButton", "SpinTheWheelVideo");
         });
         SceneManager.RegisterScene("Mobile_Intro", () =>
         {

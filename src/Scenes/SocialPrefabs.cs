@@ -80,6 +80,20 @@ public static class SocialPrefabs
         go.SetActive(true);
     }
 
+    /// <summary>
+    /// A rewarded-video button of one ad zone (WatchAdsButton's OnClick shows the zone's ad).
+    /// </summary>
+    public static WatchAdsButton AdsButton(GameObject parent, string name, string zoneId)
+    {
+        GameObject go = ViewBuilder.Child(parent, name);
+        go.SetActive(false);
+        go.AddComponent<BoxCollider>();
+        WatchAdsButton button = go.AddComponent<WatchAdsButton>();
+        button.zoneId = zoneId;
+        go.SetActive(true);
+        return button;
+    }
+
     static FacebookButton FacebookButtonView(GameObject parent, string name, FacebookButton.E_FACEBOOK_BTN_POS position)
     {
         GameObject go = ViewBuilder.Child(parent, name);
@@ -130,7 +144,10 @@ public static class SocialPrefabs
         }, "okButtonClicked", "closeButtonClicked", "gameCenterButtonClicked");
     }
 
-    static InviteFriendsPopup InviteFriendsPopupPrefab()
+    /// <summary>
+    /// The invite / ask-for-lives list (map popups, the shop's ask button, the game's rank popup).
+    /// </summary>
+    public static InviteFriendsPopup InviteFriendsPopupPrefab()
     {
         return GameSceneBuilder.PopupPrefab<InviteFriendsPopup>("InviteFriendsPopup", p =>
         {

@@ -45,7 +45,7 @@ static class Program
                     Engine.Step();
                 break;
             case "click":
-                Click(Resolve(arg));
+                Click(ResolveNth(arg));
                 break;
             case "drag":
                 Drag(Resolve(arg), Resolve(w[2]));
@@ -121,6 +121,25 @@ static class Program
         if (found.Count > 1)
             throw new ArgumentException("more than one object " + path + ": " + string.Join(", ", found.Take(4).Select(g => PathOf(g.transform))));
         return found[0];
+    }
+
+    // PATH#N: the N-th (from 1) of the active objects that PATH names, in tree order, for clones of
+    // one prefab that share a name (list cells, cards).
+    static GameObject ResolveNth(string path)
+    {
+        int hash = path == null ? -1 : path.LastIndexOf('#');
+        int n;
+        if (hash < 0 || !int.TryParse(path.Substring(hash + 1), out n))
+            return Resolve(path);
+        string name = path.Substring(0, hash);
+        List<GameObject> found = new List<GameObject>();
+        foreach (GameObject root in SceneManager.GetActiveScene().GetRootGameObjects())
+            foreach (Transform t in root.GetComponentsInChildren<Transform>(true))
+                if (t.gameObject.activeInHierarchy && (PathOf(t) == name || PathOf(t).EndsWith("/" + name)))
+                    found.Add(t.gameObject);
+        if (n < 1 || n > found.Count)
+            throw new ArgumentException("no object " + path);
+        return found[n - 1];
     }
 
     // The camera that shows go: one in the same root (the UI camera under a UI Root), else the main one.

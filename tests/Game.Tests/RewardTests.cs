@@ -1,14 +1,87 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
 using Xunit;
+
+/// <summary>
+/// Plays the whole game once as a new player: the daily bonus, chapter 1 (stage 2 gives Leo),
+/// the chapter ticket (too few coins, coins bought, unlocked), chapter 2 to the last ticket. The
+/// reward tests start from its save.
+/// </summary>
+public class PlayedGame
+{
+    // One line a stage (";" between commands; "drag x,y x,y" swaps two tiles), as recorded by play.
+    const string Stages = @"click StartButton;wait 3;click DailyBonusCell0/getButton;wait 6
+click GameStartPopup(Clone)/startButton;wait 10;drag 2,0 2,1;wait 4;drag 4,0 4,1;wait 4;wait 2;wait 2;drag 3,4 3,5;wait 4;wait 3;click ResultPopup(Clone)/successNextButton;wait 12;click NotiEventPopup(Clone)/closeButtonClicked;wait 2;click ""INDEX:1/1-2"";wait 2
+click GameStartPopup(Clone)/startButton;wait 10;drag 2,0 2,1;wait 4;drag 2,2 2,3;wait 4;wait 2;drag 4,1 5,1;wait 4;drag 4,2 4,3;wait 4;tree CharacterCollectPopup(Clone);click OnCollectButtonClicked;wait 2;wait 3;click ResultPopup(Clone)/successNextButton;wait 12
+click GameStartPopup(Clone)/startButton;wait 10;drag 2,0 2,1;wait 4;drag 1,2 1,3;wait 4;wait 2;wait 2;drag 1,4 1,5;wait 4;wait 3;click ResultPopup(Clone)/successNextButton;wait 12
+click GameStartPopup(Clone)/startButton;wait 10;drag 2,0 2,1;wait 4;drag 0,2 0,3;wait 4;wait 2;wait 2;drag 1,0 1,1;wait 4;wait 3;click ResultPopup(Clone)/successNextButton;wait 12
+tree TicketBuyPopup(Clone);click OnUnlockButtonClicked;wait 2;tree PopupPanel;click CoinButton(Clone);wait 3;click GeneralShopPopup(Clone)/OnCloseButtonClicked;wait 2;click OnUnlockButtonClicked;wait 3;tree TicketUnlockedPopup(Clone);click TicketUnlockedPopup(Clone)/okButtonClicked;wait 10
+click GameStartPopup(Clone)/startButton;wait 10;drag 2,0 2,1;wait 4;drag 2,2 2,3;wait 4;wait 2;wait 2;drag 0,4 0,5;wait 4;wait 3;click ResultPopup(Clone)/successNextButton;wait 12
+click GameStartHardPopup(Clone)/startButton;wait 10;drag 2,0 2,1;wait 4;drag 4,0 4,1;wait 4;wait 2;wait 2;drag 1,1 2,1;wait 4;wait 3;click ResultHardPopup(Clone)/successNextButton;wait 12
+click GameStartPopup(Clone)/startButton;wait 10;drag 2,0 2,1;wait 4;drag 2,2 2,3;wait 4;wait 2;wait 2;drag 1,2 2,2;wait 4;wait 3;click ResultPopup(Clone)/successNextButton;wait 12
+click GameStartPopup(Clone)/startButton;wait 10;drag 2,0 2,1;wait 4;drag 1,2 1,3;wait 4;wait 2;wait 2;drag 0,2 1,2;wait 4;wait 3;click ResultPopup(Clone)/successNextButton;wait 12
+click GameStartPopup(Clone)/startButton;wait 10;drag 2,0 2,1;wait 4;drag 2,2 2,3;wait 4;drag 2,2 2,3;wait 4;drag 0,0 0,1;wait 4;wait 3;click ResultPopup(Clone)/successNextButton;wait 12
+click GameStartPopup(Clone)/startButton;wait 10;drag 2,0 2,1;wait 4;drag 2,4 2,5;wait 4;wait 2;wait 2;drag 2,0 2,1;wait 4;wait 3;click ResultPopup(Clone)/successNextButton;wait 12;tree ItemUIPanel";
+
+    public readonly PlayerRun Run = new PlayerRun();
+    public readonly string Output;
+
+    public PlayedGame()
+    {
+        Output = Run.Run(null, Commands(Stages));
+    }
+
+    public static string[] Commands(string lines)
+    {
+        return lines.Split('\n', ';').Select(c =>
+        {
+            string[] w = c.Trim().Split(' ');
+            return w[0] == "drag" && w.Length == 3 ? "drag \"Tile:(" + w[1].Replace(",", ".0, ") + ".0)\" \"Tile:(" + w[2].Replace(",", ".0, ") + ".0)\"" : c.Trim();
+        }).ToArray();
+    }
+
+    /// <summary>
+    /// A new player process that goes on from this game's save.
+    /// </summary>
+    public PlayerRun Continue()
+    {
+        PlayerRun p = new PlayerRun();
+        Directory.CreateDirectory(p.SaveDir);
+        foreach (string f in Directory.GetFiles(Run.SaveDir)) File.Copy(f, Path.Combine(p.SaveDir, Path.GetFileName(f)));
+        return p;
+    }
+}
 
 /// <summary>
 /// The reward jobs as the player runs them: character skill, daily bonus, daily missions,
 /// achievements, characters, roulette, chapter tickets and star stages.
 /// </summary>
-public class RewardTests
+public class RewardTests : IClassFixture<PlayedGame>
 {
     // Intro -> map: the daily bonus is claimed, and the first-run walk opens stage 1's start popup,
     // whose carousel selects the first character.
     static readonly string[] toMap = { "click StartButton", "wait 3", "click DailyBonusCell0/getButton", "wait 6" };
+
+    readonly PlayedGame game;
+
+    public RewardTests(PlayedGame game)
+    {
+        this.game = game;
+    }
+
+    static string After(string output, string mark)
+    {
+        int i = output.LastIndexOf(mark);
+        Assert.True(i >= 0, mark + " not shown");
+        return output.Substring(i);
+    }
+
+    static int Count(string s, string part)
+    {
+        return s.Split(part).Length - 1;
+    }
 
     [Fact]
     public void SkillFillsFromMatchesAndCanBeBought()
@@ -24,14 +97,102 @@ public class RewardTests
         string[] boards = o.Split("blockParent [");
         Assert.Equal(1, Count(boards[1], "BombBlock ["));
         Assert.Equal(2, Count(boards[2], "BombBlock ["));
-        // The second charge costs 5000 coins, more than the player has: nothing is bought.
+        // The second charge costs 5000 coins, more than the player has: the coin shop opens.
         Assert.Contains("text=\"5000\"", o);
-        string last = o.Substring(o.LastIndexOf("PopupPanel ["));
-        Assert.Contains("GeneralShopPopup", last);
+        Assert.Contains("GeneralShopPopup", After(o, "PopupPanel ["));
     }
 
-    static int Count(string s, string part)
+    [Fact]
+    public void DailyBonusPaysOncePerDay()
     {
-        return s.Split(part).Length - 1;
+        var p = new PlayerRun();
+        string o = p.Run(null, "click StartButton", "wait 3", "tree DailyBonusCell0", "tree labelCoin",
+            "click DailyBonusCell0/getButton", "wait 6", "tree labelCoin");
+        Assert.Contains("dayLabel [UILabel] (-0.5, 0.0, 0.0) text=\"Day 1\"", o);
+        Assert.Contains("text=\"500\"", o);
+        Assert.Contains("text=\"600\"", After(o, "labelCoin"));
+        // Back on the map the same day: not due, no popup.
+        o = p.Run(null, "click StartButton", "wait 6", "tree ItemUIPanel", "tree labelCoin");
+        Assert.DoesNotContain("DailyBonusPopup", o);
+        Assert.Contains("text=\"600\"", o);
+    }
+
+    [Fact]
+    public void DailyMissionCountsPlayAndPays()
+    {
+        string o = game.Continue().Run(null, "click StartButton", "wait 6", "tree labelCoin",
+            "click DailyMissionButton/buttonObject", "wait 2", "tree DailyMissionPopup", "click collectButton", "wait 3",
+            "tree DailyMissionPopup", "tree labelCoin");
+        // Clearing blue blocks in play completed Mia's mission; Kai's needs a character not owned.
+        Assert.Contains("text=\"Complete\"", o);
+        Assert.Contains("needCharacter", o);
+        int before = int.Parse(o.Split("labelCoin")[1].Split("text=\"")[1].Split('"')[0]);
+        Assert.Contains("stamp [", After(o, "DailyMissionPopup ["));
+        Assert.Contains("text=\"" + (before + 100) + "\"", After(o, "labelCoin"));
+    }
+
+    [Fact]
+    public void RouletteSpinsOnceThenCoolsDown()
+    {
+        string o = game.Continue().Run(null, "click StartButton", "wait 6", "tree labelCoin",
+            "click RouletteButton/buttonObject", "wait 2", "click spinButtonSprite", "wait 12", "tree itemCountLabel",
+            "click okButton", "wait 4", "tree labelCoin", "click RoulettePanel/spinBoard/closeButton", "wait 3",
+            "click RouletteButton/buttonObject", "wait 2", "click spinButtonSprite", "wait 12", "tree RoulettePanel", "tree labelCoin");
+        int before = int.Parse(o.Split("labelCoin")[1].Split("text=\"")[1].Split('"')[0]);
+        Assert.Contains("text=\"100 coin\"", o);
+        Assert.Contains("text=\"" + (before + 100) + "\"", o.Split("labelCoin")[2]);
+        // Not ready: the timer shows, and the spin button does nothing.
+        Assert.Contains("labelTime [UILabel] (0.0, 0.0, 0.0) text=\"01:59", After(o, "RoulettePanel ["));
+        Assert.Contains("text=\"" + (before + 100) + "\"", After(o, "labelCoin"));
+    }
+
+    [Fact]
+    public void ChapterTicketNeedsCoinsAndLastChapterEnds()
+    {
+        string o = game.Output;
+        Assert.Contains("priceLabel [UILabel] (0.0, 0.0, 0.0) text=\"700\"", o);
+        // 600 coins: the coin shop opens; after buying coins the unlock goes through.
+        Assert.Contains("GeneralShopPopup", o.Split("TicketBuyPopup(Clone) [")[1]);
+        Assert.Contains("TicketUnlockedPopup(Clone) [", o);
+        Assert.Contains("LastTicketPopup(Clone) [", After(o, "ItemUIPanel ["));
+    }
+
+    [Fact]
+    public void CharactersCollectSelectAndUpgrade()
+    {
+        // Leo is the stage 2 reward.
+        Assert.Contains("labelChracterName [UILabel] (0.0, 0.0, 0.0) text=\"character_1\"", game.Output.Split("CharacterCollectPopup(Clone) [")[1]);
+        string o = game.Continue().Run(null, "click StartButton", "wait 6", "click \"INDEX:5/2-2\"", "wait 2",
+            "click CharacterChangeButtonClicked", "wait 2", "click OnSelectButttonClicked#2", "wait 2",
+            "click CharacterSelectPopup(Clone)/CloseButtonClicked", "wait 2", "tree selectedCharacterLevelNameLabel",
+            "click GameStartHardPopup(Clone)/closeButton", "wait 2", "tree labelCoin",
+            "click CharacterButton", "wait 2", "click OnUpgradeButttonClicked#1", "wait 2", "click OnSelectButttonClickedAtDetailPopup", "wait 2",
+            "tree CharacterLevelUpPopup(Clone)", "tree labelCoin", "click CharacterLevelUpPopup(Clone)/OnCloseButtonClicked", "wait 2",
+            "click OnUpgradeButttonClicked#1", "wait 2", "click OnSelectButttonClickedAtDetailPopup", "wait 2", "tree PopupPanel");
+        Assert.Contains("text=\"Lv.1 Leo\"", o);
+        int before = int.Parse(o.Split("labelCoin")[1].Split("text=\"")[1].Split('"')[0]);
+        Assert.Contains("labelCharacterGrade [UILabel] (0.0, 0.0, 0.0) text=\"Lv 2\"", o.Split("CharacterLevelUpPopup(Clone) [")[1]);
+        Assert.Contains("text=\"" + (before - 200) + "\"", o.Split("labelCoin")[2]);
+        // Level 3 costs 5000 coins: the coin shop opens.
+        Assert.Contains("GeneralShopPopup", After(o, "PopupPanel ["));
+    }
+
+    [Fact]
+    public void StarStageOpensWithStarsAndPaysTokens()
+    {
+        var p = new PlayerRun();
+        string o = p.Run(null, "click StartButton", "wait 3", "click DailyBonusCell0/getButton", "wait 6",
+            "click GameStartPopup(Clone)/closeButton", "wait 2",
+            // No stars yet: the popup tells how many are needed and shows no start button.
+            "click StarStageButton", "wait 2", "tree StarStagePopup(Clone)", "click StarStagePopup(Clone)/OnCloseButtonClicked", "wait 2",
+            "click \"INDEX:0/1-1\"", "wait 2", "click startButton", "wait 10", "drag \"Tile:(2.0, 0.0)\" \"Tile:(3.0, 0.0)\"", "wait 20",
+            "click ResultPopup(Clone)/closeButtonTouched", "wait 8",
+            "click StarStageButton", "wait 2", "click startButton", "wait 10", "scene", "tree blockParent",
+            "drag \"Tile:(2.0, 0.0)\" \"Tile:(3.0, 0.0)\"", "wait 20", "tree PopupPanel", "tree tokenLabel");
+        Assert.Contains("text=\"Collect 1 stars in chapter 1", o);
+        Assert.DoesNotContain("startButton", o.Split("StarStagePopup(Clone) [")[1].Split("messageReceiver")[0]);
+        Assert.Contains("TokenBlock [", After(o, "Mobile_Game"));
+        Assert.Contains("StarStageResultPopup(Clone) [", o);
+        Assert.Contains("tokenLabel [UILabel] (0.0, 0.0, 0.0) text=\"2\"", o);
     }
 }

@@ -206,6 +206,24 @@ public class SocialTests
     }
 
     [Fact]
+    public void LoggedInClearSendsProgressAndShares()
+    {
+        using (var server = new Server())
+        {
+            // Logged in on the title; the map's notice is closed, stage 1 opened from its button.
+            var p = server.Player("1001:Alice");
+            p.Run(null, Concat(loginToMap, "click DailyBonusCell0/getButton", "wait 6", "click okButton", "wait 4",
+                "click \"INDEX:0/1-1\"", "wait 2", "click startButton", "wait 10",
+                "drag \"Tile:(2.0, 0.0)\" \"Tile:(2.0, 1.0)\"", "wait 4", "drag \"Tile:(4.0, 0.0)\" \"Tile:(4.0, 1.0)\"", "wait 25",
+                "click successNextButton", "wait 6"));
+            Assert.Contains("updateStageScoreForMobile -> 200", server.Log);
+            Assert.Contains("updateStageProgressForMobile -> 200", server.Log);
+            Assert.Contains("\"og:description\":\"Earned 3 stars with a score of ", p.Log);
+            Assert.Contains("ShareLink success!", p.Log);
+        }
+    }
+
+    [Fact]
     public void StageEventNoticeShowsOnceAndPointsAtButton()
     {
         var p = new PlayerRun();
@@ -215,6 +233,22 @@ public class SocialTests
         Assert.Contains("NotificationButton [NotificationButton, BoxCollider, TransformBehaviour]", o);
         o = p.Run(null, "click StartButton", "wait 8", "tree ItemUIPanel");
         Assert.DoesNotContain("NotiEventPopup", o);
+    }
+
+    [Fact]
+    public void TestSwitchesStayOff()
+    {
+        // Config.IS_TEST_MODE and the cheat flags are off: the title shows no test label, and more
+        // than ten clicks on a locked stage do not open it (MapSelectButton.OnClick); an open one does.
+        var p = new PlayerRun();
+        var cmds = new List<string>(Concat(new[] { "wait 1", "tree ConfigTestModeLabel" }, toMap));
+        for (int i = 0; i < 12; i++) cmds.Add("click \"INDEX:1/1-2\"");
+        cmds.AddRange(new[] { "wait 2", "tree ItemUIPanel", "click \"INDEX:0/1-1\"", "wait 2", "tree ItemUIPanel" });
+        string o = p.Run(null, cmds.ToArray());
+        Assert.Contains("label [UILabel] (0.0, 0.0, 0.0) text=\"\"", o);
+        string[] panels = o.Split("ItemUIPanel [");
+        Assert.DoesNotContain("GameStartPopup", panels[1]);
+        Assert.Contains("GameStartPopup", panels[2]);
     }
 
     static string[] Concat(string[] a, params string[] b)
