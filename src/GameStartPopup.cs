@@ -101,6 +101,7 @@ public class GameStartPopup : PopupNormalBig {
     public void setMapData(MapData _m) {
         mData = _m;
         mRawMapData = SceneSingleton<DataLoader>.Instance.LoadRawMapData(mData.RawMapDataFileName);
+        itemComponent.SetRawData(mRawMapData);
 
         // Boss stages list enemy blocks and Match stages show one fixed icon; Normal, Monster and
         // any other type list mission objects.

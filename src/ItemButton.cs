@@ -392,7 +392,7 @@ public class ItemButton : MonoBehaviour, IIAPHelperListener {
     /// </summary>
     public void OnItemButtonClick() {
 
-        if (SceneSingleton<GameManager>.Instance.newState != GameManager.GameState.Input) {
+        if (SceneSingleton<GameManager>.Instance != null && SceneSingleton<GameManager>.Instance.newState != GameManager.GameState.Input) {
             return;
         }
 
