@@ -269,6 +269,13 @@ public class ItemManager : SceneSingleton<ItemManager>
                 SendItemUseFinish(uid);
             }
         }
+
+        // Extra moves leave the board as it was, so the board check runs again as after a drop
+        // that moved nothing.
+        if (list.TrueForAll(uid => uid == EItemUID.BGame_AddMoveCount))
+        {
+            SceneSingleton<NotificationCenter>.Instance.PostNotification(Message.TileManager_Nothing_Moved);
+        }
     }
 
     /// <summary>

@@ -200,11 +200,7 @@ public static class GameSceneBuilder
 
         ItemUIComponent itemBar = ViewBuilder.Child<ItemUIComponent>(later(ViewBuilder.Child(panel, "ItemBar")), "ItemUIComponent");
         itemBar.sceneType = EItemUIType.GameItem;
-        itemBar.unlockPopupSample = ViewBuilder.Prefab<ItemUnlockPopup>("ItemUnlockPopup", p =>
-        {
-            PopupButtons(p, "okButton:okButtonClicked", "buttonBig:okButtonClicked", "buttonSmall:okButtonClicked");
-            ViewBuilder.Set(p, "watchAdsButton", ViewBuilder.Child<WatchAdsButton>(p.gameObject, "watchAdsButton"));
-        });
+        itemBar.unlockPopupSample = ItemUnlockPopupPrefab();
         itemBar.itemButtonList = new ItemButton[3];
         for (int i = 0; i < itemBar.itemButtonList.Length; i++)
         {
@@ -404,6 +400,18 @@ public static class GameSceneBuilder
     }
 
     /// <summary>
+    /// The popup of an item bar (game and start popup) for a newly unlocked item.
+    /// </summary>
+    public static ItemUnlockPopup ItemUnlockPopupPrefab()
+    {
+        return ViewBuilder.Prefab<ItemUnlockPopup>("ItemUnlockPopup", p =>
+        {
+            PopupButtons(p, "okButton:okButtonClicked", "buttonBig:okButtonClicked", "buttonSmall:okButtonClicked");
+            ViewBuilder.Set(p, "watchAdsButton", ViewBuilder.Child<WatchAdsButton>(p.gameObject, "watchAdsButton"));
+        });
+    }
+
+    /// <summary>
     /// A popup prefab: the popup component, its widgets, and a button for each handler its code
     /// names, as the prefab's inspector wired them.
     /// </summary>
@@ -452,11 +460,16 @@ public static class GameSceneBuilder
         }
     }
 
+    // Popups of both the map and the game scene.
+    public static BuyCompletePopup BuyCompletePopupPrefab() { return PopupPrefab<BuyCompletePopup>("BuyCompletePopup", "closeButtonClicked"); }
+
+    public static FreeLifePopup FreeLifePopupPrefab() { return PopupPrefab<FreeLifePopup>("FreeLifePopup", "OnGetButtonClicked"); }
+
     static void LinkPopupPrefabs(GameScenePopupUIManager m)
     {
         m.gameMissionPopupSample = PopupPrefab<GameMissionPopup>("GameMissionPopup").gameObject;
         m.gameResultStatusPopupSample = PopupPrefab<GameResultStatusPopup>("GameResultStatusPopup").gameObject;
-        m.buyCompletePopupSample = PopupPrefab<BuyCompletePopup>("BuyCompletePopup", "closeButtonClicked").gameObject;
+        m.buyCompletePopupSample = BuyCompletePopupPrefab().gameObject;
         string[] result = { "successNextButton:nextButtonTouched", "closeButtonTouched", "successRetryButton:retryWhenSuccessButtonTouched", "retryWhenFailButtonTouched", "shareButton:ShareCheckButtonClicked" };
         m.gameResultPopupSample = PopupPrefab<ResultPopup>("ResultPopup", RollingLabels, result);
         m.gameResultHardPopupSample = PopupPrefab<ResultPopup>("ResultHardPopup", RollingLabels, result);
@@ -471,7 +484,7 @@ public static class GameSceneBuilder
         m.gameStartHardPopupSample = MapSceneBuilder.GameStartPopupPrefab("GameStartHardPopup");
         m.characterSelectPopupSample = MapSceneBuilder.CharacterSelectPopupPrefab();
         m.guidePopupPrefab = PopupPrefab<GuidePopup>("GuidePopup", "okButton:okButtonClicked");
-        m.freeLifePopupPrefab = PopupPrefab<FreeLifePopup>("FreeLifePopup", "OnGetButtonClicked");
+        m.freeLifePopupPrefab = FreeLifePopupPrefab();
         m.inviteFriendPopupPrefab = SocialPrefabs.InviteFriendsPopupPrefab();
         m.buyCharacterSkillPopupSample = RewardPrefabs.BuyCharacterSkillPopup();
         m.characterCollectPopupSample = RewardPrefabs.CharacterCollectPopup();

@@ -44,13 +44,13 @@ public static class MapSceneBuilder
 
         MapScenePopupUIManager popups = (MapScenePopupUIManager)s.Manager(typeof(MapScenePopupUIManager));
         popups.popupParentObject = popupPanel.gameObject;
-        popups.buyCompletePopupSample = GameSceneBuilder.PopupPrefab<BuyCompletePopup>("BuyCompletePopup", "closeButtonClicked").gameObject;
+        popups.buyCompletePopupSample = GameSceneBuilder.BuyCompletePopupPrefab().gameObject;
         popups.dailyBonusPopupPrefab = DailyBonusPopupPrefab();
-        popups.ticketBuyPopupPrefab = GameSceneBuilder.PopupPrefab<TicketBuyPopup>("TicketBuyPopup", "OnUnlockButtonClicked", "OnCloseButtonClicked");
+        popups.ticketBuyPopupPrefab = GameSceneBuilder.PopupPrefab<TicketBuyPopup>("TicketBuyPopup", p => SocialPrefabs.AdsButton(p.gameObject, "adsButton", "EpisodeUnlockVideo"), "OnUnlockButtonClicked", "OnCloseButtonClicked");
         popups.ticketBuyPopupPrefab.ticketUnlockedPopupPrefab = GameSceneBuilder.PopupPrefab<TicketUnlockedPopup>("TicketUnlockedPopup", "okButtonClicked");
         popups.miniMapPopuplPrefab = MiniMapPopupPrefab();
         popups.characterSelectPopupSample = CharacterSelectPopupPrefab();
-        popups.freeLifePopupPrefab = GameSceneBuilder.PopupPrefab<FreeLifePopup>("FreeLifePopup", "OnGetButtonClicked");
+        popups.freeLifePopupPrefab = GameSceneBuilder.FreeLifePopupPrefab();
 
         Hud(s.panel);
 
@@ -61,6 +61,7 @@ public static class MapSceneBuilder
         RouletteButton roulette = ViewBuilder.Child<RouletteButton>(s.panel, "RouletteButton");
         roulette.roulettePanel = ViewBuilder.Child<RoulettePanel>(s.panel, "RoulettePanel");
         roulette.roulettePanel.gameObject.SetActive(false);
+        roulette.roulettePanel.adsButton = SocialPrefabs.AdsButton(roulette.roulettePanel.gameObject, "adsButton", "SpinTheWheelVideo");
         ViewBuilder.Fill(roulette.roulettePanel, "adsButton");
         ViewBuilder.Fill(roulette);
         RewardPrefabs.Roulette(roulette);
@@ -68,6 +69,7 @@ public static class MapSceneBuilder
         // The reward and shop features' buttons and popups.
         RewardPrefabs.Map(s.panel, popups);
         ShopPrefabs.LinkMap(popups, s.panel);
+        SocialPrefabs.Map(s.panel, popups);
 
         GameObject miniMap = ViewBuilder.Child(s.panel, "MiniMapButton");
         miniMap.AddComponent<BoxCollider>();
@@ -182,6 +184,7 @@ public static class MapSceneBuilder
 
             ItemUIComponent items = ViewBuilder.Child<ItemUIComponent>(p.gameObject, "ItemUIComponent");
             items.sceneType = EItemUIType.MapItem;
+            items.unlockPopupSample = GameSceneBuilder.ItemUnlockPopupPrefab();
             items.itemButtonList = new ItemButton[3];
             for (int i = 0; i < 3; i++)
             {

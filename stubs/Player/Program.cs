@@ -45,7 +45,7 @@ static class Program
                     Engine.Step();
                 break;
             case "click":
-                Click(ResolveNth(arg));
+                Click(Resolve(arg));
                 break;
             case "drag":
                 Drag(Resolve(arg), Resolve(w[2]));
@@ -100,22 +100,30 @@ static class Program
         return words;
     }
 
-    static string PathOf(Transform t) { return t.parent == null ? t.name : PathOf(t.parent) + "/" + t.name; }
+    // The path of t from a root, or from below `under` when one is given.
+    static string PathOf(Transform t, Transform under = null) { return t.parent == null || t.parent == under ? t.name : PathOf(t.parent, under) + "/" + t.name; }
 
-    // A path from a root, the end of a path, or a unique name; active objects first.
-    static GameObject Resolve(string path)
+    // A path from a root, the end of a path, or a unique name; active objects first. A segment may end
+    // in #N to pick the N-th (from 1, in tree order) of the objects the path up to it names, for
+    // clones of one prefab that share a name ("MiniMapItemCell(Clone)#2/button"); the rest of the
+    // path is then looked up below that one.
+    static GameObject Resolve(string path, Transform under = null)
     {
         if (path == null)
             throw new ArgumentException("missing PATH");
-        List<GameObject> all = new List<GameObject>();
-        foreach (GameObject root in SceneManager.GetActiveScene().GetRootGameObjects())
-            foreach (Transform t in root.GetComponentsInChildren<Transform>(true))
-                all.Add(t.gameObject);
-        List<GameObject> found = all.Where(g => PathOf(g.transform) == path).ToList();
-        if (found.Count == 0)
-            found = all.Where(g => PathOf(g.transform).EndsWith("/" + path)).ToList();
-        if (found.Count > 1 && found.Any(g => g.activeInHierarchy))
-            found = found.Where(g => g.activeInHierarchy).ToList();
+        string[] segs = path.Split('/');
+        for (int i = 0; i < segs.Length; i++)
+        {
+            int hash = segs[i].LastIndexOf('#'), n;
+            if (hash <= 0 || !int.TryParse(segs[i].Substring(hash + 1), out n))
+                continue;
+            segs[i] = segs[i].Substring(0, hash);
+            List<GameObject> nth = Match(string.Join("/", segs, 0, i + 1), under);
+            if (n < 1 || n > nth.Count)
+                throw new ArgumentException("no object " + path + " (" + nth.Count + " found)");
+            return i + 1 < segs.Length ? Resolve(string.Join("/", segs, i + 1, segs.Length - i - 1), nth[n - 1].transform) : nth[n - 1];
+        }
+        List<GameObject> found = Match(path, under);
         if (found.Count == 0)
             throw new ArgumentException("no object " + path);
         if (found.Count > 1)
@@ -123,23 +131,23 @@ static class Program
         return found[0];
     }
 
-    // PATH#N: the N-th (from 1) of the active objects that PATH names, in tree order, for clones of
-    // one prefab that share a name (list cells, cards).
-    static GameObject ResolveNth(string path)
+    // The objects that path names (exactly, else as the end of their path), in tree order; only the
+    // active ones when some are active.
+    static List<GameObject> Match(string path, Transform under)
     {
-        int hash = path == null ? -1 : path.LastIndexOf('#');
-        int n;
-        if (hash < 0 || !int.TryParse(path.Substring(hash + 1), out n))
-            return Resolve(path);
-        string name = path.Substring(0, hash);
-        List<GameObject> found = new List<GameObject>();
-        foreach (GameObject root in SceneManager.GetActiveScene().GetRootGameObjects())
-            foreach (Transform t in root.GetComponentsInChildren<Transform>(true))
-                if (t.gameObject.activeInHierarchy && (PathOf(t) == name || PathOf(t).EndsWith("/" + name)))
-                    found.Add(t.gameObject);
-        if (n < 1 || n > found.Count)
-            throw new ArgumentException("no object " + path);
-        return found[n - 1];
+        List<GameObject> all = new List<GameObject>();
+        if (under != null)
+            all.AddRange(under.GetComponentsInChildren<Transform>(true).Where(t => t != under).Select(t => t.gameObject));
+        else
+            foreach (GameObject root in SceneManager.GetActiveScene().GetRootGameObjects())
+                foreach (Transform t in root.GetComponentsInChildren<Transform>(true))
+                    all.Add(t.gameObject);
+        List<GameObject> found = all.Where(g => PathOf(g.transform, under) == path).ToList();
+        if (found.Count == 0)
+            found = all.Where(g => PathOf(g.transform, under).EndsWith("/" + path)).ToList();
+        if (found.Count > 1 && found.Any(g => g.activeInHierarchy))
+            found = found.Where(g => g.activeInHierarchy).ToList();
+        return found;
     }
 
     // The camera that shows go: one in the same root (the UI camera under a UI Root), else the main one.

@@ -1,4 +1,4 @@
-// Stand-in for Unity IAP's store API (UnityEngine.Purchasing: UnityPurchasing, ConfigurationBuilder, StandardPurchasingModule, listener/controller interfaces, reasons): the store lists the products asked for and answers unpaid.
+// Stand-in for Unity IAP's store API (UnityEngine.Purchasing: UnityPurchasing, ConfigurationBuilder, StandardPurchasingModule, listener/controller interfaces, reasons): the store lists the products asked for and answers unpaid, a frame later.
 using System;
 using System.Collections.Generic;
 
@@ -159,7 +159,8 @@ namespace UnityEngine.Purchasing
                 if (product == null)
                 {
                     Debug.Log("[IAP] Unknown product " + productId);
-                    listener.OnPurchaseFailed(new Product(new ProductDefinition(productId, ProductType.Consumable), new ProductMetadata(string.Empty, productId, string.Empty, string.Empty, 0m)), PurchaseFailureReason.ProductUnavailable);
+                    Product unknown = new Product(new ProductDefinition(productId, ProductType.Consumable), new ProductMetadata(string.Empty, productId, string.Empty, string.Empty, 0m));
+                    StoreRunner.Later(() => listener.OnPurchaseFailed(unknown, PurchaseFailureReason.ProductUnavailable));
                     return;
                 }
                 InitiatePurchase(product);
@@ -170,14 +171,14 @@ namespace UnityEngine.Purchasing
                 if (!StandardPurchasingModule.TestPays)
                 {
                     Debug.Log("[IAP] Purchase of " + product.definition.id + " not paid");
-                    listener.OnPurchaseFailed(product, PurchaseFailureReason.PaymentDeclined);
+                    StoreRunner.Later(() => listener.OnPurchaseFailed(product, PurchaseFailureReason.PaymentDeclined));
                     return;
                 }
                 transactions++;
                 product.transactionID = "test-" + transactions;
                 product.receipt = "{\"Store\":\"test\",\"TransactionID\":\"" + product.transactionID + "\"}";
                 Debug.Log("[IAP] Purchase of " + product.definition.id + " paid by the test seam");
-                listener.ProcessPurchase(new PurchaseEventArgs(product));
+                StoreRunner.Later(() => listener.ProcessPurchase(new PurchaseEventArgs(product)));
             }
 
             public void ConfirmPendingPurchase(Product product)
@@ -188,6 +189,31 @@ namespace UnityEngine.Purchasing
             public T GetExtension<T>() where T : IStoreExtension
             {
                 return default(T);
+            }
+        }
+
+        // A store answers a purchase on a later frame, as the game's callers expect (they show their
+        // waiting state after InitiatePurchase returns). Kept hidden across scene loads.
+        private class StoreRunner : MonoBehaviour
+        {
+            private static StoreRunner runner;
+
+            public static void Later(Action answer)
+            {
+                if (runner == null)
+                {
+                    GameObject go = new GameObject("[Store]");
+                    go.hideFlags = HideFlags.HideAndDontSave;
+                    DontDestroyOnLoad(go);
+                    runner = go.AddComponent<StoreRunner>();
+                }
+                runner.StartCoroutine(Answer(answer));
+            }
+
+            private static System.Collections.IEnumerator Answer(Action answer)
+            {
+                yield return null;
+                answer();
             }
         }
     }

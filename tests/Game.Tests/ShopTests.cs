@@ -123,11 +123,13 @@ public class ShopTests
         string o = p.Run(null, Then(ToMap, "click PackageItemEventButton", "wait 2", "click buyButtonClicked", "wait 2",
             "tree PackageItemEventPopup(Clone)", "click popupClosed", "wait 2",
             "click FirstPurchaseEventButton", "wait 2", "click \"GemButton(Clone)\"", "wait 1", "tree \"GemButton(Clone)/priceLabel\"",
-            "click \"GemButton(Clone)\"", "wait 2", "tree Hud"));
+            "click \"GemButton(Clone)\"", "wait 2", "tree \"GemButton(Clone)/priceLabel\"", "tree Hud"));
         Assert.Contains("loadingObject", o);
         Assert.Equal("priceLabel [UILabel] (0.0, 0.0, 0.0) text=\"Buy?\"", Line(o, "priceLabel"));
         Assert.Matches(@"\[IAP\] Purchase of \S*package\.1 not paid", p.Log);
         Assert.Matches(@"\[IAP\] Purchase of \S*gem\.1 not paid", p.Log);
+        // The store answers a frame later: the failure display replaces the spinner.
+        Assert.Contains("priceLabel [UILabel] (0.0, 0.0, 0.0) text=\"RELOAD\"", o);
         Assert.Equal("labelGem [UILabel] (-0.3, 0.9, 0.0) text=\"10\"", Line(o, "labelGem"));
     }
 }
