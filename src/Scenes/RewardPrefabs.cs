@@ -54,7 +54,9 @@ public static class RewardPrefabs
         ViewBuilder.OnClick((UIButton)ViewBuilder.Add(star.gameObject, typeof(UIButton)), star, "OnStarStageButtonClicked");
         ViewBuilder.Fill(star);
 
-        ViewBuilder.Fill(ViewBuilder.Child<AchievementButton>(bar, "AchievementButton"));
+        AchievementButton achievement = ViewBuilder.Child<AchievementButton>(bar, "AchievementButton");
+        achievement.transform.localPosition = new Vector3(0f, -300f, 0f);
+        ViewBuilder.Fill(achievement);
 
         // Flying coins, gems and tokens: the sprite names tell the currency back when one lands.
         MoneyAniManager money = ViewBuilder.Child<MoneyAniManager>(panel, "MoneyAniManager");

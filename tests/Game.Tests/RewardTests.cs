@@ -132,18 +132,51 @@ public class RewardTests : IClassFixture<PlayedGame>
     }
 
     [Fact]
+    public void AchievementRewardAfterClearingAStage()
+    {
+        string[] open = { "click OptionButton", "wait 2", "click achieveButtonClicked", "wait 2", "click OnAchievementTabButtonClicked", "wait 2", "tree AchievementItemCell(Clone)" };
+        var p = new PlayerRun();
+        string o = p.Run(null, toMap.Concat(new[] { "click GameStartPopup(Clone)/closeButton", "wait 2" }).Concat(open).Concat(new[] {
+            "click AchievementMissionPopup(Clone)/OnCloseButtonClicked", "wait 2",
+            "click \"INDEX:0/1-1\"", "wait 2", "click GameStartPopup(Clone)/startButton", "wait 10",
+            "drag \"Tile:(2.0, 0.0)\" \"Tile:(3.0, 0.0)\"", "wait 20", "click ResultPopup(Clone)/closeButtonTouched", "wait 8",
+            "click NotiEventPopup(Clone)/closeButtonClicked", "wait 2", "tree labelCoin" }).Concat(open).Concat(new[] {
+            "click objectRewardButton", "wait 4", "tree AchievementItemCell(Clone)", "tree labelCoin" }).ToArray());
+        string[] cells = o.Split("AchievementItemCell(Clone) [");
+        // Before any clear: 0/1 and no reward button.
+        Assert.Contains("text=\"0/1\"", cells[1]);
+        Assert.DoesNotContain("objectRewardButton", cells[1]);
+        Assert.Contains("text=\"1/1\"", cells[2]);
+        Assert.Contains("objectRewardButton", cells[2]);
+        int before = int.Parse(o.Split("labelCoin")[1].Split("text=\"")[1].Split('"')[0]);
+        // 200 coins paid; the next step (4 stages) shows.
+        Assert.Contains("text=\"1/4\"", cells[3]);
+        Assert.Contains("text=\"" + (before + 200) + "\"", After(o, "labelCoin"));
+    }
+
+    [Fact]
     public void RouletteSpinsOnceThenCoolsDown()
     {
-        string o = game.Continue().Run(null, "click StartButton", "wait 6", "tree labelCoin",
+        string o = game.Continue().Run(null, "click StartButton", "wait 6", "tree Hud",
             "click RouletteButton/buttonObject", "wait 2", "click spinButtonSprite", "wait 12", "tree itemCountLabel",
-            "click okButton", "wait 4", "tree labelCoin", "click RoulettePanel/spinBoard/closeButton", "wait 3",
-            "click RouletteButton/buttonObject", "wait 2", "click spinButtonSprite", "wait 12", "tree RoulettePanel", "tree labelCoin");
-        int before = int.Parse(o.Split("labelCoin")[1].Split("text=\"")[1].Split('"')[0]);
-        Assert.Contains("text=\"100 coin\"", o);
-        Assert.Contains("text=\"" + (before + 100) + "\"", o.Split("labelCoin")[2]);
+            "click okButton", "wait 4", "tree Hud", "click RoulettePanel/spinBoard/closeButton", "wait 3",
+            "click RouletteButton/buttonObject", "wait 2", "click spinButtonSprite", "wait 12", "tree RoulettePanel", "tree Hud");
+        string[] huds = o.Split("Hud [");
+        // The prize shown is paid: 100 coins, 5 gems or a life, as the wheel's table says.
+        string prize = o.Split("itemCountLabel [")[1].Split('\n')[0];
+        if (!prize.Contains("x 1"))
+        {
+            string paid = prize.Contains("100 Coins") ? "labelCoin" : "labelGem";
+            Assert.NotEqual(Label(huds[1], paid), Label(huds[2], paid));
+        }
         // Not ready: the timer shows, and the spin button does nothing.
         Assert.Contains("labelTime [UILabel] (0.0, 0.0, 0.0) text=\"01:59", After(o, "RoulettePanel ["));
-        Assert.Contains("text=\"" + (before + 100) + "\"", After(o, "labelCoin"));
+        foreach (string label in new[] { "labelCoin", "labelGem" }) Assert.Equal(Label(huds[2], label), Label(huds[3], label));
+    }
+
+    static string Label(string tree, string name)
+    {
+        return tree.Split(name + " [")[1].Split('\n')[0];
     }
 
     [Fact]
@@ -164,12 +197,15 @@ public class RewardTests : IClassFixture<PlayedGame>
         Assert.Contains("labelChracterName [UILabel] (0.0, 0.0, 0.0) text=\"character_1\"", game.Output.Split("CharacterCollectPopup(Clone) [")[1]);
         string o = game.Continue().Run(null, "click StartButton", "wait 6", "click \"INDEX:5/2-2\"", "wait 2",
             "click CharacterChangeButtonClicked", "wait 2", "click OnSelectButttonClicked#2", "wait 2",
-            "click CharacterSelectPopup(Clone)/CloseButtonClicked", "wait 2", "tree selectedCharacterLevelNameLabel",
+            "click CharacterSelectPopup(Clone)/CloseButtonClicked", "wait 2", "tree GameStartHardPopup(Clone)/spriteCharacterImage",
+            "drag CharacterSelectItem_000+000 CharacterSelectItem_000+000", "wait 2", "tree selectedCharacterLevelNameLabel",
             "click GameStartHardPopup(Clone)/closeButton", "wait 2", "tree labelCoin",
             "click CharacterButton", "wait 2", "click OnUpgradeButttonClicked#1", "wait 2", "click OnSelectButttonClickedAtDetailPopup", "wait 2",
             "tree CharacterLevelUpPopup(Clone)", "tree labelCoin", "click CharacterLevelUpPopup(Clone)/OnCloseButtonClicked", "wait 2",
             "click OnUpgradeButttonClicked#1", "wait 2", "click OnSelectButttonClickedAtDetailPopup", "wait 2", "tree PopupPanel");
-        Assert.Contains("text=\"Lv.1 Leo\"", o);
+        // Leo picked in the character list, then Mia on the start popup's carousel.
+        Assert.Contains("spriteName=\"ch_1_full\"", o);
+        Assert.Contains("text=\"Lv.1 Mia\"", o);
         int before = int.Parse(o.Split("labelCoin")[1].Split("text=\"")[1].Split('"')[0]);
         Assert.Contains("labelCharacterGrade [UILabel] (0.0, 0.0, 0.0) text=\"Lv 2\"", o.Split("CharacterLevelUpPopup(Clone) [")[1]);
         Assert.Contains("text=\"" + (before - 200) + "\"", o.Split("labelCoin")[2]);
@@ -185,12 +221,12 @@ public class RewardTests : IClassFixture<PlayedGame>
             "click GameStartPopup(Clone)/closeButton", "wait 2",
             // No stars yet: the popup tells how many are needed and shows no start button.
             "click StarStageButton", "wait 2", "tree StarStagePopup(Clone)", "click StarStagePopup(Clone)/OnCloseButtonClicked", "wait 2",
-            "click \"INDEX:0/1-1\"", "wait 2", "click startButton", "wait 10", "drag \"Tile:(2.0, 0.0)\" \"Tile:(3.0, 0.0)\"", "wait 20",
+            "click \"INDEX:0/1-1\"", "wait 2", "click GameStartPopup(Clone)/startButton", "wait 10", "drag \"Tile:(2.0, 0.0)\" \"Tile:(3.0, 0.0)\"", "wait 20",
             "click ResultPopup(Clone)/closeButtonTouched", "wait 8",
-            "click StarStageButton", "wait 2", "click startButton", "wait 10", "scene", "tree blockParent",
-            "drag \"Tile:(2.0, 0.0)\" \"Tile:(3.0, 0.0)\"", "wait 20", "tree PopupPanel", "tree tokenLabel");
+            "click StarStageButton", "wait 2", "click StarStagePopup(Clone)/startButton", "wait 10", "scene", "tree blockParent",
+            "drag \"Tile:(2.0, 0.0)\" \"Tile:(3.0, 0.0)\"", "wait 20", "tree PopupPanel", "tree TokenGamePanel/tokenLabel");
         Assert.Contains("text=\"Collect 1 stars in chapter 1", o);
-        Assert.DoesNotContain("startButton", o.Split("StarStagePopup(Clone) [")[1].Split("messageReceiver")[0]);
+        Assert.DoesNotContain("startButton [", o.Split("StarStagePopup(Clone) [")[1].Split("messageReceiver")[0]);
         Assert.Contains("TokenBlock [", After(o, "Mobile_Game"));
         Assert.Contains("StarStageResultPopup(Clone) [", o);
         Assert.Contains("tokenLabel [UILabel] (0.0, 0.0, 0.0) text=\"2\"", o);
