@@ -133,15 +133,14 @@ public class DailyBonusPopup : PopupNormalBig
                         ct = ECurrencyType.Token;
 
                     Debug.Log("GetButtonClicked  7");
-                    // The balance is raised here first; the animation call below receives the same
-                    // amount again with its last argument set to true.
+                    // The balance is raised here; the animation below only shows it.
                     UserDataManager.Instance.AddMoney(ct, curData.RewardCoinGemToken, ELogPlace.DailyBonus);
                     Debug.Log("GetButtonClicked  8");
 
                     if (null != MoneyAniManager.Instance)
                     {
                         Debug.Log("GetButtonClicked  9");
-                        MoneyAniManager.Instance.AddMoneyWithAnimation(_cell.transform.position, ct, curData.RewardCoinGemToken, true);
+                        MoneyAniManager.Instance.ShowMoneyAnimation(_cell.transform.position, ct, curData.RewardCoinGemToken);
                         Debug.Log("GetButtonClicked  10");
                     }
                     else

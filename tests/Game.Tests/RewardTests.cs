@@ -110,11 +110,11 @@ public class RewardTests : IClassFixture<PlayedGame>
             "click DailyBonusCell0/getButton", "wait 6", "tree labelCoin");
         Assert.Contains("dayLabel [UILabel] (-0.5, 0.0, 0.0) text=\"Day 1\"", o);
         Assert.Contains("text=\"500\"", o);
-        Assert.Contains("text=\"600\"", After(o, "labelCoin"));
+        Assert.Contains("text=\"550\"", After(o, "labelCoin"));
         // Back on the map the same day: not due, no popup.
         o = p.Run(null, "click StartButton", "wait 6", "tree ItemUIPanel", "tree labelCoin");
         Assert.DoesNotContain("DailyBonusPopup", o);
-        Assert.Contains("text=\"600\"", o);
+        Assert.Contains("text=\"550\"", o);
     }
 
     [Fact]
