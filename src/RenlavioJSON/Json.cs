@@ -49,6 +49,22 @@ namespace RenlavioJSON
                     info.Properties.RemoveAt(i);
                 }
             }
+            // Private fields marked [SerializeField] are kept too, as Unity's serializer keeps them
+            // (MessageData holds its type only there).
+            for (Type t = info.Type; t != null && t != typeof(object); t = t.BaseType)
+            {
+                foreach (System.Reflection.FieldInfo f in t.GetFields(System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.DeclaredOnly))
+                {
+                    if (f.IsDefined(typeof(UnityEngine.SerializeField), false) && !HoldsSceneObject(f.FieldType))
+                    {
+                        System.Reflection.FieldInfo field = f;
+                        JsonPropertyInfo p = info.CreateJsonPropertyInfo(f.FieldType, f.Name);
+                        p.Get = o => field.GetValue(o);
+                        p.Set = (o, v) => field.SetValue(o, v);
+                        info.Properties.Add(p);
+                    }
+                }
+            }
         }
 
         private static bool HoldsSceneObject(Type type)

@@ -37,6 +37,7 @@ public static class IntroSceneBuilder
         LoadingStatusLabel status = ViewBuilder.Child<LoadingStatusLabel>(s.panel, "LoadingStatusLabel");
         ViewBuilder.Fill(status);
 
+        SocialPrefabs.Intro(s.panel);
         s.Transition();
         s.Activate();
     }

@@ -258,3 +258,35 @@ public class SocialTests
         return l.ToArray();
     }
 }
+
+/// <summary>
+/// From the played game's save (chapter 1 done, so the roulette is open): the ad resets the wheel,
+/// and the wheel's life arrives in the inbox as a local message.
+/// </summary>
+public class SocialPlayedTests : IClassFixture<PlayedGame>
+{
+    readonly PlayedGame game;
+
+    public SocialPlayedTests(PlayedGame game) { this.game = game; }
+
+    [Fact]
+    public void AdResetsRouletteAndItsLifeGoesToInbox()
+    {
+        var p = game.Continue();
+        string o = p.Run(null, "click StartButton", "wait 6", "click RouletteButton/buttonObject", "wait 2", "click spinButtonSprite", "wait 12",
+            "click RoulettePanel/collectPopup/okButton", "wait 4", "tree RoulettePanel", "click adsButton", "wait 2", "tree RoulettePanel",
+            "click spinButtonSprite", "wait 12", "tree itemSprite", "click RoulettePanel/collectPopup/okButton", "wait 4",
+            "click RoulettePanel/spinBoard/closeButton", "wait 3", "click NotificationButton", "wait 2", "tree MessageBoxPopup(Clone)/ScrollView",
+            "click objGetButton", "wait 2", "tree MessageBoxPopup(Clone)/ScrollView");
+        string[] panels = o.Split("RoulettePanel [");
+        Assert.Contains("adsButton [BoxCollider, WatchAdsButton]", panels[1]);
+        Assert.Contains("labelTime [UILabel] (0.0, 0.0, 0.0) text=\"01:59", panels[1]);
+        Assert.DoesNotContain("labelTime", panels[2]);
+        Assert.Contains("itemSprite [UISprite] (0.0, 0.0, 0.0) spriteName=\"lives_ui\"", o);
+        string[] inbox = o.Split("ScrollView [");
+        Assert.Contains("labelDesc [UILabel] (0.0, 0.0, 0.0) text=\"sent you a life\"", inbox[1]);
+        Assert.DoesNotContain("MessageBoxItemCell", inbox[2]);
+        // A local message is granted on the device: no server call.
+        Assert.DoesNotContain("onReceiveMail", p.Log);
+    }
+}
