@@ -87,7 +87,7 @@ public class GeneralShopPopup : PopupNormalBig {
 	
 	public void OnCloseButtonClicked()
 	{
-		MoveOutAuto();
+		MoveOut(true);
 	}
 	
 	public void OnLifeTabButtonClicked()
@@ -125,19 +125,19 @@ public class GeneralShopPopup : PopupNormalBig {
 			{
 				UserDataManager.Instance.AddLife(1);
 				SoundManager.PlayMapSceneSound(EMapSceneSound.LifeGet);
-				MoveOutAuto();
+				MoveOut(true);
 			}
 		}
 	}
 	
 	private void On_Coin_Buy_Complete(Notification notification)
 	{
-		MoveOutAuto ();
+		MoveOut(true);
 	}
 	
 	private void On_Gem_Buy_Complete(Notification notification)
 	{
-		MoveOutAuto ();
+		MoveOut(true);
 	}
 	
 	/// <summary>
@@ -148,7 +148,7 @@ public class GeneralShopPopup : PopupNormalBig {
 		Debug.Log (this);
 		Debug.Log (this.gameObject);
 		if ( this.gameObject != null ){
-			MoveOutAuto ();
+			MoveOut(true);
 		}
 	}
 }

@@ -20,6 +20,6 @@ public class LastTicketPopup : PopupNormalBig {
 			mapPlateDraggable.notiEventPopupClosed ();
 		}
 
-		MoveOutAuto ();
+		MoveOut(true);
 	}
 }

@@ -86,7 +86,7 @@ public class ShopTests
             "tree HeartManager", "wait 10", "tree HeartManager/timeLabel",
             // The heart opens the life shop; 20 gems for unlimited lives is more than the 10 held.
             "click HeartManager", "wait 2", "click UnlimitedButton", "wait 2", "tree GeneralShopPopup(Clone)/gemTabSprite",
-            "click staminaTabSprite", "wait 1", "click RefillButton", "wait 2", "tree Hud", "click HeartManager", "wait 2")
+            "click staminaTabSprite", "wait 1", "click RefillButton", "wait 2", "tree Hud")
             // Five more plays use the five lives; back on the map with none, unlimited lives are given.
             .Concat(Enumerable.Repeat(PlayAndQuit, 5).SelectMany(c => c))
             .Concat(new[] { "tree ItemUIPanel", "click OnGetButtonClicked", "wait 2", "tree HeartManager" }).ToArray());
