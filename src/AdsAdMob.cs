@@ -1,4 +1,3 @@
-#define USE_AD
 using UnityEngine;
 using GoogleMobileAds.Api;
 
