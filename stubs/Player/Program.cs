@@ -67,6 +67,11 @@ static class Program
             case "scene":
                 Console.WriteLine(SceneManager.GetActiveScene().name);
                 break;
+            case "pause":
+            case "resume":
+                Engine.Pause(w[0] == "pause");
+                Engine.Step();
+                break;
             default:
                 Console.WriteLine("error: unknown command " + w[0]);
                 break;
