@@ -9,8 +9,6 @@ using UnityEngine;
 /// </summary>
 public static class GameSceneBuilder
 {
-    public const int ScreenHeight = 1280;
-
     public static void RegisterPrefabs()
     {
         // Resources.Load paths that name prefabs: the characters and bosses of the CSV tables.
@@ -47,50 +45,28 @@ public static class GameSceneBuilder
     /// </summary>
     public static void Build()
     {
-        var order = new List<GameObject>();
+        // The event bus, the persistent managers and these stores, then the UI root, camera and panel.
+        SceneBasics s = new SceneBasics(typeof(DataLoader), typeof(GravityManager), typeof(ItemManager),
+            typeof(GameScenePopupManager), typeof(GameSceneSound));
+        List<GameObject> order = s.roots;
         Func<GameObject, GameObject> later = go => { go.SetActive(false); order.Add(go); return go; };
-        Func<Type, Component> manager = type => ViewBuilder.Add(later(new GameObject(type.Name)), type);
-
-        // The event bus wakes first: the persistent managers made here register with it.
-        ViewBuilder.Activate(manager(typeof(NotificationCenter)).gameObject);
-        order.Clear();
-        PersistentObjects.Ensure();
-        manager(typeof(NetworkHandler));
-        manager(typeof(DataLoader));
-        manager(typeof(GravityManager));
-        manager(typeof(ItemManager));
-        manager(typeof(GameScenePopupManager));
-        manager(typeof(GameSceneSound));
-
-        // UI root, camera and panels.
-        GameObject uiRootGo = later(new GameObject("UI Root"));
-        uiRootGo.layer = LayerMask.NameToLayer("UI");
-        UIRoot uiRoot = uiRootGo.AddComponent<UIRoot>();
-        uiRoot.manualHeight = ScreenHeight;
-        uiRootGo.transform.localScale = Vector3.one * (2f / ScreenHeight);
-        Camera uiCamera = ViewBuilder.Child<Camera>(uiRootGo, "UI Camera");
-        uiCamera.orthographic = true;
-        uiCamera.orthographicSize = 1f;
-        uiCamera.nearClipPlane = -10f;
-        uiCamera.farClipPlane = 10f;
-        UICamera uiCam = uiCamera.gameObject.AddComponent<UICamera>();
-        GameObject panel = ViewBuilder.Child<UIPanel>(uiRootGo, "Panel").gameObject;
-        UIPanel effectPanel = ViewBuilder.Child<UIPanel>(uiRootGo, "UIEffectPanel");
-        ViewBuilder.Child<UIPanel>(uiRootGo, "UIPopupPanel");
-        GameObject popupPanel = ViewBuilder.Child<UIPanel>(uiRootGo, "PopupPanel").gameObject;
+        Func<Type, Component> manager = s.Manager;
+        GameObject panel = s.panel;
+        UIPanel effectPanel = ViewBuilder.Child<UIPanel>(s.uiRoot, "UIEffectPanel");
+        ViewBuilder.Child<UIPanel>(s.uiRoot, "UIPopupPanel");
+        GameObject popupPanel = ViewBuilder.Child<UIPanel>(s.uiRoot, "PopupPanel").gameObject;
         ViewBuilder.Child(panel, "UICharacterShowMissionPopup");
         ViewBuilder.Child<UIWidget>(panel, "SwitchArrows");
-        UITexture transitionTexture = ViewBuilder.Child<UITexture>(uiRootGo, "BGTexture");
 
         // Background behind the board (GameCamera shakes "BackgroundImageParent/Texture").
-        GameObject bgParent = later(new GameObject("BackgroundImageParent"));
+        GameObject bgParent = s.Root("BackgroundImageParent");
         UITexture bgTexture = ViewBuilder.Child<UITexture>(bgParent, "Texture");
 
         // The board: a world of its own, away from the UI, seen by the orthographic game camera.
         // It is scaled like the UI root, so tile positions are in UI pixels.
-        GameObject gameRoot = later(new GameObject("Game Root"));
+        GameObject gameRoot = s.Root("Game Root");
         gameRoot.transform.position = new Vector3(100f, 0f, 0f);
-        gameRoot.transform.localScale = Vector3.one * (2f / ScreenHeight);
+        gameRoot.transform.localScale = Vector3.one * (2f / SceneBasics.ScreenHeight);
         Camera gameCamera = ViewBuilder.Child<Camera>(gameRoot, "Game Camera");
         gameCamera.orthographic = true;
         gameCamera.orthographicSize = 1f;
@@ -105,9 +81,9 @@ public static class GameSceneBuilder
         ViewBuilder.Fill(layers);
 
         InputController input = (InputController)manager(typeof(InputController));
-        input.uiRoot = uiRoot;
+        input.uiRoot = s.uiRoot.GetComponent<UIRoot>();
         input.camera = gameCamera;
-        input.uiCamera = uiCam;
+        input.uiCamera = s.uiCamera;
 
         // HUD widgets; their behaviours wake after GameManager (BasicGamePanel reads it).
         UIManager ui = (UIManager)manager(typeof(UIManager));
@@ -242,11 +218,9 @@ public static class GameSceneBuilder
         LinkPopupPrefabs(popups);
         ShopPrefabs.LinkGame(popups, itemBar);
 
-        SceneTransformManager transition = (SceneTransformManager)manager(typeof(SceneTransformManager));
-        transition.transitionWidget = transitionTexture;
-        ViewBuilder.Fill(transition);
+        ViewBuilder.Fill(s.Transition());
 
-        ViewBuilder.Activate(order.ToArray());
+        s.Activate();
     }
 
     // ------------------------------------------------------------------ prefabs

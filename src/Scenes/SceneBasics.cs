@@ -3,8 +3,8 @@ using System.Collections.Generic;
 using UnityEngine;
 
 /// <summary>
-/// What the Mobile_Intro, Loading and Mobile_Map scenes all hold: the event bus and the persistent
-/// managers, a UI root with its camera and root panel, and the scene transition cover.
+/// What every scene holds: the event bus and the persistent managers, a UI root with its camera and
+/// root panel, and the scene transition cover.
 /// </summary>
 public class SceneBasics
 {
@@ -13,13 +13,18 @@ public class SceneBasics
     public readonly List<GameObject> roots = new List<GameObject>();
     public GameObject uiRoot;
     public GameObject panel;
+    public UICamera uiCamera;
 
-    public SceneBasics()
+    /// <summary>
+    /// The scene's own managers wake after the network handler and before the UI root.
+    /// </summary>
+    public SceneBasics(params Type[] managers)
     {
         // The event bus wakes first: the persistent managers made here register with it.
         ViewBuilder.Activate(Manager(typeof(NotificationCenter)).gameObject);
         PersistentObjects.Ensure();
         Manager(typeof(NetworkHandler));
+        foreach (Type type in managers) Manager(type);
 
         uiRoot = Root("UI Root");
         uiRoot.layer = LayerMask.NameToLayer("UI");
@@ -31,7 +36,7 @@ public class SceneBasics
         camera.orthographicSize = 1f;
         camera.nearClipPlane = -10f;
         camera.farClipPlane = 10f;
-        camera.gameObject.AddComponent<UICamera>();
+        uiCamera = camera.gameObject.AddComponent<UICamera>();
         panel = ViewBuilder.Child<UIPanel>(uiRoot, "Panel").gameObject;
     }
 

@@ -78,10 +78,11 @@ public static class ShopPrefabs
         s.objectStateShop = ViewBuilder.Child(s.gameObject, "objectStateShop");
         s.buyButtonObject = ViewBuilder.Child(s.objectStateShop, "buyButtonObject");
         s.buyUnlimitedButtonObject = ViewBuilder.Child(s.objectStateShop, "buyUnlimitedButtonObject");
-        s.requestButtonObject = ViewBuilder.Child(s.objectStateShop, "requestButtonObject");
+        s.requestButtonObject = ViewBuilder.Button(s.objectStateShop, "requestButtonObject", s, "askFrinedButtonClicked").gameObject;
         s.iapButtons = new[] { StaminaButton(s, s.buyButtonObject, "RefillButton"), StaminaButton(s, s.buyUnlimitedButtonObject, "UnlimitedButton") };
         s.loadingObject = Part<LoadingObject>(s.gameObject, "loadingObject");
-        ViewBuilder.Fill(s, "inviteFriendsPopupSample");
+        s.inviteFriendsPopupSample = SocialPrefabs.InviteFriendsPopupPrefab();
+        ViewBuilder.Fill(s);
         return s;
     }
 
