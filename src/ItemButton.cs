@@ -387,8 +387,8 @@ public class ItemButton : MonoBehaviour, IIAPHelperListener {
     }
 
     /// <summary>
-    /// Clicks count only in the Input state, on an unlocked, non-empty slot, and while no other
-    /// item's block selector is open.
+    /// Clicks count only in the Input state (or on the map, which has no GameManager), on an
+    /// unlocked, non-empty slot, and while no other item's block selector is open.
     /// </summary>
     public void OnItemButtonClick() {
 

@@ -589,7 +589,7 @@ public class RoulettePanel : TransformBehaviour {
 		// Spins full turns in 0.5 s steps until the prize is known, so the wait can be any length.
 		while(!networkReturn)
 		{
-			StartCoroutine(localRotateFunc.Method.Name, TransformData<float>.Init(0.0f, -360.0f, rotateTime, board.gameObject));
+			StartCoroutine(localRotateFunc.GetFunctionName(), TransformData<float>.Init(0.0f, -360.0f, rotateTime, board.gameObject));
 			yield return new WaitForSeconds(rotateTime);
 		}
 		
@@ -597,14 +597,14 @@ public class RoulettePanel : TransformBehaviour {
 		// 0.375 s.
 		float deTargetRotation = targetRotation - 360.0f;
 		float freeRotateTime = rotateTime * deTargetRotation/-360;
-		StartCoroutine(localRotateFunc.Method.Name, TransformData<float>.Init(0.0f, deTargetRotation, freeRotateTime, board.gameObject));
+		StartCoroutine(localRotateFunc.GetFunctionName(), TransformData<float>.Init(0.0f, deTargetRotation, freeRotateTime, board.gameObject));
 		yield return new WaitForSeconds(freeRotateTime);
 		
 		float stopTime = 3f;		
 		float soundTime = 2f;		
 		// Adds two more eased-out turns over 3 s, ending on the same angle modulo 360; the spin
 		// sound stops after 2 s.
-		StartCoroutine(localRotateFunc.Method.Name, TransformData<float>.Init(deTargetRotation, deTargetRotation - 360.0f*2, stopTime, board.gameObject, TransformMethod.EaseOut));
+		StartCoroutine(localRotateFunc.GetFunctionName(), TransformData<float>.Init(deTargetRotation, deTargetRotation - 360.0f*2, stopTime, board.gameObject, TransformMethod.EaseOut));
 		yield return new WaitForSeconds(soundTime);			
 		SoundManager.StopMapSceneSound(EMapSceneSound.Roulette_Spin);
 		

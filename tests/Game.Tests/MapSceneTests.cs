@@ -40,7 +40,7 @@ public class MapSceneTests
         string o = p.Run(null, Then(ToStartPopup, "click startButton", "wait 8", "drag \"Tile:(2.0, 0.0)\" \"Tile:(3.0, 0.0)\"", "wait 25",
             "click successNextButton", "wait 10", "scene", "tree MapPlate/INDEX:0/1-1/star"));
         string again = p.Run(null, "click StartButton", "wait 3", "scene", "tree MapPlate/INDEX:0/1-1/star");
-        // A new map shows stage 1 with no stars (spriteName="").
+        // Back on the map stage 1 shows its three stars, and still does after a restart (saved).
         Assert.Matches("Mobile_Map\nstar .* spriteName=\"ui_stage_star_3\"\n$", o);
         Assert.Matches("^Mobile_Map\nstar .* spriteName=\"ui_stage_star_3\"\n$", again);
     }
