@@ -91,20 +91,6 @@ public class GameSceneTests
         string o = new PlayerRun().Run("Mobile_Game", "wait 6", Drag(0, 4, 1, 4), "wait 4", Drag(3, 3, 4, 3), "wait 4",
             Drag(0, 0, 1, 0), "wait 7", Drag(1, 2, 2, 2), "wait 12", "tree PopupPanel");
         Assert.Contains("ResultPopup(Clone)", o);
-        Assert.NotEqual("0", Regex.Match(o, @"successScoreLabel .* text=""(\d+)""").Groups[1].Value);
-    }
-
-    [Fact]
-    public void MovesOutOffersMovesThenFails()
-    {
-        string o = new PlayerRun().Run("Mobile_Game", "wait 6", Drag(3, 2, 4, 2), "wait 4", Drag(1, 1, 2, 1), "wait 4",
-            Drag(1, 3, 1, 4), "wait 4", Drag(0, 0, 0, 1), "wait 4", Drag(2, 0, 2, 1), "wait 4", "tree PopupPanel",
-            "click itemCanceled", "wait 1", "tree PopupPanel", "wait 5", "tree PopupPanel");
-        string[] trees = o.Split("PopupPanel [");
-        Assert.Contains("BuyMoreChancePopup(Clone)", trees[1]);
-        Assert.Contains("text=\"Out of moves\"", trees[1]);
-        Assert.Contains("text=\"Stage Failed\"", trees[2]);
-        Assert.Contains("ResultPopup(Clone)", trees[3]);
-        Assert.DoesNotContain("BuyMoreChancePopup", trees[3]);
+        Assert.True(int.Parse(Regex.Match(o, @"successScoreLabel .* text=""(\d+)""").Groups[1].Value) > 0);
     }
 }

@@ -1,6 +1,9 @@
 using System;
 using System.Diagnostics;
 using System.IO;
+using System.Linq;
+using System.Reflection;
+using System.Text.RegularExpressions;
 using Xunit;
 
 [assembly: CollectionBehavior(DisableTestParallelization = true)]
@@ -44,6 +47,40 @@ public class PlayerRun
             Output = output.Result;
             Log = err.Result;
         }
+        return Checked();
+    }
+
+    /// <summary>
+    /// Runs the player in the test's own process, for a test that sets a stand-in itself (the
+    /// billing stand-in's TestPays). Once a process: the engine and the game keep static state.
+    /// </summary>
+    public string RunHere(string scene, params string[] commands)
+    {
+        TextReader stdin = Console.In;
+        TextWriter stdout = Console.Out, stderr = Console.Error;
+        StringWriter output = new StringWriter(), err = new StringWriter();
+        Environment.SetEnvironmentVariable("GAME_SAVE_DIR", SaveDir);
+        Console.SetIn(new StringReader(string.Join("\n", commands) + "\n"));
+        Console.SetOut(output);
+        Console.SetError(err);
+        try { Assembly.Load("Player").EntryPoint.Invoke(null, new object[] { scene != null ? new[] { "--scene", scene } : new string[0] }); }
+        finally
+        {
+            Console.SetIn(stdin);
+            Console.SetOut(stdout);
+            Console.SetError(stderr);
+            Environment.SetEnvironmentVariable("GAME_SAVE_DIR", null);
+        }
+        Output = output.ToString();
+        Log = err.ToString();
+        return Checked();
+    }
+
+    // A command that the player could not carry out fails the test.
+    string Checked()
+    {
+        string errors = string.Join("\n", Regex.Matches(Output, "(?m)^error:.*").Select(m => m.Value));
+        Assert.True(errors == "", errors);
         return Output;
     }
 }

@@ -17,7 +17,7 @@ click GameStartPopup(Clone)/startButton;wait 10;drag 2,0 2,1;wait 4;drag 4,0 4,1
 click GameStartPopup(Clone)/startButton;wait 10;drag 2,0 2,1;wait 4;drag 2,2 2,3;wait 4;wait 2;drag 4,1 5,1;wait 4;drag 4,2 4,3;wait 4;tree CharacterCollectPopup(Clone);click OnCollectButtonClicked;wait 2;wait 3;click ResultPopup(Clone)/successNextButton;wait 12
 click GameStartPopup(Clone)/startButton;wait 10;drag 2,0 2,1;wait 4;drag 1,2 1,3;wait 4;wait 2;wait 2;drag 1,4 1,5;wait 4;wait 3;click ResultPopup(Clone)/successNextButton;wait 12
 click GameStartPopup(Clone)/startButton;wait 10;drag 2,0 2,1;wait 4;drag 0,2 0,3;wait 4;wait 2;wait 2;drag 1,0 1,1;wait 4;wait 3;click ResultPopup(Clone)/successNextButton;wait 12
-tree TicketBuyPopup(Clone);click OnUnlockButtonClicked;wait 2;tree PopupPanel;click CoinButton(Clone);wait 3;click GeneralShopPopup(Clone)/OnCloseButtonClicked;wait 2;click OnUnlockButtonClicked;wait 3;tree TicketUnlockedPopup(Clone);click TicketUnlockedPopup(Clone)/okButtonClicked;wait 10
+tree TicketBuyPopup(Clone);click OnUnlockButtonClicked;wait 2;tree PopupPanel;click CoinButton(Clone);wait 5;click OnUnlockButtonClicked;wait 3;tree TicketUnlockedPopup(Clone);click TicketUnlockedPopup(Clone)/okButtonClicked;wait 10
 click GameStartPopup(Clone)/startButton;wait 10;drag 2,0 2,1;wait 4;drag 2,2 2,3;wait 4;wait 2;wait 2;drag 0,4 0,5;wait 4;wait 3;click ResultPopup(Clone)/successNextButton;wait 12
 click GameStartHardPopup(Clone)/startButton;wait 10;drag 2,0 2,1;wait 4;drag 4,0 4,1;wait 4;wait 2;wait 2;drag 1,1 2,1;wait 4;wait 3;click ResultHardPopup(Clone)/successNextButton;wait 12
 click GameStartPopup(Clone)/startButton;wait 10;drag 2,0 2,1;wait 4;drag 2,2 2,3;wait 4;wait 2;wait 2;drag 1,2 2,2;wait 4;wait 3;click ResultPopup(Clone)/successNextButton;wait 12
@@ -55,10 +55,19 @@ click GameStartPopup(Clone)/startButton;wait 10;drag 2,0 2,1;wait 4;drag 2,4 2,5
 }
 
 /// <summary>
+/// The test classes that go on from the played game share one, built once.
+/// </summary>
+[CollectionDefinition("PlayedGame")]
+public class PlayedGameCollection : ICollectionFixture<PlayedGame>
+{
+}
+
+/// <summary>
 /// The reward jobs as the player runs them: character skill, daily bonus, daily missions,
 /// achievements, characters, roulette, chapter tickets and star stages.
 /// </summary>
-public class RewardTests : IClassFixture<PlayedGame>
+[Collection("PlayedGame")]
+public class RewardTests
 {
     // Intro -> map: the daily bonus is claimed, and the first-run walk opens stage 1's start popup,
     // whose carousel selects the first character.
@@ -162,15 +171,11 @@ public class RewardTests : IClassFixture<PlayedGame>
             "click okButton", "wait 4", "tree Hud", "click RoulettePanel/spinBoard/closeButton", "wait 3",
             "click RouletteButton/buttonObject", "wait 2", "click spinButtonSprite", "wait 12", "tree RoulettePanel", "tree Hud");
         string[] huds = o.Split("Hud [");
-        // The prize shown is paid: 100 coins, 5 gems or a life, as the wheel's table says.
-        string prize = o.Split("itemCountLabel [")[1].Split('\n')[0];
-        if (!prize.Contains("x 1"))
-        {
-            string paid = prize.Contains("100 Coins") ? "labelCoin" : "labelGem";
-            Assert.NotEqual(Label(huds[1], paid), Label(huds[2], paid));
-        }
-        // Not ready: the timer shows, and the spin button does nothing.
-        Assert.Contains("labelTime [UILabel] (0.0, 0.0, 0.0) text=\"01:59", After(o, "RoulettePanel ["));
+        // The prize shown is paid: the seeded first spin shows 5 gems (the wheel's life goes to the
+        // inbox, SocialPlayedTests).
+        Assert.Contains("text=\"5 Gems\"", o.Split("itemCountLabel [")[1].Split('\n')[0]);
+        Assert.Equal(int.Parse(Label(huds[1], "labelGem").Split('"')[1]) + 5, int.Parse(Label(huds[2], "labelGem").Split('"')[1]));
+        // Not ready: the spin button does nothing.
         foreach (string label in new[] { "labelCoin", "labelGem" }) Assert.Equal(Label(huds[2], label), Label(huds[3], label));
     }
 

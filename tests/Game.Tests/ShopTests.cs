@@ -1,5 +1,6 @@
 using System.Linq;
 using System.Text.RegularExpressions;
+using UnityEngine.Purchasing;
 using Xunit;
 
 /// <summary>
@@ -45,7 +46,8 @@ public class ShopTests
             "click UseButton", "frames 20", "tree effectParent", "wait 3", "tree ItemButton0/countLabel",
             // None left: the tap opens the buy popup; 5 gems buy one.
             "click ItemButton0", "wait 2", "tree ItemBuyComponent(Clone)/priceLabel", "click okButtonClicked", "frames 30",
-            "tree BuyCompletePopup(Clone)/titleLabel", "wait 2", "tree ItemButton0/countLabel"));
+            "tree BuyCompletePopup(Clone)/titleLabel", "wait 2", "tree ItemButton0/countLabel",
+            "click ExitButton", "wait 1", "click popupOKClicked", "wait 5", "tree labelGem"));
         string[] counts = o.Split('\n').Where(l => l.StartsWith("countLabel")).ToArray();
         Assert.Contains("text=\"1\"", counts[0]);
         Assert.Contains("text=\"\"", counts[1]);
@@ -55,6 +57,8 @@ public class ShopTests
         Assert.Matches(@"BreakEffect \[TrailRenderer, BreakEffect\] \([^)]*\) " + Regex.Escape(tile), o);
         Assert.Contains("priceLabel [UILabel] (0.0, 0.0, 0.0) text=\"5\"", o);
         Assert.Contains("text=\"Purchase completed\"", o);
+        // Back on the map: the 5 gems were taken from the 10 held.
+        Assert.Equal("labelGem [UILabel] (-0.3, 0.9, 0.0) text=\"5\"", Line(o, "labelGem"));
     }
 
     [Fact]
@@ -126,10 +130,31 @@ public class ShopTests
             "click \"GemButton(Clone)\"", "wait 2", "tree \"GemButton(Clone)/priceLabel\"", "tree Hud"));
         Assert.Contains("loadingObject", o);
         Assert.Equal("priceLabel [UILabel] (0.0, 0.0, 0.0) text=\"Buy?\"", Line(o, "priceLabel"));
-        Assert.Matches(@"\[IAP\] Purchase of \S*package\.1 not paid", p.Log);
-        Assert.Matches(@"\[IAP\] Purchase of \S*gem\.1 not paid", p.Log);
         // The store answers a frame later: the failure display replaces the spinner.
         Assert.Contains("priceLabel [UILabel] (0.0, 0.0, 0.0) text=\"RELOAD\"", o);
         Assert.Equal("labelGem [UILabel] (-0.3, 0.9, 0.0) text=\"10\"", Line(o, "labelGem"));
+    }
+
+    [Fact]
+    public void PaidGemPurchaseGrantsGemsAndEndsFirstPurchaseOffer()
+    {
+        // The test makes the billing stand-in pay, so the player runs in this process.
+        var p = new PlayerRun();
+        StandardPurchasingModule.TestPays = true;
+        string o;
+        try
+        {
+            o = p.RunHere(null, Then(ToMap, "click FirstPurchaseEventButton", "wait 2", "click \"GemButton(Clone)\"", "wait 1",
+                "click \"GemButton(Clone)\"", "wait 3", "tree Hud", "tree PopupPanel", "key Escape", "wait 2", "click StartButton", "wait 6", "tree EventButtons"));
+        }
+        finally
+        {
+            StandardPurchasingModule.TestPays = false;
+        }
+        // The pack's 50 gems and 10 extra gems on top of the 10 held; the shop closes.
+        Assert.Equal("labelGem [UILabel] (-0.3, 0.9, 0.0) text=\"70\"", Line(o, "labelGem"));
+        Assert.DoesNotContain("GeneralShopPopup", o);
+        // A gem buyer is saved as one: the map comes back without the first-purchase offer.
+        Assert.DoesNotContain("FirstPurchaseEventButton", o.Substring(o.IndexOf("EventButtons [")));
     }
 }

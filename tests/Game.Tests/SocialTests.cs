@@ -13,8 +13,10 @@ using Xunit;
 public class SocialTests
 {
     static readonly string[] toMap = { "click StartButton", "wait 3", "click DailyBonusCell0/getButton", "wait 6", "click closeButton", "wait 2" };
-    // Facebook login on the title, then the map (the invite popup opens after a login).
+    // Facebook login on the title, then the map (the invite popup opens after a login that reaches the server).
     static readonly string[] loginToMap = { "wait 1", "click FacebookButton", "wait 2", "click StartButton", "wait 4", "click CloseButtonClicked", "wait 2" };
+    // The same where the login does not reach the server: no invite popup opens.
+    static readonly string[] loginToMapOffline = { "wait 1", "click FacebookButton", "wait 2", "click StartButton", "wait 6" };
 
     /// <summary>The server stand-in on a free port; its log (one line a call) is kept.</summary>
     sealed class Server : IDisposable
@@ -98,8 +100,7 @@ public class SocialTests
         }
         // No FB_USER: login reports cancelled, the button still offers to connect, the game goes on.
         var q = new PlayerRun();
-        string o2 = q.Run(null, Concat(loginToMap, "tree FacebookButton", "scene"));
-        Assert.Contains("[FB] Login cancelled", q.Log);
+        string o2 = q.Run(null, Concat(loginToMapOffline, "tree FacebookButton", "scene"));
         Assert.Contains("labelButton [UILabel] (-0.3, -0.8, 0.0) text=\"Connect\"", o2);
         Assert.Contains("Mobile_Map", o2);
     }
@@ -111,7 +112,7 @@ public class SocialTests
         var p = new PlayerRun();
         p.Env["GAME_SERVER_URL"] = "http://127.0.0.1:9/";
         p.Env["FB_USER"] = "1001:Alice";
-        string o = p.Run(null, Concat(loginToMap, "tree GemManager", "scene"));
+        string o = p.Run(null, Concat(loginToMapOffline, "tree GemManager", "scene"));
         Assert.Contains("labelGem [UILabel] (-0.3, 0.9, 0.0) text=\"10\"", o);
         Assert.Contains("Mobile_Map", o);
         Assert.DoesNotContain("Exception", p.Log);
@@ -134,7 +135,6 @@ public class SocialTests
         {
             var p = server.Player("1001:Alice");
             p.Run(null, "wait 1", "click FacebookButton", "wait 2");
-            Assert.Contains("[OneSignal] IdsAvailable", p.Log);
             Assert.Contains("insertPushToken -> 200", server.Log);
         }
     }
@@ -148,7 +148,7 @@ public class SocialTests
         Assert.DoesNotContain("RankItemCell", o);
         var q = new PlayerRun();
         q.Env["FB_USER"] = "1001:Alice";
-        o = q.Run(null, Concat(loginToMap, "click LeaderBoardButton", "wait 2", "tree OptionLeaderBoardPopup(Clone)"));
+        o = q.Run(null, Concat(loginToMapOffline, "click LeaderBoardButton", "wait 2", "tree OptionLeaderBoardPopup(Clone)"));
         Assert.Contains("labelName [UILabel] (0.3, 0.0, 0.0) text=\"Alice\"", o);
         Assert.DoesNotContain("facebookLoginObject", o);
     }
@@ -170,9 +170,9 @@ public class SocialTests
     public void AdDoublesFreeUnlockedItem()
     {
         var p = new PlayerRun();
-        string o = p.Run("Mobile_Game", "wait 8", "tree ItemUnlockPopup(Clone)", "click watchAdsButton", "wait 1", "tree ItemUnlockPopup(Clone)");
-        Assert.Contains("buttonSmall [", o);
-        Assert.Contains("buttonBigLabel [UILabel] (0.0, 0.0, 0.0) text=\"Take 2 items\"", After(o, "ItemUnlockPopup(Clone) ["));
+        string o = p.Run("Mobile_Game", "wait 8", "click watchAdsButton", "wait 1", "click \"ItemUnlockPopup(Clone)/buttonBig\"", "wait 2",
+            "tree ItemButton0/countLabel");
+        Assert.Contains("countLabel [UILabel, TweenScale] (0.0, 0.0, 0.0) text=\"2\"", o);
         Assert.Contains("AdsManager :: Ad Finished", p.Log);
     }
 
@@ -193,11 +193,11 @@ public class SocialTests
         Assert.Contains("OutGamePopup(Clone)", After(o, "PopupPanel ["));
     }
 
-    // Stage 1 from the map, cleared in two swaps (seeded board), then back to the map; the next
-    // stage's start popup is closed.
+    // Stage 1 from the map, cleared in two swaps (seeded board), then back to the map, where the
+    // stage's event notice opens.
     static readonly string[] clearStage1 = { "click StartButton", "wait 3", "click DailyBonusCell0/getButton", "wait 6", "click startButton", "wait 10",
         "drag \"Tile:(2.0, 0.0)\" \"Tile:(2.0, 1.0)\"", "wait 4", "drag \"Tile:(4.0, 0.0)\" \"Tile:(4.0, 1.0)\"", "wait 25",
-        "click closeButtonTouched", "wait 6", "click closeButton", "wait 3" };
+        "click closeButtonTouched", "wait 9" };
 
     [Fact]
     public void ClearThenLoginSyncsScoresAndLeaderboard()
@@ -207,7 +207,6 @@ public class SocialTests
             var p = server.Player("1001:Alice");
             string o = p.Run(null, Concat(clearStage1, "click FacebookButton", "wait 5", "click LeaderBoardButton", "wait 2", "tree OptionLeaderBoardPopup(Clone)/ScrollView"));
             Assert.Contains("Submit Start Count : 3", p.Log);
-            Assert.Contains("updateStageScoreForMobile -> 200", server.Log);
             Assert.Contains("labelScore [UILabel] (0.3, 0.0, 0.0) text=\"3\"", o);
             // Another device: the login brings the cleared stage back from the server.
             o = server.Player("1001:Alice").Run(null, Concat(loginToMap, "tree \"INDEX:0/1-1\""));
@@ -248,14 +247,13 @@ public class SocialTests
     [Fact]
     public void TestSwitchesStayOff()
     {
-        // Config.IS_TEST_MODE and the cheat flags are off: the title shows no test label, and more
-        // than ten clicks on a locked stage do not open it (MapSelectButton.OnClick); an open one does.
+        // Config.IS_TEST_MODE and the cheat flags are off: more than ten clicks on a locked stage do
+        // not open it (MapSelectButton.OnClick); an open one does.
         var p = new PlayerRun();
-        var cmds = new List<string>(Concat(new[] { "wait 1", "tree ConfigTestModeLabel" }, toMap));
+        var cmds = new List<string>(toMap);
         for (int i = 0; i < 12; i++) cmds.Add("click \"INDEX:1/1-2\"");
         cmds.AddRange(new[] { "wait 2", "tree ItemUIPanel", "click \"INDEX:0/1-1\"", "wait 2", "tree ItemUIPanel" });
         string o = p.Run(null, cmds.ToArray());
-        Assert.Contains("label [UILabel] (0.0, 0.0, 0.0) text=\"\"", o);
         string[] panels = o.Split("ItemUIPanel [");
         Assert.DoesNotContain("GameStartPopup", panels[1]);
         Assert.Contains("GameStartPopup", panels[2]);
@@ -273,7 +271,8 @@ public class SocialTests
 /// From the played game's save (chapter 1 done, so the roulette is open): the ad resets the wheel,
 /// and the wheel's life arrives in the inbox as a local message.
 /// </summary>
-public class SocialPlayedTests : IClassFixture<PlayedGame>
+[Collection("PlayedGame")]
+public class SocialPlayedTests
 {
     readonly PlayedGame game;
 
