@@ -38,7 +38,6 @@ class State
 static class GameServer
 {
     const long MailLifeMs = 7L * 24 * 3600 * 1000;
-    static readonly JsonSerializerOptions fileOptions = new JsonSerializerOptions { IncludeFields = true };
     static readonly JsonSerializerOptions replyOptions = new JsonSerializerOptions { Encoder = System.Text.Encodings.Web.JavaScriptEncoder.UnsafeRelaxedJsonEscaping };
     static readonly string[] methods =
     {
@@ -48,22 +47,15 @@ static class GameServer
     };
     static State state = new State();
     static string version = "1.0.0";
-    static string dataFile;
 
     static int Main(string[] args)
     {
         int port = 8765;
-        string env = Environment.GetEnvironmentVariable("GAME_SERVER_PORT");
-        if (!string.IsNullOrEmpty(env))
-            port = int.Parse(env);
         for (int i = 0; i + 1 < args.Length; i++)
         {
             if (args[i] == "--port") port = int.Parse(args[++i]);
             else if (args[i] == "--version") version = args[++i];
-            else if (args[i] == "--data") dataFile = args[++i];
         }
-        if (dataFile != null && File.Exists(dataFile))
-            state = JsonSerializer.Deserialize<State>(File.ReadAllText(dataFile), fileOptions);
 
         string prefix = "http://127.0.0.1:" + port + "/";
         HttpListener listener = new HttpListener();
@@ -96,8 +88,6 @@ static class GameServer
                     fields.Add(HttpUtility.ParseQueryString(r.ReadToEnd()));
             JsonObject p = JsonNode.Parse(fields["token"] ?? "{}") as JsonObject ?? new JsonObject();
             reply = Handle(method, p, DateTimeOffset.UtcNow.ToUnixTimeMilliseconds());
-            if (dataFile != null && method != "version")
-                File.WriteAllText(dataFile, JsonSerializer.Serialize(state, fileOptions));
         }
         catch (Exception e)
         {

@@ -40,11 +40,6 @@ public class EventDelegate
         set { mMethodName = value; mCachedCallback = null; mMethod = null; }
     }
 
-    public bool isValid
-    {
-        get { return mCachedCallback != null || (mTarget != null && !string.IsNullOrEmpty(mMethodName)); }
-    }
-
     void Set(Callback call)
     {
         mCachedCallback = call;

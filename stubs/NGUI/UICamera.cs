@@ -24,7 +24,6 @@ public class UICamera : MonoBehaviour
     public static GameObject hoveredObject;
     public static Camera currentCamera;
 
-    public bool useMouse = true;
     public bool useTouch = true;
     public float mouseDragThreshold = 4f;
     public float mouseClickThreshold = 10f;

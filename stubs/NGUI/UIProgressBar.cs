@@ -6,7 +6,6 @@ public class UIProgressBar : UIWidgetContainer
 {
     public Transform thumb;
     public UIWidget backgroundWidget;
-    public UIWidget foregroundWidget;
     [SerializeField] protected float mValue = 1f;
 
     public float value

@@ -42,17 +42,6 @@ public abstract class UITweener : MonoBehaviour
     float mFactor;
     bool mForward = true;
 
-    public float tweenFactor
-    {
-        get { return mFactor; }
-        set { mFactor = Math.Clamp(value, 0f, 1f); }
-    }
-
-    public AnimationOrTween.Direction direction
-    {
-        get { return mForward ? AnimationOrTween.Direction.Forward : AnimationOrTween.Direction.Reverse; }
-    }
-
     protected void Update()
     {
         float delta = ignoreTimeScale ? Time.unscaledDeltaTime : Time.deltaTime;
@@ -171,39 +160,6 @@ public abstract class UITweener : MonoBehaviour
         if (t < 2.5f / 2.75f) { t -= 2.25f / 2.75f; return k * t * t + 0.9375f; }
         t -= 2.625f / 2.75f;
         return k * t * t + 0.984375f;
-    }
-
-    public void Play(bool forward)
-    {
-        mForward = forward;
-        enabled = true;
-    }
-
-    public void PlayForward()
-    {
-        Play(true);
-    }
-
-    public void PlayReverse()
-    {
-        Play(false);
-    }
-
-    public void ResetToBeginning()
-    {
-        mStarted = false;
-        mFactor = mForward ? 0f : 1f;
-        Sample(mFactor, false);
-    }
-
-    public void SetOnFinished(EventDelegate.Callback del)
-    {
-        EventDelegate.Set(onFinished, del);
-    }
-
-    public void AddOnFinished(EventDelegate.Callback del)
-    {
-        EventDelegate.Add(onFinished, del);
     }
 
     protected abstract void OnUpdate(float factor, bool isFinished);

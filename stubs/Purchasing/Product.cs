@@ -71,10 +71,6 @@ namespace UnityEngine.Purchasing
 
         public string receipt { get; internal set; }
 
-        public bool hasReceipt
-        {
-            get { return !string.IsNullOrEmpty(receipt); }
-        }
     }
 
     public class ProductCollection
@@ -91,19 +87,10 @@ namespace UnityEngine.Purchasing
             get { return products.ToArray(); }
         }
 
-        public HashSet<Product> set
-        {
-            get { return new HashSet<Product>(products); }
-        }
-
         public Product WithID(string id)
         {
             return products.Find(p => p.definition.id == id);
         }
 
-        public Product WithStoreSpecificID(string id)
-        {
-            return products.Find(p => p.definition.storeSpecificId == id);
-        }
     }
 }

@@ -19,21 +19,13 @@ namespace UnityEngine
         }
 
         public static string dataPath { get { return AppContext.BaseDirectory.TrimEnd('/', '\\'); } }
-        public static string temporaryCachePath { get { return Path.GetTempPath(); } }
-        public static string streamingAssetsPath { get { return Path.Combine(dataPath, "StreamingAssets"); } }
 
         // A desktop player (neither Android nor iPhone), so the mouse is the pointer.
         public static RuntimePlatform platform { get { return (RuntimePlatform)13; } }
-        public static bool isMobilePlatform { get { return false; } }
-        public static bool isEditor { get { return false; } }
-        public static bool isPlaying { get { return true; } }
         public static SystemLanguage systemLanguage { get { return SystemLanguage.English; } }
         public static NetworkReachability internetReachability { get { return (NetworkReachability)2; } }
         public static string version { get { return "1.0"; } }
-        public static string identifier { get { return "game"; } }
-        public static string bundleIdentifier { get { return identifier; } }
         public static int targetFrameRate { get; set; } = 60;
-        public static bool runInBackground { get; set; }
 
         public static void OpenURL(string url) { Debug.Log("OpenURL " + url); }
         public static void Quit() { Debug.Log("Application.Quit"); }

@@ -11,16 +11,13 @@ namespace UnityEngine
         [SerializeField] float m_Near = 0.3f;
         [SerializeField] float m_Far = 1000f;
         [SerializeField] int m_CullingMask = -1;
-        [SerializeField] float m_Depth;
 
         public bool orthographic { get { return m_Orthographic; } set { m_Orthographic = value; } }
         public float orthographicSize { get { return m_OrthographicSize; } set { m_OrthographicSize = value; } }
         public float aspect { get { return m_Aspect > 0f ? m_Aspect : (float)pixelWidth / pixelHeight; } set { m_Aspect = value; } }
-        public void ResetAspect() { m_Aspect = -1f; }
         public float nearClipPlane { get { return m_Near; } set { m_Near = value; } }
         public float farClipPlane { get { return m_Far; } set { m_Far = value; } }
         public int cullingMask { get { return m_CullingMask; } set { m_CullingMask = value; } }
-        public float depth { get { return m_Depth; } set { m_Depth = value; } }
         public int pixelWidth { get { return Screen.width; } }
         public int pixelHeight { get { return Screen.height; } }
 
@@ -51,8 +48,6 @@ namespace UnityEngine
             }
         }
 
-        public static int allCamerasCount { get { return allCameras.Length; } }
-
         // Camera space: x right, y up, z forward, without the transform's scale.
         Vector3 ToView(Vector3 world) { return Quaternion.Inverse(transform.rotation) * (world - transform.position); }
         Vector3 FromView(Vector3 view) { return transform.position + transform.rotation * view; }
@@ -71,7 +66,6 @@ namespace UnityEngine
         public Vector3 ScreenToViewportPoint(Vector3 position) { return new Vector3(position.x / pixelWidth, position.y / pixelHeight, position.z); }
         public Vector3 ViewportToScreenPoint(Vector3 position) { return new Vector3(position.x * pixelWidth, position.y * pixelHeight, position.z); }
         public Vector3 WorldToScreenPoint(Vector3 position) { return ViewportToScreenPoint(WorldToViewportPoint(position)); }
-        public Vector3 ScreenToWorldPoint(Vector3 position) { return ViewportToWorldPoint(ScreenToViewportPoint(position)); }
 
         public Ray ViewportPointToRay(Vector3 position)
         {

@@ -39,9 +39,6 @@ namespace UnityEngine
         public GameObject gameObject { get { return this; } }
         public int layer { get; set; }
         public string tag { get; set; } = "Untagged";
-        public bool CompareTag(string tag) { return this.tag == tag; }
-        public bool isStatic { get; set; }
-        public Scene scene { get { return SceneManager.GetActiveScene(); } }
 
         public bool activeSelf { get { return m_Active; } }
 
@@ -264,23 +261,5 @@ namespace UnityEngine
             return null;
         }
 
-        public static GameObject FindWithTag(string tag) { return FindGameObjectWithTag(tag); }
-
-        public static GameObject FindGameObjectWithTag(string tag)
-        {
-            foreach (GameObject go in Engine.AllObjects())
-                if (go.tag == tag && go.activeInHierarchy)
-                    return go;
-            return null;
-        }
-
-        public static GameObject[] FindGameObjectsWithTag(string tag)
-        {
-            List<GameObject> list = new List<GameObject>();
-            foreach (GameObject go in Engine.AllObjects())
-                if (go.tag == tag && go.activeInHierarchy)
-                    list.Add(go);
-            return list.ToArray();
-        }
     }
 }

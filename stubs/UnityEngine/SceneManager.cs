@@ -26,7 +26,6 @@ namespace UnityEngine.SceneManagement
         public int buildIndex { get { return m_Index; } }
         public bool isLoaded { get { return m_Name != null; } }
         public bool IsValid() { return m_Name != null; }
-        public int rootCount { get { return GetRootGameObjects().Length; } }
 
         public GameObject[] GetRootGameObjects() { return Engine.Roots().ToArray(); }
     }
@@ -54,9 +53,6 @@ namespace UnityEngine.SceneManagement
 
         internal static void SetActive(string name) { active = new Scene(name, order.IndexOf(name), ++loads); }
         internal static void ResetActive() { active = default(Scene); }
-
-        public static int sceneCount { get { return active.IsValid() ? 1 : 0; } }
-        public static int sceneCountInBuildSettings { get { return order.Count; } }
 
         public static Scene GetActiveScene() { return active; }
 

@@ -9,14 +9,9 @@ namespace UnityEngine
 
         public static float deltaTime { get { return s_Delta; } }
         public static float unscaledDeltaTime { get { return Engine.FrameTime; } }
-        public static float smoothDeltaTime { get { return s_Delta; } }
-        public static float fixedDeltaTime { get { return Engine.FrameTime; } set { } }
-        public static float fixedTime { get { return (float)s_Time; } }
         public static float time { get { return (float)s_Time; } }
         public static double timeAsDouble { get { return s_Time; } }
-        public static float unscaledTime { get { return (float)s_Unscaled; } }
         public static float realtimeSinceStartup { get { return (float)s_Unscaled; } }
-        public static float timeSinceLevelLoad { get { return (float)(s_Time - s_LevelStart); } }
         public static int frameCount { get { return s_Frame; } }
         public static float timeScale { get { return s_Scale; } set { s_Scale = value < 0f ? 0f : value; } }
 

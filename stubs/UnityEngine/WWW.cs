@@ -128,12 +128,9 @@ namespace UnityEngine
         public override bool keepWaiting { get { return !done; } }
         public bool isDone { get { return done; } }
         public float progress { get { return done ? 1f : 0f; } }
-        public float uploadProgress { get { return done ? 1f : 0f; } }
         public string error { get { return done ? result.error : null; } }
         public byte[] bytes { get { return done ? result.bytes : new byte[0]; } }
-        public int bytesDownloaded { get { return bytes.Length; } }
         public string text { get { return done ? Encoding.UTF8.GetString(result.bytes) : ""; } }
-        public Dictionary<string, string> responseHeaders { get { return done ? result.headers : new Dictionary<string, string>(); } }
 
         // A blank texture; a PNG's size is read from its header.
         public Texture2D texture
