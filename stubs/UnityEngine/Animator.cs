@@ -12,11 +12,12 @@ namespace UnityEngine
         float stateStart = float.NaN;
         readonly Dictionary<string, object> parameters = new Dictionary<string, object>();
 
-        // Back to the default state, time zero (Unity does this when the object is activated again).
+        // Back to the default state; its time starts when it is next asked for (Unity does this when
+        // the object is deactivated, so a pooled effect plays again from the start).
         public void Rebind()
         {
             currentState = null;
-            stateStart = Time.time;
+            stateStart = float.NaN;
         }
 
         public void Play(string stateName)

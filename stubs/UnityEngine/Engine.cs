@@ -206,6 +206,8 @@ namespace UnityEngine
                 foreach (Component c in g.components.ToArray())
                     if (c is MonoBehaviour)
                         Reconcile((MonoBehaviour)c);
+                    else if (c is Animator && !g.activeInHierarchy)
+                        ((Animator)c).Rebind();
         }
 
         internal static void Refresh(GameObject go, Component c)

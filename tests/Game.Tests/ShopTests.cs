@@ -45,14 +45,19 @@ public class ShopTests
             "click UseButton", "frames 20", "tree effectParent", "wait 3", "tree ItemButton0/countLabel",
             // None left: the tap opens the buy popup; 5 gems buy one.
             "click ItemButton0", "wait 2", "tree ItemBuyComponent(Clone)/priceLabel", "click okButtonClicked", "frames 30",
-            "tree BuyCompletePopup(Clone)/titleLabel", "wait 2", "tree ItemButton0/countLabel"));
+            "tree BuyCompletePopup(Clone)/titleLabel", "wait 2", "tree ItemButton0/countLabel",
+            "click ItemButton0", "wait 1", "drag \"Tile:(4.0, 4.0)\" \"Tile:(4.0, 4.0)\"", "wait 1", "tree \"Tile:(4.0, 4.0)\"",
+            "click UseButton", "frames 20", "tree effectParent"));
         string[] counts = o.Split('\n').Where(l => l.StartsWith("countLabel")).ToArray();
         Assert.Contains("text=\"1\"", counts[0]);
         Assert.Contains("text=\"\"", counts[1]);
         Assert.Contains("text=\"1\"", counts[2]);
-        // The hammer breaks the block on the chosen tile.
-        string tile = Regex.Match(o, @"Tile:\(2\.0, 2\.0\) .* (local=\([^)]*\))").Groups[1].Value;
-        Assert.Matches(@"BreakEffect \[TrailRenderer, BreakEffect\] \([^)]*\) " + Regex.Escape(tile), o);
+        // Each hammer breaks the block on its chosen tile (the pooled effect of the second starts anew).
+        foreach (string n in new[] { "2", "4" })
+        {
+            string tile = Regex.Match(o, $@"Tile:\({n}\.0, {n}\.0\) .* (local=\([^)]*\))").Groups[1].Value;
+            Assert.Matches(@"BreakEffect \[TrailRenderer, BreakEffect\] \([^)]*\) " + Regex.Escape(tile), o);
+        }
         Assert.Contains("priceLabel [UILabel] (0.0, 0.0, 0.0) text=\"5\"", o);
         Assert.Contains("text=\"Purchase completed\"", o);
     }
