@@ -145,7 +145,11 @@ public class GameStatusManager {
 
             ReadyGame(nextMapData.Chapter, nextMapData.Level, EGameEntranceType.LatestStageOnMap);
 
-            StartGame();
+            if (StartGame()) {
+                // Mobile_Game loads the last played stage, which GameStartPopup saves the same way.
+                UserDataManager.Instance.SaveStageNumber(nextMapData.Index + 1, false);
+                return true;
+            }
         } else {
             if (currentMapData == null) {
                 CGLog.Error("MAPDATA NOT FOUND");

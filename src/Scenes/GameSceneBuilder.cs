@@ -417,6 +417,18 @@ public static class GameSceneBuilder
     }
 
     /// <summary>
+    /// The success view holds its own buttons and ResultNextButton, so the failure view hides them.
+    /// </summary>
+    static void ResultViews(ResultPopup p)
+    {
+        RollingLabels(p);
+        p.successObject = ViewBuilder.Child(p.gameObject, "successObject");
+        p.successNextButton.transform.parent = p.successObject.transform;
+        p.successRetryButton.transform.parent = p.successObject.transform;
+        ViewBuilder.Child<ResultNextButton>(p.successObject, "ResultNextButton").gameObject.AddComponent<BoxCollider>();
+    }
+
+    /// <summary>
     /// "method" gets a button of that name; "field:method" links the button to that field too.
     /// </summary>
     public static void PopupButtons(MonoBehaviour p, params string[] handlers)
@@ -445,8 +457,8 @@ public static class GameSceneBuilder
         m.gameResultStatusPopupSample = PopupPrefab<GameResultStatusPopup>("GameResultStatusPopup").gameObject;
         m.buyCompletePopupSample = BuyCompletePopupPrefab().gameObject;
         string[] result = { "successNextButton:nextButtonTouched", "closeButtonTouched", "successRetryButton:retryWhenSuccessButtonTouched", "retryWhenFailButtonTouched", "shareButton:ShareCheckButtonClicked" };
-        m.gameResultPopupSample = PopupPrefab<ResultPopup>("ResultPopup", RollingLabels, result);
-        m.gameResultHardPopupSample = PopupPrefab<ResultPopup>("ResultHardPopup", RollingLabels, result);
+        m.gameResultPopupSample = PopupPrefab<ResultPopup>("ResultPopup", ResultViews, result);
+        m.gameResultHardPopupSample = PopupPrefab<ResultPopup>("ResultHardPopup", ResultViews, result);
         m.starStageResultPopupPrefab = PopupPrefab<StarStageResultPopup>("StarStageResultPopup", RollingLabels, "OnCloseButtonClicked", "OnRetryButtonClicked");
         string[] outGame = { "popupRetryClicked", "popupOKClicked", "closeButtonClicked", "bgmButtonClicked", "sfxButtonClicked" };
         m.outGamePopupSample = PopupPrefab<OutGamePopup>("OutGamePopup", outGame);

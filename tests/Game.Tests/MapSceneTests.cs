@@ -3,7 +3,8 @@ using Xunit;
 
 /// <summary>
 /// The map (issue 10) through the player from the title: the stage buttons, a stage started from
-/// the map, and a clear that comes back with its stars saved (the commands of examples/first-stage.txt).
+/// the map, a clear that comes back with its stars saved (the commands of examples/first-stage.txt),
+/// and the next stage started from the result.
 /// </summary>
 public class MapSceneTests
 {
@@ -43,5 +44,13 @@ public class MapSceneTests
         // A new map shows stage 1 with no stars (spriteName="").
         Assert.Matches("Mobile_Map\nstar .* spriteName=\"ui_stage_star_3\"\n$", o);
         Assert.Matches("^Mobile_Map\nstar .* spriteName=\"ui_stage_star_3\"\n$", again);
+    }
+
+    [Fact]
+    public void ResultNextButtonStartsTheNextStage()
+    {
+        string o = new PlayerRun().Run(null, Then(ToStartPopup, "click startButton", "wait 8", "drag \"Tile:(2.0, 0.0)\" \"Tile:(3.0, 0.0)\"", "wait 25",
+            "click ResultNextButton", "wait 10", "scene", "tree BasicGamePanel/stageLabel"));
+        Assert.Equal("Mobile_Game\nstageLabel [UILabel] (0.0, 0.0, 0.0) text=\"Stage 2\"\n", o);
     }
 }

@@ -13,17 +13,17 @@ public class PlayedGame
 {
     // One line a stage (";" between commands; "drag x,y x,y" swaps two tiles), as recorded by play.
     const string Stages = @"click StartButton;wait 3;click DailyBonusCell0/getButton;wait 6
-click GameStartPopup(Clone)/startButton;wait 10;drag 2,0 2,1;wait 4;drag 4,0 4,1;wait 4;wait 2;wait 2;drag 3,4 3,5;wait 4;wait 3;click ResultPopup(Clone)/successNextButton;wait 12;click NotiEventPopup(Clone)/closeButtonClicked;wait 2;click ""INDEX:1/1-2"";wait 2
-click GameStartPopup(Clone)/startButton;wait 10;drag 2,0 2,1;wait 4;drag 2,2 2,3;wait 4;wait 2;drag 4,1 5,1;wait 4;drag 4,2 4,3;wait 4;tree CharacterCollectPopup(Clone);click OnCollectButtonClicked;wait 2;wait 3;click ResultPopup(Clone)/successNextButton;wait 12
-click GameStartPopup(Clone)/startButton;wait 10;drag 2,0 2,1;wait 4;drag 1,2 1,3;wait 4;wait 2;wait 2;drag 1,4 1,5;wait 4;wait 3;click ResultPopup(Clone)/successNextButton;wait 12
-click GameStartPopup(Clone)/startButton;wait 10;drag 2,0 2,1;wait 4;drag 0,2 0,3;wait 4;wait 2;wait 2;drag 1,0 1,1;wait 4;wait 3;click ResultPopup(Clone)/successNextButton;wait 12
+click GameStartPopup(Clone)/startButton;wait 10;drag 2,0 2,1;wait 4;drag 4,0 4,1;wait 4;wait 2;wait 2;drag 3,4 3,5;wait 4;wait 3;click successNextButton;wait 12;click NotiEventPopup(Clone)/closeButtonClicked;wait 2;click ""INDEX:1/1-2"";wait 2
+click GameStartPopup(Clone)/startButton;wait 10;drag 2,0 2,1;wait 4;drag 2,2 2,3;wait 4;wait 2;drag 4,1 5,1;wait 4;drag 4,2 4,3;wait 4;tree CharacterCollectPopup(Clone);click OnCollectButtonClicked;wait 2;wait 3;click successNextButton;wait 12
+click GameStartPopup(Clone)/startButton;wait 10;drag 2,0 2,1;wait 4;drag 1,2 1,3;wait 4;wait 2;wait 2;drag 1,4 1,5;wait 4;wait 3;click successNextButton;wait 12
+click GameStartPopup(Clone)/startButton;wait 10;drag 2,0 2,1;wait 4;drag 0,2 0,3;wait 4;wait 2;wait 2;drag 1,0 1,1;wait 4;wait 3;click successNextButton;wait 12
 tree TicketBuyPopup(Clone);click OnUnlockButtonClicked;wait 2;tree PopupPanel;click CoinButton(Clone);wait 3;click GeneralShopPopup(Clone)/OnCloseButtonClicked;wait 2;click OnUnlockButtonClicked;wait 3;tree TicketUnlockedPopup(Clone);click TicketUnlockedPopup(Clone)/okButtonClicked;wait 10
-click GameStartPopup(Clone)/startButton;wait 10;drag 2,0 2,1;wait 4;drag 2,2 2,3;wait 4;wait 2;wait 2;drag 0,4 0,5;wait 4;wait 3;click ResultPopup(Clone)/successNextButton;wait 12
-click GameStartHardPopup(Clone)/startButton;wait 10;drag 2,0 2,1;wait 4;drag 4,0 4,1;wait 4;wait 2;wait 2;drag 1,1 2,1;wait 4;wait 3;click ResultHardPopup(Clone)/successNextButton;wait 12
-click GameStartPopup(Clone)/startButton;wait 10;drag 2,0 2,1;wait 4;drag 2,2 2,3;wait 4;wait 2;wait 2;drag 1,2 2,2;wait 4;wait 3;click ResultPopup(Clone)/successNextButton;wait 12
-click GameStartPopup(Clone)/startButton;wait 10;drag 2,0 2,1;wait 4;drag 1,2 1,3;wait 4;wait 2;wait 2;drag 0,2 1,2;wait 4;wait 3;click ResultPopup(Clone)/successNextButton;wait 12
-click GameStartPopup(Clone)/startButton;wait 10;drag 2,0 2,1;wait 4;drag 2,2 2,3;wait 4;drag 2,2 2,3;wait 4;drag 0,0 0,1;wait 4;wait 3;click ResultPopup(Clone)/successNextButton;wait 12
-click GameStartPopup(Clone)/startButton;wait 10;drag 2,0 2,1;wait 4;drag 2,4 2,5;wait 4;wait 2;wait 2;drag 2,0 2,1;wait 4;wait 3;click ResultPopup(Clone)/successNextButton;wait 12;tree ItemUIPanel";
+click GameStartPopup(Clone)/startButton;wait 10;drag 2,0 2,1;wait 4;drag 2,2 2,3;wait 4;wait 2;wait 2;drag 0,4 0,5;wait 4;wait 3;click successNextButton;wait 12
+click GameStartHardPopup(Clone)/startButton;wait 10;drag 2,0 2,1;wait 4;drag 4,0 4,1;wait 4;wait 2;wait 2;drag 1,1 2,1;wait 4;wait 3;click successNextButton;wait 12
+click GameStartPopup(Clone)/startButton;wait 10;drag 2,0 2,1;wait 4;drag 2,2 2,3;wait 4;wait 2;wait 2;drag 1,2 2,2;wait 4;wait 3;click successNextButton;wait 12
+click GameStartPopup(Clone)/startButton;wait 10;drag 2,0 2,1;wait 4;drag 1,2 1,3;wait 4;wait 2;wait 2;drag 0,2 1,2;wait 4;wait 3;click successNextButton;wait 12
+click GameStartPopup(Clone)/startButton;wait 10;drag 2,0 2,1;wait 4;drag 2,2 2,3;wait 4;drag 2,2 2,3;wait 4;drag 0,0 0,1;wait 4;wait 3;click successNextButton;wait 12
+click GameStartPopup(Clone)/startButton;wait 10;drag 2,0 2,1;wait 4;drag 2,4 2,5;wait 4;wait 2;wait 2;drag 2,0 2,1;wait 4;wait 3;click successNextButton;wait 12;tree ItemUIPanel";
 
     public readonly PlayerRun Run = new PlayerRun();
     public readonly string Output;

@@ -81,6 +81,7 @@ public class ShopTests
         Assert.Contains("gemTabSprite [UISprite, UIButton, BoxCollider] (0.0, 0.0, 0.0) spriteName=\"tab_on_mobile\"", declined);
         Assert.Contains("ResultPopup(Clone)", declined.Substring(shop));
         Assert.Contains("failObject []", declined);
+        Assert.DoesNotContain("successNextButton", declined.Substring(shop));
     }
 
     [Fact]
