@@ -3,8 +3,8 @@ using Xunit;
 
 /// <summary>
 /// The map (issue 10) through the player from the title: the stage buttons, a stage started from
-/// the map, a clear that comes back with its stars saved (the commands of examples/first-stage.txt),
-/// and the next stage started from the result.
+/// the map, a clear that pays its coins and comes back with its stars saved (the commands of
+/// examples/first-stage.txt), and the next stage started from the result.
 /// </summary>
 public class MapSceneTests
 {
@@ -39,11 +39,13 @@ public class MapSceneTests
     {
         var p = new PlayerRun();
         string o = p.Run(null, Then(ToStartPopup, "click startButton", "wait 8", "drag \"Tile:(2.0, 0.0)\" \"Tile:(3.0, 0.0)\"", "wait 25",
-            "click successNextButton", "wait 10", "scene", "tree MapPlate/INDEX:0/1-1/star"));
+            "tree moneyLabel", "click successNextButton", "wait 10", "tree labelCoin", "scene", "tree MapPlate/INDEX:0/1-1/star"));
         string again = p.Run(null, "click StartButton", "wait 3", "scene", "tree MapPlate/INDEX:0/1-1/star");
         // A new map shows stage 1 with no stars (spriteName="").
         Assert.Matches("Mobile_Map\nstar .* spriteName=\"ui_stage_star_3\"\n$", o);
         Assert.Matches("^Mobile_Map\nstar .* spriteName=\"ui_stage_star_3\"\n$", again);
+        // 10 for the clear and 5 + 10 + 20 for three new stars, +10% (Mia's passive skill): 49, on 550 coins.
+        Assert.StartsWith("moneyLabel [UILabel, UIRollingNumberLabel] (0.0, 0.0, 0.0) text=\"49\"\nlabelCoin [UILabel] (0.3, 0.9, 0.0) text=\"599\"\n", o);
     }
 
     [Fact]

@@ -6,7 +6,7 @@ using Xunit;
 
 /// <summary>
 /// Plays the whole game once as a new player: the daily bonus, chapter 1 (stage 2 gives Leo),
-/// the chapter ticket (too few coins, coins bought, unlocked), chapter 2 to the last ticket. The
+/// the chapter ticket (paid with the coins of the clears), chapter 2 to the last ticket. The
 /// reward tests start from its save.
 /// </summary>
 public class PlayedGame
@@ -17,7 +17,7 @@ click GameStartPopup(Clone)/startButton;wait 10;drag 2,0 2,1;wait 4;drag 4,0 4,1
 click GameStartPopup(Clone)/startButton;wait 10;drag 2,0 2,1;wait 4;drag 2,2 2,3;wait 4;wait 2;drag 4,1 5,1;wait 4;drag 4,2 4,3;wait 4;tree CharacterCollectPopup(Clone);click OnCollectButtonClicked;wait 2;wait 3;click successNextButton;wait 12
 click GameStartPopup(Clone)/startButton;wait 10;drag 2,0 2,1;wait 4;drag 1,2 1,3;wait 4;wait 2;wait 2;drag 1,4 1,5;wait 4;wait 3;click successNextButton;wait 12
 click GameStartPopup(Clone)/startButton;wait 10;drag 2,0 2,1;wait 4;drag 0,2 0,3;wait 4;wait 2;wait 2;drag 1,0 1,1;wait 4;wait 3;click successNextButton;wait 12
-tree TicketBuyPopup(Clone);click OnUnlockButtonClicked;wait 2;tree PopupPanel;click CoinButton(Clone);wait 3;click GeneralShopPopup(Clone)/OnCloseButtonClicked;wait 2;click OnUnlockButtonClicked;wait 3;tree TicketUnlockedPopup(Clone);click TicketUnlockedPopup(Clone)/okButtonClicked;wait 10
+tree TicketBuyPopup(Clone);tree labelCoin;click OnUnlockButtonClicked;wait 3;tree TicketUnlockedPopup(Clone);tree labelCoin;click TicketUnlockedPopup(Clone)/okButtonClicked;wait 10
 click GameStartPopup(Clone)/startButton;wait 10;drag 2,0 2,1;wait 4;drag 2,2 2,3;wait 4;wait 2;wait 2;drag 0,4 0,5;wait 4;wait 3;click successNextButton;wait 12
 click GameStartHardPopup(Clone)/startButton;wait 10;drag 2,0 2,1;wait 4;drag 4,0 4,1;wait 4;wait 2;wait 2;drag 1,1 2,1;wait 4;wait 3;click successNextButton;wait 12
 click GameStartPopup(Clone)/startButton;wait 10;drag 2,0 2,1;wait 4;drag 2,2 2,3;wait 4;wait 2;wait 2;drag 1,2 2,2;wait 4;wait 3;click successNextButton;wait 12
@@ -184,9 +184,9 @@ public class RewardTests : IClassFixture<PlayedGame>
     {
         string o = game.Output;
         Assert.Contains("priceLabel [UILabel] (0.0, 0.0, 0.0) text=\"700\"", o);
-        // 600 coins: the coin shop opens; after buying coins the unlock goes through.
-        Assert.Contains("GeneralShopPopup", o.Split("TicketBuyPopup(Clone) [")[1]);
-        Assert.Contains("TicketUnlockedPopup(Clone) [", o);
+        // 550 coins and 49 for each clear of chapter 1 (Mia's +10%): 746, and the unlock takes 700.
+        Assert.Contains("labelCoin [UILabel] (0.3, 0.9, 0.0) text=\"746\"\n", o.Split("TicketBuyPopup(Clone) [")[1]);
+        Assert.Contains("labelCoin [UILabel] (0.3, 0.9, 0.0) text=\"46\"\n", o.Split("TicketUnlockedPopup(Clone) [")[1]);
         Assert.Contains("LastTicketPopup(Clone) [", After(o, "ItemUIPanel ["));
     }
 
