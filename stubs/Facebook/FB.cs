@@ -1,6 +1,8 @@
 // Stand-in for Facebook.Unity.FB (the Facebook SDK's entry point): a local session for the user the setting FB_USER names.
 using System;
 using System.Collections.Generic;
+using System.IO;
+using System.Linq;
 using UnityEngine;
 
 namespace Facebook.Unity
@@ -10,7 +12,9 @@ namespace Facebook.Unity
     /// environment setting FB_USER, written "ID:NAME" (e.g. "1001:Alice"); a value without ':' is
     /// both id and name. With FB_USER unset or empty the login reports cancelled. Graph calls answer
     /// from that user ("me": id, name, picture with an empty url) and an empty friend list. App
-    /// requests and posts report success and are logged. Callbacks run at once.
+    /// requests and posts report success and are logged. Callbacks run at once. As the SDK keeps
+    /// its token, a login is kept in the save folder until LogOut, and Init brings it back while
+    /// FB_USER still names that user.
     /// </summary>
     public sealed class FB
     {
@@ -18,6 +22,12 @@ namespace Facebook.Unity
         private static string userId;
         private static string userName;
         private static int requestCount;
+
+        // The FB_USER value of the kept login, then its granted permissions, a line each.
+        private static string SessionFile
+        {
+            get { return Path.Combine(Application.persistentDataPath, "facebook_session.txt"); }
+        }
 
         public static bool IsInitialized
         {
@@ -38,6 +48,12 @@ namespace Facebook.Unity
         {
             initialized = true;
             Debug.Log("[FB] Init");
+            string[] kept = File.Exists(SessionFile) ? File.ReadAllLines(SessionFile) : new string[0];
+            if (kept.Length > 0 && kept[0] == Environment.GetEnvironmentVariable("FB_USER"))
+            {
+                SetUser(kept[0]);
+                AccessToken.CurrentAccessToken = new AccessToken("local-token-" + userId, userId, kept.Skip(1));
+            }
             if (onInitComplete != null)
             {
                 onInitComplete();
@@ -70,9 +86,7 @@ namespace Facebook.Unity
             }
             else
             {
-                int colon = setting.IndexOf(':');
-                userId = colon < 0 ? setting : setting.Substring(0, colon);
-                userName = colon < 0 ? setting : setting.Substring(colon + 1);
+                SetUser(setting);
 
                 // Permissions granted before stay granted, as in a real session.
                 List<string> granted = new List<string>();
@@ -91,6 +105,7 @@ namespace Facebook.Unity
                     }
                 }
                 AccessToken.CurrentAccessToken = new AccessToken("local-token-" + userId, userId, granted);
+                File.WriteAllLines(SessionFile, new[] { setting }.Concat(granted));
                 Debug.Log("[FB] Logged in " + userId + " (" + userName + ")");
 
                 Dictionary<string, object> data = new Dictionary<string, object>();
@@ -111,6 +126,15 @@ namespace Facebook.Unity
             AccessToken.CurrentAccessToken = null;
             userId = null;
             userName = null;
+            File.Delete(SessionFile);
+        }
+
+        // An FB_USER value is "ID:NAME"; one without ':' is both.
+        private static void SetUser(string setting)
+        {
+            int colon = setting.IndexOf(':');
+            userId = colon < 0 ? setting : setting.Substring(0, colon);
+            userName = colon < 0 ? setting : setting.Substring(colon + 1);
         }
 
         public static void API(string query, HttpMethod method, FacebookDelegate<IGraphResult> callback = null, IDictionary<string, string> formData = null)

@@ -12,7 +12,8 @@ using System.Web;
 class User
 {
     public string fbid = "", name = "", photo = "", session = "", pushToken = "", oneSignalId = "";
-    public int coin, gem, token, stage, clearstage, chapter, totalstar;
+    public int coin, gem, token, chapter, totalstar;
+    public int stage = -1, clearstage = -1;                           // stage indexes; -1 = none cleared yet
     public long propertyUpdatedAt;                                    // ms; 0 = never sent
     public bool loginRewardGiven;
     public Dictionary<int, int> scores = new Dictionary<int, int>();      // stage -> best score

@@ -13,8 +13,10 @@ using Xunit;
 public class SocialTests
 {
     static readonly string[] toMap = { "click StartButton", "wait 3", "click DailyBonusCell0/getButton", "wait 6", "click closeButton", "wait 2" };
-    // Facebook login on the title, then the map (the invite popup opens after a login).
-    static readonly string[] loginToMap = { "wait 1", "click FacebookButton", "wait 2", "click StartButton", "wait 4", "click CloseButtonClicked", "wait 2" };
+    // Facebook login on the title, then the map as a new user sees it: the daily bonus, the invite
+    // popup (it opens after a login) and stage 1's start popup.
+    static readonly string[] loginToMap = { "wait 1", "click FacebookButton", "wait 2", "click StartButton", "wait 4", "click DailyBonusCell0/getButton", "wait 6",
+        "click CloseButtonClicked", "wait 2", "click closeButton", "wait 2" };
 
     /// <summary>The server stand-in on a free port; its log (one line a call) is kept.</summary>
     sealed class Server : IDisposable
@@ -89,12 +91,18 @@ public class SocialTests
         using (var server = new Server())
         {
             var p = server.Player("1001:Alice");
-            string o = p.Run(null, Concat(loginToMap, "tree FacebookButton", "tree GemManager", "tree ItemUIPanel"));
+            string o = p.Run(null, Concat(loginToMap, "tree FacebookButton", "tree GemManager", "tree ItemUIPanel", "tree \"INDEX:1/1-2\""));
             Assert.Contains("labelButton [UILabel] (-0.3, -0.8, 0.0) text=\"Disconnect\"", o);
+            // A new user has cleared nothing: stage 2 stays locked.
+            Assert.Contains("spriteName=\"btn_stage_mon_off\"", o);
             // One-time login reward of 10 gems on top of the start gems; no friends: the invite popup says so.
             Assert.Contains("labelGem [UILabel] (-0.3, 0.9, 0.0) text=\"20\"", o);
             foreach (string call in new[] { "access -> 200", "selectUserDataForMobile -> 200", "updatePropertyForMobile -> 200", "selectFriends -> 200" })
                 Assert.Contains(call, server.Log);
+            // A restart with the same save is still logged in and syncs again.
+            o = p.Run(null, "wait 3", "tree FacebookButton");
+            Assert.Contains("text=\"Disconnect\"", o);
+            Assert.Equal(2, server.Log.Split("selectUserDataForMobile -> 200").Length - 1);
         }
         // No FB_USER: login reports cancelled, the button still offers to connect, the game goes on.
         var q = new PlayerRun();
@@ -210,7 +218,7 @@ public class SocialTests
             Assert.Contains("updateStageScoreForMobile -> 200", server.Log);
             Assert.Contains("labelScore [UILabel] (0.3, 0.0, 0.0) text=\"3\"", o);
             // Another device: the login brings the cleared stage back from the server.
-            o = server.Player("1001:Alice").Run(null, Concat(loginToMap, "tree \"INDEX:0/1-1\""));
+            o = server.Player("1001:Alice").Run(null, "wait 1", "click FacebookButton", "wait 2", "click StartButton", "wait 4", "tree \"INDEX:0/1-1\"");
             Assert.Contains("star [UISprite] (-0.2, -0.4, 0.0) spriteName=\"ui_stage_star_3\"", o);
         }
     }
@@ -220,10 +228,9 @@ public class SocialTests
     {
         using (var server = new Server())
         {
-            // Logged in on the title; the map's notice is closed, stage 1 opened from its button.
+            // Logged in on the title; stage 1 opened from its button.
             var p = server.Player("1001:Alice");
-            p.Run(null, Concat(loginToMap, "click DailyBonusCell0/getButton", "wait 6", "click okButton", "wait 4",
-                "click \"INDEX:0/1-1\"", "wait 2", "click startButton", "wait 10",
+            p.Run(null, Concat(loginToMap, "click \"INDEX:0/1-1\"", "wait 2", "click startButton", "wait 10",
                 "drag \"Tile:(2.0, 0.0)\" \"Tile:(2.0, 1.0)\"", "wait 4", "drag \"Tile:(4.0, 0.0)\" \"Tile:(4.0, 1.0)\"", "wait 25",
                 "click successNextButton", "wait 6"));
             Assert.Contains("updateStageScoreForMobile -> 200", server.Log);
