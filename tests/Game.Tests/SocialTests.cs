@@ -126,13 +126,17 @@ public class SocialTests
     }
 
     [Fact]
-    public void PauseWithLivesMissingSchedulesRefillNotice()
+    public void LivesMissingScheduleRefillNoticeAndAskFriends()
     {
+        // A life lost: pausing schedules the refill notice; after a login the life shop asks friends.
         var p = new PlayerRun();
-        p.Run(null, "click StartButton", "wait 3", "click DailyBonusCell0/getButton", "wait 6", "click startButton", "wait 11",
-            "click ExitButton", "wait 1", "click popupOKClicked", "wait 6", "pause", "resume");
+        p.Env["FB_USER"] = "1001:Alice";
+        string o = p.Run(null, "click StartButton", "wait 3", "click DailyBonusCell0/getButton", "wait 6", "click startButton", "wait 11",
+            "click ExitButton", "wait 1", "click popupOKClicked", "wait 6", "pause", "resume", "click FacebookButton", "wait 4",
+            "click CloseButtonClicked", "wait 2", "click HeartManager", "wait 2", "click requestButtonObject", "wait 2", "tree InviteFriendsPopup(Clone)");
         Assert.Contains("[LocalNotification] schedule", p.Log);
-        Assert.Contains("refill_local_notification", p.Log);
+        Assert.Contains(" / Your lives are full. Time to play!", p.Log);
+        Assert.Contains("lableTitle [UILabel] (0.0, 0.0, 0.0) text=\"Ask friends for lives\"", o);
     }
 
     [Fact]
