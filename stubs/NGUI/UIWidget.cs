@@ -70,7 +70,12 @@ public class UIWidget : UIRect
         set { mTexture = value; }
     }
 
-    public virtual void MakePixelPerfect() { }
+    // The scale back to one, as NGUI does; there is no atlas to take the size from.
+    public virtual void MakePixelPerfect()
+    {
+        Vector3 scale = transform.localScale;
+        transform.localScale = new Vector3(scale.x < 0f ? -1f : 1f, scale.y < 0f ? -1f : 1f, 1f);
+    }
 
     public void MarkAsChanged() { }
 }

@@ -51,11 +51,27 @@ static class Program
                 Drag(Resolve(arg), Resolve(w[2]));
                 break;
             case "key":
-                KeyCode key = (KeyCode)Enum.Parse(typeof(KeyCode), arg, true);
-                Input.SetKey(key, true);
+                // A chord (LeftControl+LeftShift+D): all down, a frame, then up from the last, a frame each.
+                KeyCode[] keys = arg.Split('+').Select(k => (KeyCode)Enum.Parse(typeof(KeyCode), k, true)).ToArray();
+                foreach (KeyCode key in keys)
+                    Input.SetKey(key, true);
                 Engine.Step();
-                Input.SetKey(key, false);
+                foreach (KeyCode key in Enumerable.Reverse(keys))
+                {
+                    Input.SetKey(key, false);
+                    Engine.Step();
+                }
+                break;
+            case "touch":
+                Input.SetTouchCount(int.Parse(arg));
                 Engine.Step();
+                Input.SetTouchCount(0);
+                Engine.Step();
+                break;
+            case "type":
+                Input.SetInputString(arg.Replace("\\b", "\b"));
+                Engine.Step();
+                Input.SetInputString("");
                 break;
             case "tree":
                 if (arg == null)
@@ -233,7 +249,8 @@ static class Program
         UICamera.currentTouch = null;
     }
 
-    // One line per active object: components, world and local position, label text and sprite name.
+    // One line per active object: components, world and local position, label text, sprite name and
+    // disabled components.
     static void Print(Transform t, int depth)
     {
         if (!t.gameObject.activeInHierarchy)
@@ -266,6 +283,9 @@ static class Program
             sb.Append(string.Format(CultureInfo.InvariantCulture, " local=({0:F0}, {1:F0})", lp.x, lp.y));
         foreach (string e in extra)
             sb.Append(' ').Append(e);
+        foreach (Behaviour b in t.GetComponents<Behaviour>())
+            if (!b.enabled)
+                sb.Append(" disabled=").Append(b.GetType().Name);
         Console.WriteLine(sb.ToString());
         foreach (Transform child in t)
             Print(child, depth + 1);

@@ -1,4 +1,4 @@
-// Stands in for UnityEngine.Input: mouse and keys set by the player for each frame; no touches.
+// Stands in for UnityEngine.Input: mouse, keys, touches and typed text set by the player for each frame.
 using System.Collections.Generic;
 
 namespace UnityEngine
@@ -6,6 +6,8 @@ namespace UnityEngine
     public static class Input
     {
         static Vector3 s_Mouse;
+        static int s_Touches, s_TouchesNow;
+        static string s_Typed = "", s_TypedNow = "";
         static readonly bool[] s_Held = new bool[3], s_Now = new bool[3], s_Before = new bool[3];
         static readonly HashSet<KeyCode> s_Keys = new HashSet<KeyCode>(), s_KeysNow = new HashSet<KeyCode>(), s_KeysBefore = new HashSet<KeyCode>();
 
@@ -13,6 +15,10 @@ namespace UnityEngine
 
         public static void SetMousePosition(Vector3 position) { s_Mouse = position; }
         public static void SetMouseButton(int button, bool held) { s_Held[button] = held; }
+
+        // Fingers on the screen, all at the mouse position.
+        public static void SetTouchCount(int count) { s_Touches = count; }
+        public static void SetInputString(string typed) { s_Typed = typed; }
 
         public static void SetKey(KeyCode key, bool held)
         {
@@ -33,6 +39,8 @@ namespace UnityEngine
             s_KeysBefore.UnionWith(s_KeysNow);
             s_KeysNow.Clear();
             s_KeysNow.UnionWith(s_Keys);
+            s_TouchesNow = s_Touches;
+            s_TypedNow = s_Typed;
         }
 
         internal static void ResetInput()
@@ -43,6 +51,8 @@ namespace UnityEngine
             s_Keys.Clear();
             s_KeysNow.Clear();
             s_KeysBefore.Clear();
+            s_Touches = s_TouchesNow = 0;
+            s_Typed = s_TypedNow = "";
         }
 
         // ---- Unity's API ----
@@ -56,10 +66,10 @@ namespace UnityEngine
         public static bool GetKeyUp(KeyCode key) { return !s_KeysNow.Contains(key) && s_KeysBefore.Contains(key); }
         public static bool anyKey { get { return s_KeysNow.Count > 0 || s_Now[0] || s_Now[1] || s_Now[2]; } }
         public static bool anyKeyDown { get { return !s_KeysNow.SetEquals(s_KeysBefore) && s_KeysNow.Count > 0 || GetMouseButtonDown(0) || GetMouseButtonDown(1) || GetMouseButtonDown(2); } }
-        public static int touchCount { get { return 0; } }
-        public static Touch GetTouch(int index) { return default(Touch); }
+        public static int touchCount { get { return s_TouchesNow; } }
+        public static Touch GetTouch(int index) { return new Touch { position = s_Mouse }; }
         public static bool multiTouchEnabled { get; set; }
-        public static string inputString { get { return ""; } }
+        public static string inputString { get { return s_TypedNow; } }
         public static Vector2 mouseScrollDelta { get { return Vector2.zero; } }
     }
 
