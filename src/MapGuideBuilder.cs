@@ -219,8 +219,28 @@ public class MapGuideBuilder : MonoBehaviour
         return sprite;
     }
 
+    /// <summary>
+    /// Writes the file that Load reads: the background name, the guides' local "x,y" points, then
+    /// the chapter guides and the Facebook ad guide.
+    /// </summary>
     void Save()
     {
+        List<string> points = new List<string>();
+        for (int i = 0; i < guideList.Count; ++i)
+            points.Add(PointString(guideList[i]));
+
+        string saveString = bgNameLabel.text + "\n" + string.Join(";", points.ToArray())
+            + "\n" + PointString(prevChapterGuide) + "\n" + PointString(nextChapterGuide);
+        if (facebookNativeAdGuide != null)
+            saveString += "\n" + PointString(facebookNativeAdGuide);
+
+        writeStringToFile(saveString, fileNameLabel.text + ".txt");
+    }
+
+    string PointString(GameObject guide)
+    {
+        Vector3 pos = guide.transform.localPosition;
+        return string.Format("{0},{1}", pos.x, pos.y);
     }
 
     /// <summary>

@@ -38,6 +38,7 @@ public static class IntroSceneBuilder
         ViewBuilder.Fill(status);
 
         SocialPrefabs.Intro(s.panel);
+        DeveloperTools.TestConsole(s);
         s.Transition();
         s.Activate();
     }

@@ -3,8 +3,8 @@ using System.Collections.Generic;
 using UnityEngine;
 
 /// <summary>
-/// What every scene holds: the event bus and the persistent managers, a UI root with its camera and
-/// root panel, and the scene transition cover.
+/// What every scene holds: the event bus and the persistent managers, a UI root with its camera,
+/// root panel and debug console, and the scene transition cover.
 /// </summary>
 public class SceneBasics
 {
@@ -38,6 +38,7 @@ public class SceneBasics
         camera.farClipPlane = 10f;
         uiCamera = camera.gameObject.AddComponent<UICamera>();
         panel = ViewBuilder.Child<UIPanel>(uiRoot, "Panel").gameObject;
+        DeveloperTools.DebugPanel(uiRoot);
     }
 
     public GameObject Root(string name)
