@@ -156,21 +156,21 @@ public class TokenShopItemBuyComponent : PopupNormalShort
 				EItemUID itemType = Utility.FindItemType(tokenShopItemData.ItemIndex, EItemCategory.BeforeGame);
 				
 				ItemMetaData itemdata = Singleton<GameDataManager>.Instance.GetItemData(itemType);
-				SceneSingleton<ItemManager>.Instance.BuyItemToInvotory( itemdata.UID, false );
+				SceneSingleton<ItemManager>.Instance.BuyItemToInvotory( itemdata.UID, true );
 			}
 			else if(tokenShopItemData.ItemType == ItemTokenShopData.ETokenShopItemType.InGameItem )
 			{
 				EItemUID itemType = Utility.FindItemType(tokenShopItemData.ItemIndex, EItemCategory.InGame);
 				
 				ItemMetaData itemdata = Singleton<GameDataManager>.Instance.GetItemData(itemType);
-				SceneSingleton<ItemManager>.Instance.BuyItemToInvotory( itemdata.UID, false );
+				SceneSingleton<ItemManager>.Instance.BuyItemToInvotory( itemdata.UID, true );
 			}
 			else if(tokenShopItemData.ItemType == ItemTokenShopData.ETokenShopItemType.AfterItem )
 			{
 				EItemUID itemType = Utility.FindItemType(tokenShopItemData.ItemIndex, EItemCategory.AfterGame);
 				
 				ItemMetaData itemdata = Singleton<GameDataManager>.Instance.GetItemData(itemType);
-				SceneSingleton<ItemManager>.Instance.BuyItemToInvotory( itemdata.UID, false );
+				SceneSingleton<ItemManager>.Instance.BuyItemToInvotory( itemdata.UID, true );
 			}
 			else if(tokenShopItemData.ItemType == ItemTokenShopData.ETokenShopItemType.StaminaItem )
 			{
