@@ -77,9 +77,11 @@ public class StarStageResultPopup : ResultPopup
 
   public void OnCloseButtonClicked()
   {
+    this.closeButtonTouched();
   }
 
   public void OnRetryButtonClicked()
   {
+    this.retryWhenSuccessButtonTouched();
   }
 }
