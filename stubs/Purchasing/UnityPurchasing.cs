@@ -1,6 +1,8 @@
-// Stand-in for Unity IAP's store API (UnityEngine.Purchasing: UnityPurchasing, ConfigurationBuilder, StandardPurchasingModule, listener/controller interfaces, reasons): the store lists the products asked for and answers unpaid, a frame later.
+// Stand-in for Unity IAP's store API (UnityEngine.Purchasing: UnityPurchasing, ConfigurationBuilder, StandardPurchasingModule, listener/controller interfaces, reasons): the store lists the products asked for at its catalogue's prices and answers unpaid, a frame later.
 using System;
 using System.Collections.Generic;
+using System.Globalization;
+using System.Linq;
 
 namespace UnityEngine.Purchasing
 {
@@ -124,16 +126,25 @@ namespace UnityEngine.Purchasing
         }
     }
 
-    /// <summary>Initialize answers at once: OnInitialized with every product asked for.</summary>
+    /// <summary>Initialize answers at once: OnInitialized with every product asked for, priced from the catalogue.</summary>
     public static class UnityPurchasing
     {
+        // The store's catalogue, in US dollars, by the end of each product id that the game asks
+        // for: the gem packs of CSV/itemGemData and the package offer.
+        private static readonly Dictionary<string, decimal> Catalogue = new Dictionary<string, decimal>
+        {
+            { ".gem.1", 4.99m }, { ".gem.first", 0.99m }, { ".package.1", 19.99m },
+        };
+
         public static void Initialize(IStoreListener listener, ConfigurationBuilder builder)
         {
             List<Product> products = new List<Product>();
             foreach (ProductDefinition d in builder.Definitions)
             {
-                // The store knows no titles or prices: the id stands as title, the price is 0.
-                products.Add(new Product(d, new ProductMetadata(string.Empty, d.storeSpecificId, string.Empty, string.Empty, 0m)));
+                // The id stands as title; a product missing from the catalogue can't be bought.
+                string key = Catalogue.Keys.FirstOrDefault(k => d.storeSpecificId.EndsWith(k));
+                decimal price = key != null ? Catalogue[key] : 0m;
+                products.Add(new Product(d, new ProductMetadata("$" + price.ToString("0.00", CultureInfo.InvariantCulture), d.storeSpecificId, string.Empty, "USD", price)) { availableToPurchase = key != null });
             }
             Debug.Log("[IAP] Initialize with " + products.Count + " products");
             LocalStore store = new LocalStore(listener, new ProductCollection(products));
