@@ -87,14 +87,15 @@ public static class RewardPrefabs
         p.spinBoard.AddComponent<Animator>();
         p.collectPopup.AddComponent<Animator>();
         ViewBuilder.Button(p.spinBoard, "closeButton", p, "OnCloseButtonClicked");
-        string[] items = { "100coins", "1heart", "5gem" };
-        float[] weights = { 50f, 30f, 20f };
+        // Eight slots of 45 degrees; test mode always pays the fifth.
+        string[] items = { "100coins", "200coins", "500coins", "1heart", "2heart", "3heart", "5gem", "10gem" };
+        float[] weights = { 25f, 15f, 10f, 15f, 10f, 5f, 15f, 5f };
         p.realRatio = new RouletteRealRatio[items.Length];
         p.boardRatioList = new List<BoardRatio>();
         for (int i = 0; i < items.Length; i++)
         {
             p.realRatio[i] = new RouletteRealRatio { item = items[i], persent = weights[i] };
-            p.boardRatioList.Add(new BoardRatio { item = items[i], minRotation = 120f * i + 10f, maxRotation = 120f * i + 110f });
+            p.boardRatioList.Add(new BoardRatio { item = items[i], minRotation = 45f * i + 5f, maxRotation = 45f * i + 40f });
         }
     }
 
