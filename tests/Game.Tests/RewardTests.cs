@@ -17,7 +17,7 @@ click GameStartPopup(Clone)/startButton;wait 10;drag 2,0 2,1;wait 4;drag 4,0 4,1
 click GameStartPopup(Clone)/startButton;wait 10;drag 2,0 2,1;wait 4;drag 2,2 2,3;wait 4;wait 2;drag 4,1 5,1;wait 4;drag 4,2 4,3;wait 4;tree CharacterCollectPopup(Clone);click OnCollectButtonClicked;wait 2;wait 3;click ResultPopup(Clone)/successNextButton;wait 12
 click GameStartPopup(Clone)/startButton;wait 10;drag 2,0 2,1;wait 4;drag 1,2 1,3;wait 4;wait 2;wait 2;drag 1,4 1,5;wait 4;wait 3;click ResultPopup(Clone)/successNextButton;wait 12
 click GameStartPopup(Clone)/startButton;wait 10;drag 2,0 2,1;wait 4;drag 0,2 0,3;wait 4;wait 2;wait 2;drag 1,0 1,1;wait 4;wait 3;click ResultPopup(Clone)/successNextButton;wait 12
-tree TicketBuyPopup(Clone);click OnUnlockButtonClicked;wait 2;tree PopupPanel;click CoinButton(Clone);wait 3;click GeneralShopPopup(Clone)/OnCloseButtonClicked;wait 2;click OnUnlockButtonClicked;wait 3;tree TicketUnlockedPopup(Clone);click TicketUnlockedPopup(Clone)/okButtonClicked;wait 10
+tree TicketBuyPopup(Clone);click OnUnlockButtonClicked;wait 2;tree PopupPanel;click CoinButton(Clone)#1;wait 3;click GeneralShopPopup(Clone)/OnCloseButtonClicked;wait 2;click OnUnlockButtonClicked;wait 3;tree TicketUnlockedPopup(Clone);click TicketUnlockedPopup(Clone)/okButtonClicked;wait 10
 click GameStartPopup(Clone)/startButton;wait 10;drag 2,0 2,1;wait 4;drag 2,2 2,3;wait 4;wait 2;wait 2;drag 0,4 0,5;wait 4;wait 3;click ResultPopup(Clone)/successNextButton;wait 12
 click GameStartHardPopup(Clone)/startButton;wait 10;drag 2,0 2,1;wait 4;drag 4,0 4,1;wait 4;wait 2;wait 2;drag 1,1 2,1;wait 4;wait 3;click ResultHardPopup(Clone)/successNextButton;wait 12
 click GameStartPopup(Clone)/startButton;wait 10;drag 2,0 2,1;wait 4;drag 2,2 2,3;wait 4;wait 2;wait 2;drag 1,2 2,2;wait 4;wait 3;click ResultPopup(Clone)/successNextButton;wait 12
@@ -120,15 +120,38 @@ public class RewardTests : IClassFixture<PlayedGame>
     [Fact]
     public void DailyMissionCountsPlayAndPays()
     {
-        string o = game.Continue().Run(null, "click StartButton", "wait 6", "tree labelCoin",
-            "click DailyMissionButton/buttonObject", "wait 2", "tree DailyMissionPopup", "click collectButton", "wait 3",
-            "tree DailyMissionPopup", "tree labelCoin");
-        // Clearing blue blocks in play completed Mia's mission; Kai's needs a character not owned.
-        Assert.Contains("text=\"Complete\"", o);
+        PlayerRun p = game.Continue();
+        int items = Owned(p, "BGame_AddMoveCount");
+        string o = p.Run(null, "click StartButton", "wait 6", "tree Hud",
+            "click DailyMissionButton/buttonObject", "wait 2", "tree DailyMissionPopup", "click collectButton#1", "wait 3",
+            "click collectButton#1", "wait 3", "click collectButton#1", "wait 3", "click collectButton#1", "wait 3",
+            "tree DailyMissionPopup", "tree Hud", "click NotificationButton", "wait 2", "tree MessageBoxPopup(Clone)/ScrollView",
+            "click objGetButton#1", "wait 2", "click objGetButton#1", "wait 2", "tree MessageBoxPopup(Clone)/ScrollView");
+        // Clearing blocks of four colours in play completed Mia's missions; Kai's needs a character not owned.
+        Assert.Equal(4, Count(o.Split("DailyMissionPopup [")[1], "text=\"Complete\""));
         Assert.Contains("needCharacter", o);
-        int before = int.Parse(o.Split("labelCoin")[1].Split("text=\"")[1].Split('"')[0]);
-        Assert.Contains("stamp [", After(o, "DailyMissionPopup ["));
-        Assert.Contains("text=\"" + (before + 100) + "\"", After(o, "labelCoin"));
+        Assert.Equal(4, Count(After(o, "DailyMissionPopup ["), "stamp ["));
+        // Coins and gems are paid at once; the life and the item come as inbox gifts.
+        string[] huds = o.Split("Hud [");
+        Assert.Equal(Number(huds[1], "labelCoin") + 100, Number(huds[2], "labelCoin"));
+        Assert.Equal(Number(huds[1], "labelGem") + 5, Number(huds[2], "labelGem"));
+        string[] inbox = o.Split("ScrollView [");
+        Assert.Contains("text=\"sent you a life\"", inbox[1]);
+        Assert.Contains("text=\"message_dailymission_reward\"", inbox[1]);
+        Assert.DoesNotContain("MessageBoxItemCell", inbox[2]);
+        Assert.Equal(items + 1, Owned(p, "BGame_AddMoveCount"));
+    }
+
+    static int Number(string tree, string label)
+    {
+        return int.Parse(Label(tree, label).Split("text=\"")[1].Split('"')[0]);
+    }
+
+    // The count of an item in the inventory that the game saves.
+    static int Owned(PlayerRun p, string item)
+    {
+        string file = Path.Combine(p.SaveDir, "item_inventory_file");
+        return !File.Exists(file) ? 0 : File.ReadAllText(file).Split('^').Where(e => e.StartsWith(item + ",")).Select(e => int.Parse(e.Split(',')[1])).Sum();
     }
 
     [Fact]
@@ -162,11 +185,11 @@ public class RewardTests : IClassFixture<PlayedGame>
             "click okButton", "wait 4", "tree Hud", "click RoulettePanel/spinBoard/closeButton", "wait 3",
             "click RouletteButton/buttonObject", "wait 2", "click spinButtonSprite", "wait 12", "tree RoulettePanel", "tree Hud");
         string[] huds = o.Split("Hud [");
-        // The prize shown is paid: 100 coins, 5 gems or a life, as the wheel's table says.
+        // The prize shown is paid: coins, gems or lives, as the wheel's table says.
         string prize = o.Split("itemCountLabel [")[1].Split('\n')[0];
-        if (!prize.Contains("x 1"))
+        if (!prize.Contains("x "))
         {
-            string paid = prize.Contains("100 Coins") ? "labelCoin" : "labelGem";
+            string paid = prize.Contains("Coins") ? "labelCoin" : "labelGem";
             Assert.NotEqual(Label(huds[1], paid), Label(huds[2], paid));
         }
         // Not ready: the timer shows, and the spin button does nothing.
@@ -177,6 +200,30 @@ public class RewardTests : IClassFixture<PlayedGame>
     static string Label(string tree, string name)
     {
         return tree.Split(name + " [")[1].Split('\n')[0];
+    }
+
+    [Fact]
+    public void TokenShopSellsTheRouletteResetForTokensAlone()
+    {
+        PlayerRun p = game.Continue();
+        File.WriteAllText(Path.Combine(p.SaveDir, "token_file_name"), "15");
+        string o = p.Run(null, "click StartButton", "wait 6", "tree Hud", "click TokenShopButton", "wait 2",
+            "click \"TokenShopItemButton(Clone)#1\"", "wait 2", "click TokenShopItemBuyComponent(Clone)/okButtonClicked", "wait 2",
+            "click \"TokenShopItemButton(Clone)#2\"", "wait 2", "click TokenShopItemBuyComponent(Clone)/okButtonClicked", "wait 2",
+            "tree TokenShopPopup(Clone)/currentTokenLabel", "tree Hud", "click TokenShopPopup(Clone)/CloseButtonClicked", "wait 2",
+            "click RouletteButton/buttonObject", "wait 2", "click spinButtonSprite", "wait 12", "click okButton", "wait 4", "tree RoulettePanel",
+            "click resetButtonSprite", "wait 12", "click okButton", "wait 4", "tree RoulettePanel");
+        // The hammer (5 tokens) and the reset (10) take the 15 tokens and nothing else.
+        Assert.Contains("currentTokenLabel [UILabel] (0.0, 0.0, 0.0) text=\"0\"", o);
+        string[] huds = o.Split("Hud [");
+        Assert.Equal(Label(huds[1], "labelGem"), Label(huds[2], "labelGem"));
+        Assert.Equal(1, Owned(p, "InGame_RemoveOneBlock") - Owned(game.Run, "InGame_RemoveOneBlock"));
+        // After a spin the reset stands in for the spin button; it spins at once and is used up.
+        string[] panels = o.Split("RoulettePanel [");
+        Assert.Contains("resetButtonLabel [UILabel] (0.0, 0.0, 0.0) text=\"(Available:1)\"", panels[1]);
+        Assert.DoesNotContain("spinButtonSprite", panels[1]);
+        Assert.DoesNotContain("resetButtonSprite", panels[2]);
+        Assert.Contains("labelTime [UILabel] (0.0, 0.0, 0.0) text=\"01:59", panels[2]);
     }
 
     [Fact]
@@ -224,11 +271,17 @@ public class RewardTests : IClassFixture<PlayedGame>
             "click \"INDEX:0/1-1\"", "wait 2", "click GameStartPopup(Clone)/startButton", "wait 10", "drag \"Tile:(2.0, 0.0)\" \"Tile:(3.0, 0.0)\"", "wait 20",
             "click ResultPopup(Clone)/closeButtonTouched", "wait 8",
             "click StarStageButton", "wait 2", "click StarStagePopup(Clone)/startButton", "wait 10", "scene", "tree blockParent",
-            "drag \"Tile:(2.0, 0.0)\" \"Tile:(3.0, 0.0)\"", "wait 20", "tree PopupPanel", "tree TokenGamePanel/tokenLabel");
+            "drag \"Tile:(2.0, 0.0)\" \"Tile:(3.0, 0.0)\"", "wait 20", "tree PopupPanel", "tree TokenGamePanel/tokenLabel",
+            // Its result closes to the map; played again (for coins), its retry opens a start popup.
+            "click StarStageResultPopup(Clone)/OnCloseButtonClicked", "wait 8", "scene", "click StarStageButton", "wait 2",
+            "click StarStagePopup(Clone)/startButton", "wait 10", "drag \"Tile:(2.0, 0.0)\" \"Tile:(3.0, 0.0)\"", "wait 20",
+            "click StarStageResultPopup(Clone)/OnRetryButtonClicked", "wait 3", "tree PopupPanel");
         Assert.Contains("text=\"Collect 1 stars in chapter 1", o);
         Assert.DoesNotContain("startButton [", o.Split("StarStagePopup(Clone) [")[1].Split("messageReceiver")[0]);
         Assert.Contains("TokenBlock [", After(o, "Mobile_Game"));
         Assert.Contains("StarStageResultPopup(Clone) [", o);
         Assert.Contains("tokenLabel [UILabel] (0.0, 0.0, 0.0) text=\"2\"", o);
+        Assert.Contains("Mobile_Map", After(o, "tokenLabel ["));
+        Assert.Contains("GameStartPopup(Clone) [", After(o, "PopupPanel ["));
     }
 }

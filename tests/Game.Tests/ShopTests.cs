@@ -105,12 +105,13 @@ public class ShopTests
     public void CoinsBoughtForGemsAndTokenShopLacksTokens()
     {
         var p = new PlayerRun();
-        string o = p.Run(null, Then(ToMap, "tree Hud", "click CoinManager", "wait 2", "click \"CoinButton(Clone)\"", "wait 2", "tree Hud",
-            "click TokenShopButton", "wait 2", "tree TokenShopPopup(Clone)", "click \"TokenShopItemButton(Clone)\"", "wait 2",
+        // The second of the three coin packs: 1200 coins for all 10 gems.
+        string o = p.Run(null, Then(ToMap, "tree Hud", "click CoinManager", "wait 2", "click \"CoinButton(Clone)#2\"", "wait 2", "tree Hud",
+            "click TokenShopButton", "wait 2", "tree TokenShopPopup(Clone)", "click \"TokenShopItemButton(Clone)#1\"", "wait 2",
             "click TokenShopItemBuyComponent(Clone)/okButtonClicked", "wait 2", "tree TokenShopPopup(Clone)/messagePopupObject"));
         int coins = int.Parse(Regex.Match(Line(o, "labelCoin"), "text=\"(\\d+)\"").Groups[1].Value);
-        Assert.Equal($"labelCoin [UILabel] (0.3, 0.9, 0.0) text=\"{coins + 500}\"", Line(o, "labelCoin", 1));
-        Assert.Equal("labelGem [UILabel] (-0.3, 0.9, 0.0) text=\"5\"", Line(o, "labelGem", 1));
+        Assert.Equal($"labelCoin [UILabel] (0.3, 0.9, 0.0) text=\"{coins + 1200}\"", Line(o, "labelCoin", 1));
+        Assert.Equal("labelGem [UILabel] (-0.3, 0.9, 0.0) text=\"0\"", Line(o, "labelGem", 1));
         Assert.Equal("currentTokenLabel [UILabel] (0.0, 0.0, 0.0) text=\"0\"", Line(o, "currentTokenLabel"));
         Assert.Contains("spriteName=\"item_hammer\"", Line(o, "spriteItem"));
         Assert.Contains("text=\"Not enough tokens\"", Line(o, "messageLabel"));
@@ -120,12 +121,15 @@ public class ShopTests
     public void StorePurchasesFailUnpaidAndGrantNothing()
     {
         var p = new PlayerRun();
-        string o = p.Run(null, Then(ToMap, "click PackageItemEventButton", "wait 2", "click buyButtonClicked", "wait 2",
+        string o = p.Run(null, Then(ToMap, "click PackageItemEventButton", "wait 2", "tree PackageItemEventPopup(Clone)/priceLabel", "click buyButtonClicked", "wait 2",
             "tree PackageItemEventPopup(Clone)", "click popupClosed", "wait 2",
-            "click FirstPurchaseEventButton", "wait 2", "click \"GemButton(Clone)\"", "wait 1", "tree \"GemButton(Clone)/priceLabel\"",
+            "click FirstPurchaseEventButton", "wait 2", "tree \"GemButton(Clone)/priceLabel\"", "click \"GemButton(Clone)\"", "wait 1", "tree \"GemButton(Clone)/priceLabel\"",
             "click \"GemButton(Clone)\"", "wait 2", "tree \"GemButton(Clone)/priceLabel\"", "tree Hud"));
         Assert.Contains("loadingObject", o);
-        Assert.Equal("priceLabel [UILabel] (0.0, 0.0, 0.0) text=\"Buy?\"", Line(o, "priceLabel"));
+        // The store's prices show before a purchase is asked for.
+        Assert.Equal("priceLabel [UILabel] (0.0, 0.0, 0.0) text=\"$19.99\"", Line(o, "priceLabel"));
+        Assert.Equal("priceLabel [UILabel] (0.0, 0.0, 0.0) text=\"$4.99\"", Line(o, "priceLabel", 1));
+        Assert.Equal("priceLabel [UILabel] (0.0, 0.0, 0.0) text=\"Buy?\"", Line(o, "priceLabel", 2));
         Assert.Matches(@"\[IAP\] Purchase of \S*package\.1 not paid", p.Log);
         Assert.Matches(@"\[IAP\] Purchase of \S*gem\.1 not paid", p.Log);
         // The store answers a frame later: the failure display replaces the spinner.
