@@ -82,6 +82,8 @@ public class StarStageResultPopup : ResultPopup
 
   public void OnRetryButtonClicked()
   {
+    // As the exit popup's retry (OutGamePopup.retryGame): the play ends, then the start popup opens.
+    GameStatusManager.Instance.ExitGame();
     this.retryWhenSuccessButtonTouched();
   }
 }
