@@ -996,6 +996,21 @@ public class MapPlateDraggable : MonoBehaviour
 
 	public void SetZoom( bool _value, MapSelectButton _button)
 	{
+		if (status != EMapPlateStatus.Stopped)
+		{
+			return;
+		}
+		isZoomed = _value;
+		currentScale = _value ? biggerScale : smallerScale;
+		// With a button the plate ends with that button at the centre; a pinch keeps the touched point.
+		Vector3 dest = _button != null ? platePositionWithIndex(buttons.IndexOf(_button)) : PositionWhenScaleChanged(_value);
+		status = EMapPlateStatus.Zooming;
+		TweenScale.Begin(gameObject, 0.3f, new Vector3(currentScale, currentScale, 1f));
+		TweenPosition tween = TweenPosition.Begin(gameObject, 0.3f, dest);
+		tween.callWhenFinished = "ZoomEnded";
+		tween.eventReceiver = gameObject;
+		positionBeforeZooming = dest;
+		resetActivator();
 	}
 
 	Vector3 PositionWhenScaleChanged(bool _isZoom)

@@ -58,6 +58,14 @@ public static class MapSceneBuilder
         MapSceneUIButtonHandler menu = ViewBuilder.Child<MapSceneUIButtonHandler>(s.panel, "MapSceneUIButtonHandler");
         ViewBuilder.Fill(menu, "colliders", "facebookNativeAds");
         ViewBuilder.Button(menu.gameObject, "TopMenuButton", menu, "OnTopMenuContainerClicked");
+        // The menu hides above the screen and drops to the handler's place; the screen-wide dim under
+        // it closes it.
+        menu.objectTopMenuContainer.transform.localPosition = new Vector3(0f, SceneBasics.ScreenHeight, 0f);
+        menu.topMenuContainerDimm.width = 720;
+        menu.topMenuContainerDimm.height = SceneBasics.ScreenHeight;
+        NGUITools.AddWidgetCollider(menu.topMenuContainerDimm.gameObject, true);
+        ViewBuilder.OnClick((UIButton)ViewBuilder.Add(menu.topMenuContainerDimm.gameObject, typeof(UIButton)), menu, "OnTopMenuContainerDimmClicked");
+        menu.topMenuContainerDimm.gameObject.SetActive(false);
         RouletteButton roulette = ViewBuilder.Child<RouletteButton>(s.panel, "RouletteButton");
         roulette.roulettePanel = ViewBuilder.Child<RoulettePanel>(s.panel, "RoulettePanel");
         roulette.roulettePanel.gameObject.SetActive(false);
@@ -78,6 +86,16 @@ public static class MapSceneBuilder
         toCurrent.AddComponent<BoxCollider>();
         toCurrent.AddComponent<MapMoveToCurrentButton>();
 
+        // In the top menu: the inbox that the event notices point at, the buttons whose popups
+        // reopen the menu as they close (leaderboard, achievements, mini map) and the roulette.
+        string[] inMenu = { "SocialButtons/NotificationButton", "SocialButtons/LeaderBoardButton", "RewardButtons/AchievementButton", "MiniMapButton", "RouletteButton" };
+        for (int i = 0; i < inMenu.Length; i++)
+        {
+            Transform t = s.panel.transform.Find(inMenu[i]);
+            t.parent = menu.objectTopMenuContainer.transform;
+            t.localPosition = new Vector3(-200f + 100f * i, 0f, 0f);
+        }
+
         s.Transition();
         s.roots.Add(s.uiRoot);
         s.Activate();
@@ -95,6 +113,9 @@ public static class MapSceneBuilder
         bg.width = 480;
         bg.height = 480;
         plate.backgrounds = new System.Collections.Generic.List<UITexture> { bg };
+        // The chapters' backgrounds (map_bg_N in MapGuide/m_guide_N): 480 wide as the guides are, and
+        // at the map's scale taller than the screen, so the plate scrolls over the stage buttons.
+        for (int c = 1; c <= Config.MAX_CHAPTER_COUNT; c++) Resources.RegisterAsset("map_bg/map_bg_" + c, () => new Texture2D(480, SceneBasics.ScreenHeight));
         plate.guideObject = ViewBuilder.Child(go, "MapButtonGuide");
         for (int i = 1; i <= MaxStagesPerChapter; i++) ViewBuilder.Child(plate.guideObject, "stage_" + i);
 
@@ -151,9 +172,11 @@ public static class MapSceneBuilder
         ViewBuilder.Fill(heart);
         CoinManager coin = ViewBuilder.Child<CoinManager>(hud, "CoinManager");
         coin.transform.localPosition = new Vector3(200f, 0f, 0f);
+        coin.gameObject.AddComponent<BoxCollider>();
         ViewBuilder.Fill(coin);
         GemManager gem = ViewBuilder.Child<GemManager>(hud, "GemManager");
         gem.transform.localPosition = new Vector3(-200f, 0f, 0f);
+        gem.gameObject.AddComponent<BoxCollider>();
         ViewBuilder.Fill(gem);
     }
 
@@ -198,6 +221,9 @@ public static class MapSceneBuilder
             p.itemComponent = items;
 
             CharacterCarousel(p.gameObject);
+            CharacterRecommend recommend = ViewBuilder.Child<CharacterRecommend>(p.gameObject, "CharacterRecommend");
+            ViewBuilder.OnClick((UIButton)ViewBuilder.Add(recommend.gameObject, typeof(UIButton)), recommend, "OnButtonClicked");
+            ViewBuilder.Fill(recommend);
             ViewBuilder.Fill(p, "mainPopup", "messageReceiver");
         });
     }

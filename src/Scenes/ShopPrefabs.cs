@@ -19,6 +19,10 @@ public static class ShopPrefabs
         EventButton<TokenShopButton>(buttons, "TokenShopButton", "OnTokenShopButtonClicked", 0);
         EventButton<PackageItemEventButton>(buttons, "PackageItemEventButton", "OnPackageItemButtonClicked", 1);
         EventButton<FirstPurchaseEventButton>(buttons, "FirstPurchaseEventButton", "OnFirstPurchaseButtonClicked", 2);
+        // Stacks the shown ones in a column, and hides them while the option fan is open.
+        EventBundleManager bundle = buttons.AddComponent<EventBundleManager>();
+        bundle.eventButtonList = new GameObject[buttons.transform.childCount];
+        for (int i = 0; i < bundle.eventButtonList.Length; i++) bundle.eventButtonList[i] = buttons.transform.GetChild(i).gameObject;
     }
 
     /// <summary>

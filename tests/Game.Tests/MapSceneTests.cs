@@ -18,9 +18,21 @@ public class MapSceneTests
     [Fact]
     public void StartOpensTheMapWithItsStageButtons()
     {
-        string o = new PlayerRun().Run(null, "scene", "click StartButton", "wait 3", "scene", "tree \"MapPlate/INDEX:0/1-1\"");
+        string o = new PlayerRun().Run(null, "scene", "click StartButton", "wait 3", "scene", "tree \"MapPlate/INDEX:0/1-1\"",
+            "click DailyBonusCell0/getButton", "wait 6", "click closeButton", "wait 2",
+            "drag MapPlate Hud", "wait 1", "tree MapPlate/Background", "click MapMoveToCurrentButton", "wait 1", "tree MapPlate/Background",
+            "click TopMenuButton", "wait 1", "tree objectTopMenuContainer", "click topMenuContainerDimm", "wait 1", "tree objectTopMenuContainer",
+            "tree EventButtons", "click OptionButton", "wait 2", "tree EventButtons");
         Assert.StartsWith("Mobile_Intro\nMobile_Map\nINDEX:0/1-1 [MapSelectButton", o);
         Assert.Matches("\n  nLabel .* text=\"1\"\n", o);
+        // The plate scrolls up to its edge, and the button brings stage 1 back to the middle.
+        Assert.Contains("Background [UITexture] (0.0, 0.0, 0.0)\nBackground [UITexture] (0.0, -0.5, 0.0)\n", o);
+        // The top menu drops from above the screen; its dim lifts it again.
+        Assert.Contains("objectTopMenuContainer [TweenPosition] (0.0, 0.0, 0.0)\n  NotificationButton", o);
+        Assert.Contains("objectTopMenuContainer [TweenPosition] (0.0, 2.0, 0.0) local=(0, 1280)", o);
+        // The event buttons are stacked, and hidden while the option fan is open.
+        Assert.Contains("PackageItemEventButton [PackageItemEventButton, UIButton, BoxCollider] (-0.4, 0.3, 0.0) local=(0, -90)", o);
+        Assert.Single(o.Split("EventButtons [").Skip(1));
     }
 
     [Fact]

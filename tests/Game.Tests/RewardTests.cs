@@ -199,13 +199,16 @@ public class RewardTests : IClassFixture<PlayedGame>
             "click CharacterChangeButtonClicked", "wait 2", "click OnSelectButttonClicked#2", "wait 2",
             "click CharacterSelectPopup(Clone)/CloseButtonClicked", "wait 2", "tree GameStartHardPopup(Clone)/spriteCharacterImage",
             "drag CharacterSelectItem_000+000 CharacterSelectItem_000+000", "wait 2", "tree selectedCharacterLevelNameLabel",
-            "click GameStartHardPopup(Clone)/closeButton", "wait 2", "tree labelCoin",
+            "click GameStartHardPopup(Clone)/closeButton", "wait 2", "click BackChapterButton", "wait 4", "click \"INDEX:1/1-2\"", "wait 2", "click CharacterRecommend", "wait 2",
+            "tree selectedCharacterLevelNameLabel", "click GameStartPopup(Clone)/closeButton", "wait 2", "tree labelCoin",
             "click CharacterButton", "wait 2", "click OnUpgradeButttonClicked#1", "wait 2", "click OnSelectButttonClickedAtDetailPopup", "wait 2",
             "tree CharacterLevelUpPopup(Clone)", "tree labelCoin", "click CharacterLevelUpPopup(Clone)/OnCloseButtonClicked", "wait 2",
             "click OnUpgradeButttonClicked#1", "wait 2", "click OnSelectButttonClickedAtDetailPopup", "wait 2", "tree PopupPanel");
         // Leo picked in the character list, then Mia on the start popup's carousel.
         Assert.Contains("spriteName=\"ch_1_full\"", o);
         Assert.Contains("text=\"Lv.1 Mia\"", o);
+        // Stage 2 recommends Leo: its badge turns the carousel to him.
+        Assert.Contains("text=\"Lv.1 Leo\"", o.Split("selectedCharacterLevelNameLabel")[2]);
         int before = int.Parse(o.Split("labelCoin")[1].Split("text=\"")[1].Split('"')[0]);
         Assert.Contains("labelCharacterGrade [UILabel] (0.0, 0.0, 0.0) text=\"Lv 2\"", o.Split("CharacterLevelUpPopup(Clone) [")[1]);
         Assert.Contains("text=\"" + (before - 200) + "\"", o.Split("labelCoin")[2]);

@@ -105,7 +105,8 @@ public class ShopTests
     public void CoinsBoughtForGemsAndTokenShopLacksTokens()
     {
         var p = new PlayerRun();
-        string o = p.Run(null, Then(ToMap, "tree Hud", "click CoinManager", "wait 2", "click \"CoinButton(Clone)\"", "wait 2", "tree Hud",
+        // A touch on the coins opens the coin shop.
+        string o = p.Run(null, Then(ToMap, "tree Hud", "drag CoinManager CoinManager", "wait 2", "click \"CoinButton(Clone)\"", "wait 2", "tree Hud",
             "click TokenShopButton", "wait 2", "tree TokenShopPopup(Clone)", "click \"TokenShopItemButton(Clone)\"", "wait 2",
             "click TokenShopItemBuyComponent(Clone)/okButtonClicked", "wait 2", "tree TokenShopPopup(Clone)/messagePopupObject"));
         int coins = int.Parse(Regex.Match(Line(o, "labelCoin"), "text=\"(\\d+)\"").Groups[1].Value);

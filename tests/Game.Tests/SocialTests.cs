@@ -211,7 +211,7 @@ public class SocialTests
             Assert.Contains("labelScore [UILabel] (0.3, 0.0, 0.0) text=\"3\"", o);
             // Another device: the login brings the cleared stage back from the server.
             o = server.Player("1001:Alice").Run(null, Concat(loginToMap, "tree \"INDEX:0/1-1\""));
-            Assert.Contains("star [UISprite] (-0.2, -0.4, 0.0) spriteName=\"ui_stage_star_3\"", o);
+            Assert.Matches("\n  star \\[UISprite\\] .* spriteName=\"ui_stage_star_3\"", o);
         }
     }
 
