@@ -47,7 +47,7 @@ public static class GameSceneBuilder
     {
         // The event bus, the persistent managers and these stores, then the UI root, camera and panel.
         SceneBasics s = new SceneBasics(typeof(DataLoader), typeof(GravityManager), typeof(ItemManager),
-            typeof(GameScenePopupManager), typeof(GameSceneSound));
+            typeof(GameScenePopupManager), typeof(GameSceneSound), typeof(HeartTimerActivator));
         List<GameObject> order = s.roots;
         Func<GameObject, GameObject> later = go => { go.SetActive(false); order.Add(go); return go; };
         Func<Type, Component> manager = s.Manager;

@@ -91,8 +91,9 @@ public class ShopTests
             .Concat(Enumerable.Repeat(PlayAndQuit, 5).SelectMany(c => c))
             .Concat(new[] { "tree ItemUIPanel", "click OnGetButtonClicked", "wait 2", "tree HeartManager" }).ToArray());
         Assert.Equal("heartLabel [UILabel] (0.0, 0.9, 0.0) text=\"4\"", Line(o, "heartLabel"));
-        Assert.Equal("timeLabel [UILabel] (0.0, 0.9, 0.0) text=\"29:56\"", Line(o, "timeLabel"));
-        Assert.Equal("timeLabel [UILabel] (0.0, 0.9, 0.0) text=\"29:46\"", Line(o, "timeLabel", 1));
+        // The life's countdown went on during the stage.
+        Assert.Equal("timeLabel [UILabel] (0.0, 0.9, 0.0) text=\"29:45\"", Line(o, "timeLabel"));
+        Assert.Equal("timeLabel [UILabel] (0.0, 0.9, 0.0) text=\"29:35\"", Line(o, "timeLabel", 1));
         Assert.Contains("spriteName=\"tab_on_mobile\"", Line(o, "gemTabSprite"));
         Assert.Equal("heartLabel [UILabel] (0.0, 0.9, 0.0) text=\"5\"", Line(o, "heartLabel", 1));
         Assert.Equal("labelGem [UILabel] (-0.3, 0.9, 0.0) text=\"4\"", Line(o, "labelGem"));

@@ -121,8 +121,8 @@ public class SocialTests
     public void PauseWithLivesMissingSchedulesRefillNotice()
     {
         var p = new PlayerRun();
-        p.Run(null, "click StartButton", "wait 3", "click DailyBonusCell0/getButton", "wait 6", "click startButton", "wait 11",
-            "click ExitButton", "wait 1", "click popupOKClicked", "wait 6", "pause", "resume");
+        // In a stage, with the life it took missing.
+        p.Run(null, "click StartButton", "wait 3", "click DailyBonusCell0/getButton", "wait 6", "click startButton", "wait 11", "pause", "resume");
         Assert.Contains("[LocalNotification] schedule", p.Log);
         Assert.Contains("refill_local_notification", p.Log);
     }
