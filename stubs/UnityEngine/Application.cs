@@ -36,6 +36,7 @@ namespace UnityEngine
         public static bool runInBackground { get; set; }
 
         public static void OpenURL(string url) { Debug.Log("OpenURL " + url); }
-        public static void Quit() { Debug.Log("Application.Quit"); }
+        // The player ends, as Unity's does.
+        public static void Quit() { Debug.Log("Application.Quit"); System.Environment.Exit(0); }
     }
 }

@@ -181,10 +181,12 @@ public class SocialTests
     {
         var p = new PlayerRun();
         string o = p.Run(null, Concat(toMap, "click MapOptionButton", "wait 1", "key Escape", "wait 1", "tree PopupPanel",
-            "key Escape", "wait 3", "scene", "key Escape", "wait 1"));
+            "key Escape", "wait 3", "scene", "key Escape", "scene"));
         Assert.DoesNotContain("OptionPopup", o);
         Assert.Contains("Mobile_Intro", o);
         Assert.Contains("Application.Quit", p.Log);
+        // The title's back key ends the player: the last command is not run.
+        Assert.Single(o.Split('\n'), l => l == "Mobile_Intro");
         // In a stage: ignored under the mission popup; then it opens the exit popup.
         var q = new PlayerRun();
         o = q.Run(null, "click StartButton", "wait 3", "click DailyBonusCell0/getButton", "wait 6", "click startButton", "wait 4",
