@@ -1561,6 +1561,7 @@ public class MapPlateDraggable : MonoBehaviour
 			if (popup != null)
 			{
 				gameReady();
+				MapScenePopupUIManager.Instance.currentAppearedPopup = popup;
 				UserDataManager.Instance.refreshDailyBonusCount();
 				try {
 					int phase = UserDataManager.Instance.dailyBonusPhase;

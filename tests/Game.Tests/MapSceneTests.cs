@@ -1,4 +1,6 @@
+using System.IO;
 using System.Linq;
+using System.Text.RegularExpressions;
 using Xunit;
 
 /// <summary>
@@ -33,6 +35,21 @@ public class MapSceneTests
         // The event buttons are stacked, and hidden while the option fan is open.
         Assert.Contains("PackageItemEventButton [PackageItemEventButton, UIButton, BoxCollider] (-0.4, 0.3, 0.0) local=(0, -90)", o);
         Assert.Single(o.Split("EventButtons [").Skip(1));
+    }
+
+    [Fact]
+    public void PopupsOnEnteringOpenOneAfterAnother()
+    {
+        // A save (the game's files max_stage and the hearts' file) with stage 1 cleared and no lives:
+        // the daily bonus, stage 1's event notice and the free unlimited lives are all due.
+        var p = new PlayerRun();
+        Directory.CreateDirectory(p.SaveDir);
+        File.WriteAllText(Path.Combine(p.SaveDir, "max_stage"), "1");
+        File.WriteAllText(Path.Combine(p.SaveDir, "$%^&)(@(#%^ysdgfgsdfgasfg"), "0");
+        string o = p.Run(null, "click StartButton", "wait 4", "tree ItemUIPanel", "click DailyBonusCell0/getButton", "wait 6", "tree ItemUIPanel",
+            "click NotiEventPopup(Clone)/okButton", "wait 3", "tree ItemUIPanel");
+        string[] shown = o.Split("ItemUIPanel [").Skip(1).Select(t => string.Join(",", Regex.Matches(t, "\n  (\\w+)\\(Clone\\)").Select(m => m.Groups[1].Value))).ToArray();
+        Assert.Equal(new[] { "DailyBonusPopup", "NotiEventPopup", "FreeLifePopup" }, shown);
     }
 
     [Fact]
