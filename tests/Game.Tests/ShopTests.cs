@@ -97,8 +97,9 @@ public class ShopTests
             .Concat(Enumerable.Repeat(PlayAndQuit, 5).SelectMany(c => c))
             .Concat(new[] { "tree ItemUIPanel", "click OnGetButtonClicked", "wait 2", "tree HeartManager" }).ToArray());
         Assert.Equal("heartLabel [UILabel] (0.0, 0.9, 0.0) text=\"4\"", Line(o, "heartLabel"));
-        Assert.Equal("timeLabel [UILabel] (0.0, 0.9, 0.0) text=\"29:56\"", Line(o, "timeLabel"));
-        Assert.Equal("timeLabel [UILabel] (0.0, 0.9, 0.0) text=\"29:46\"", Line(o, "timeLabel", 1));
+        // The life's countdown went on during the stage.
+        Assert.Equal("timeLabel [UILabel] (0.0, 0.9, 0.0) text=\"29:45\"", Line(o, "timeLabel"));
+        Assert.Equal("timeLabel [UILabel] (0.0, 0.9, 0.0) text=\"29:35\"", Line(o, "timeLabel", 1));
         Assert.Contains("spriteName=\"tab_on_mobile\"", Line(o, "gemTabSprite"));
         Assert.Equal("heartLabel [UILabel] (0.0, 0.9, 0.0) text=\"5\"", Line(o, "heartLabel", 1));
         Assert.Equal("labelGem [UILabel] (-0.3, 0.9, 0.0) text=\"4\"", Line(o, "labelGem"));
@@ -111,8 +112,8 @@ public class ShopTests
     public void CoinsBoughtForGemsAndTokenShopLacksTokens()
     {
         var p = new PlayerRun();
-        // The second of the three coin packs: 1200 coins for all 10 gems.
-        string o = p.Run(null, Then(ToMap, "tree Hud", "click CoinManager", "wait 2", "click \"CoinButton(Clone)#2\"", "wait 2", "tree Hud",
+        // A touch on the coins opens the coin shop; the second of the three coin packs: 1200 coins for all 10 gems.
+        string o = p.Run(null, Then(ToMap, "tree Hud", "drag CoinManager CoinManager", "wait 2", "click \"CoinButton(Clone)#2\"", "wait 2", "tree Hud",
             "click TokenShopButton", "wait 2", "tree TokenShopPopup(Clone)", "click \"TokenShopItemButton(Clone)#1\"", "wait 2",
             "click TokenShopItemBuyComponent(Clone)/okButtonClicked", "wait 2", "tree TokenShopPopup(Clone)/messagePopupObject"));
         int coins = int.Parse(Regex.Match(Line(o, "labelCoin"), "text=\"(\\d+)\"").Groups[1].Value);

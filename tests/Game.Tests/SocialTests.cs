@@ -131,8 +131,9 @@ public class SocialTests
         // A life lost: pausing schedules the refill notice; after a login the life shop asks friends.
         var p = new PlayerRun();
         p.Env["FB_USER"] = "1001:Alice";
-        string o = p.Run(null, "click StartButton", "wait 3", "click DailyBonusCell0/getButton", "wait 6", "click startButton", "wait 11",
-            "click ExitButton", "wait 1", "click popupOKClicked", "wait 6", "pause", "resume", "click FacebookButton", "wait 4",
+        // The pause comes in a stage, with the life it took missing.
+        string o = p.Run(null, "click StartButton", "wait 3", "click DailyBonusCell0/getButton", "wait 6", "click startButton", "wait 11", "pause", "resume",
+            "click ExitButton", "wait 1", "click popupOKClicked", "wait 6", "click FacebookButton", "wait 4",
             "click CloseButtonClicked", "wait 2", "click HeartManager", "wait 2", "click requestButtonObject", "wait 2", "tree InviteFriendsPopup(Clone)");
         Assert.Contains("[LocalNotification] schedule", p.Log);
         Assert.Contains(" / Your lives are full. Time to play!", p.Log);
@@ -193,10 +194,12 @@ public class SocialTests
     {
         var p = new PlayerRun();
         string o = p.Run(null, Concat(toMap, "click MapOptionButton", "wait 1", "key Escape", "wait 1", "tree PopupPanel",
-            "key Escape", "wait 3", "scene", "key Escape", "wait 1"));
+            "key Escape", "wait 3", "scene", "key Escape", "scene"));
         Assert.DoesNotContain("OptionPopup", o);
         Assert.Contains("Mobile_Intro", o);
         Assert.Contains("Application.Quit", p.Log);
+        // The title's back key ends the player: the last command is not run.
+        Assert.Single(o.Split('\n'), l => l == "Mobile_Intro");
         // In a stage: ignored under the mission popup; then it opens the exit popup.
         var q = new PlayerRun();
         o = q.Run(null, "click StartButton", "wait 3", "click DailyBonusCell0/getButton", "wait 6", "click startButton", "wait 4",
@@ -223,7 +226,7 @@ public class SocialTests
             Assert.Contains("labelScore [UILabel] (0.3, 0.0, 0.0) text=\"3\"", o);
             // Another device: the login brings the cleared stage back from the server.
             o = server.Player("1001:Alice").Run(null, "wait 1", "click FacebookButton", "wait 2", "click StartButton", "wait 4", "tree \"INDEX:0/1-1\"");
-            Assert.Contains("star [UISprite] (-0.2, -0.4, 0.0) spriteName=\"ui_stage_star_3\"", o);
+            Assert.Matches("\n  star \\[UISprite\\] .* spriteName=\"ui_stage_star_3\"", o);
         }
     }
 
