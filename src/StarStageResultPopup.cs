@@ -77,9 +77,13 @@ public class StarStageResultPopup : ResultPopup
 
   public void OnCloseButtonClicked()
   {
+    this.closeButtonTouched();
   }
 
   public void OnRetryButtonClicked()
   {
+    // As the exit popup's retry (OutGamePopup.retryGame): the play ends, then the start popup opens.
+    GameStatusManager.Instance.ExitGame();
+    this.retryWhenSuccessButtonTouched();
   }
 }

@@ -28,6 +28,7 @@ namespace UnityEngine
         public static int targetFrameRate { get; set; } = 60;
 
         public static void OpenURL(string url) { Debug.Log("OpenURL " + url); }
-        public static void Quit() { Debug.Log("Application.Quit"); }
+        // The player ends, as Unity's does.
+        public static void Quit() { Debug.Log("Application.Quit"); System.Environment.Exit(0); }
     }
 }

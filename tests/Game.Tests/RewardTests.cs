@@ -6,24 +6,24 @@ using Xunit;
 
 /// <summary>
 /// Plays the whole game once as a new player: the daily bonus, chapter 1 (stage 2 gives Leo),
-/// the chapter ticket (too few coins, coins bought, unlocked), chapter 2 to the last ticket. The
+/// the chapter ticket (paid with the coins of the clears), chapter 2 to the last ticket. The
 /// reward tests start from its save.
 /// </summary>
 public class PlayedGame
 {
     // One line a stage (";" between commands; "drag x,y x,y" swaps two tiles), as recorded by play.
     const string Stages = @"click StartButton;wait 3;click DailyBonusCell0/getButton;wait 6
-click GameStartPopup(Clone)/startButton;wait 10;drag 2,0 2,1;wait 4;drag 4,0 4,1;wait 4;wait 2;wait 2;drag 3,4 3,5;wait 4;wait 3;click ResultPopup(Clone)/successNextButton;wait 12;click NotiEventPopup(Clone)/closeButtonClicked;wait 2;click ""INDEX:1/1-2"";wait 2
-click GameStartPopup(Clone)/startButton;wait 10;drag 2,0 2,1;wait 4;drag 2,2 2,3;wait 4;wait 2;drag 4,1 5,1;wait 4;drag 4,2 4,3;wait 4;tree CharacterCollectPopup(Clone);click OnCollectButtonClicked;wait 2;wait 3;click ResultPopup(Clone)/successNextButton;wait 12
-click GameStartPopup(Clone)/startButton;wait 10;drag 2,0 2,1;wait 4;drag 1,2 1,3;wait 4;wait 2;wait 2;drag 1,4 1,5;wait 4;wait 3;click ResultPopup(Clone)/successNextButton;wait 12
-click GameStartPopup(Clone)/startButton;wait 10;drag 2,0 2,1;wait 4;drag 0,2 0,3;wait 4;wait 2;wait 2;drag 1,0 1,1;wait 4;wait 3;click ResultPopup(Clone)/successNextButton;wait 12
-tree TicketBuyPopup(Clone);click OnUnlockButtonClicked;wait 2;tree PopupPanel;click CoinButton(Clone);wait 5;click OnUnlockButtonClicked;wait 3;tree TicketUnlockedPopup(Clone);click TicketUnlockedPopup(Clone)/okButtonClicked;wait 10
-click GameStartPopup(Clone)/startButton;wait 10;drag 2,0 2,1;wait 4;drag 2,2 2,3;wait 4;wait 2;wait 2;drag 0,4 0,5;wait 4;wait 3;click ResultPopup(Clone)/successNextButton;wait 12
-click GameStartHardPopup(Clone)/startButton;wait 10;drag 2,0 2,1;wait 4;drag 4,0 4,1;wait 4;wait 2;wait 2;drag 1,1 2,1;wait 4;wait 3;click ResultHardPopup(Clone)/successNextButton;wait 12
-click GameStartPopup(Clone)/startButton;wait 10;drag 2,0 2,1;wait 4;drag 2,2 2,3;wait 4;wait 2;wait 2;drag 1,2 2,2;wait 4;wait 3;click ResultPopup(Clone)/successNextButton;wait 12
-click GameStartPopup(Clone)/startButton;wait 10;drag 2,0 2,1;wait 4;drag 1,2 1,3;wait 4;wait 2;wait 2;drag 0,2 1,2;wait 4;wait 3;click ResultPopup(Clone)/successNextButton;wait 12
-click GameStartPopup(Clone)/startButton;wait 10;drag 2,0 2,1;wait 4;drag 2,2 2,3;wait 4;drag 2,2 2,3;wait 4;drag 0,0 0,1;wait 4;wait 3;click ResultPopup(Clone)/successNextButton;wait 12
-click GameStartPopup(Clone)/startButton;wait 10;drag 2,0 2,1;wait 4;drag 2,4 2,5;wait 4;wait 2;wait 2;drag 2,0 2,1;wait 4;wait 3;click ResultPopup(Clone)/successNextButton;wait 12;tree ItemUIPanel";
+click GameStartPopup(Clone)/startButton;wait 10;drag 2,0 2,1;wait 4;drag 4,0 4,1;wait 4;wait 2;wait 2;drag 3,4 3,5;wait 4;wait 3;click successNextButton;wait 12;click NotiEventPopup(Clone)/closeButtonClicked;wait 2;click ""INDEX:1/1-2"";wait 2
+click GameStartPopup(Clone)/startButton;wait 10;drag 2,0 2,1;wait 4;drag 2,2 2,3;wait 4;wait 2;drag 4,1 5,1;wait 4;drag 4,2 4,3;wait 4;tree CharacterCollectPopup(Clone);click OnCollectButtonClicked;wait 2;wait 3;click successNextButton;wait 12
+click GameStartPopup(Clone)/startButton;wait 10;drag 2,0 2,1;wait 4;drag 1,2 1,3;wait 4;wait 2;wait 2;drag 1,4 1,5;wait 4;wait 3;click successNextButton;wait 12
+click GameStartPopup(Clone)/startButton;wait 10;drag 2,0 2,1;wait 4;drag 0,2 0,3;wait 4;wait 2;wait 2;drag 1,0 1,1;wait 4;wait 3;click successNextButton;wait 12
+tree TicketBuyPopup(Clone);tree labelCoin;click OnUnlockButtonClicked;wait 3;tree TicketUnlockedPopup(Clone);tree labelCoin;click TicketUnlockedPopup(Clone)/okButtonClicked;wait 10
+click GameStartPopup(Clone)/startButton;wait 10;drag 2,0 2,1;wait 4;drag 2,2 2,3;wait 4;wait 2;wait 2;drag 0,4 0,5;wait 4;wait 3;click successNextButton;wait 12
+click GameStartHardPopup(Clone)/startButton;wait 10;drag 2,0 2,1;wait 4;drag 4,0 4,1;wait 4;wait 2;wait 2;drag 1,1 2,1;wait 4;wait 3;click successNextButton;wait 12
+click GameStartPopup(Clone)/startButton;wait 10;drag 2,0 2,1;wait 4;drag 2,2 2,3;wait 4;wait 2;wait 2;drag 1,2 2,2;wait 4;wait 3;click successNextButton;wait 12
+click GameStartPopup(Clone)/startButton;wait 10;drag 2,0 2,1;wait 4;drag 1,2 1,3;wait 4;wait 2;wait 2;drag 0,2 1,2;wait 4;wait 3;click successNextButton;wait 12
+click GameStartPopup(Clone)/startButton;wait 10;drag 2,0 2,1;wait 4;drag 2,2 2,3;wait 4;drag 2,2 2,3;wait 4;drag 0,0 0,1;wait 4;wait 3;click successNextButton;wait 12
+click GameStartPopup(Clone)/startButton;wait 10;drag 2,0 2,1;wait 4;drag 2,4 2,5;wait 4;wait 2;wait 2;drag 2,0 2,1;wait 4;wait 3;click successNextButton;wait 12;tree ItemUIPanel";
 
     public readonly PlayerRun Run = new PlayerRun();
     public readonly string Output;
@@ -129,15 +129,38 @@ public class RewardTests
     [Fact]
     public void DailyMissionCountsPlayAndPays()
     {
-        string o = game.Continue().Run(null, "click StartButton", "wait 6", "tree labelCoin",
-            "click DailyMissionButton/buttonObject", "wait 2", "tree DailyMissionPopup", "click collectButton", "wait 3",
-            "tree DailyMissionPopup", "tree labelCoin");
-        // Clearing blue blocks in play completed Mia's mission; Kai's needs a character not owned.
-        Assert.Contains("text=\"Complete\"", o);
+        PlayerRun p = game.Continue();
+        int items = Owned(p, "BGame_AddMoveCount");
+        string o = p.Run(null, "click StartButton", "wait 6", "tree Hud",
+            "click DailyMissionButton/buttonObject", "wait 2", "tree DailyMissionPopup", "click collectButton#1", "wait 3",
+            "click collectButton#1", "wait 3", "click collectButton#1", "wait 3", "click collectButton#1", "wait 3",
+            "tree DailyMissionPopup", "tree Hud", "click NotificationButton", "wait 2", "tree MessageBoxPopup(Clone)/ScrollView",
+            "click objGetButton#1", "wait 2", "click objGetButton#1", "wait 2", "tree MessageBoxPopup(Clone)/ScrollView");
+        // Clearing blocks of four colours in play completed Mia's missions; Kai's needs a character not owned.
+        Assert.Equal(4, Count(o.Split("DailyMissionPopup [")[1], "text=\"Complete\""));
         Assert.Contains("needCharacter", o);
-        int before = int.Parse(o.Split("labelCoin")[1].Split("text=\"")[1].Split('"')[0]);
-        Assert.Contains("stamp [", After(o, "DailyMissionPopup ["));
-        Assert.Contains("text=\"" + (before + 100) + "\"", After(o, "labelCoin"));
+        Assert.Equal(4, Count(After(o, "DailyMissionPopup ["), "stamp ["));
+        // Coins and gems are paid at once; the life and the item come as inbox gifts.
+        string[] huds = o.Split("Hud [");
+        Assert.Equal(Number(huds[1], "labelCoin") + 100, Number(huds[2], "labelCoin"));
+        Assert.Equal(Number(huds[1], "labelGem") + 5, Number(huds[2], "labelGem"));
+        string[] inbox = o.Split("ScrollView [");
+        Assert.Contains("text=\"sent you a life\"", inbox[1]);
+        Assert.Contains("text=\"message_dailymission_reward\"", inbox[1]);
+        Assert.DoesNotContain("MessageBoxItemCell", inbox[2]);
+        Assert.Equal(items + 1, Owned(p, "BGame_AddMoveCount"));
+    }
+
+    static int Number(string tree, string label)
+    {
+        return int.Parse(Label(tree, label).Split("text=\"")[1].Split('"')[0]);
+    }
+
+    // The count of an item in the inventory that the game saves.
+    static int Owned(PlayerRun p, string item)
+    {
+        string file = Path.Combine(p.SaveDir, "item_inventory_file");
+        return !File.Exists(file) ? 0 : File.ReadAllText(file).Split('^').Where(e => e.StartsWith(item + ",")).Select(e => int.Parse(e.Split(',')[1])).Sum();
     }
 
     [Fact]
@@ -185,13 +208,37 @@ public class RewardTests
     }
 
     [Fact]
+    public void TokenShopSellsTheRouletteResetForTokensAlone()
+    {
+        PlayerRun p = game.Continue();
+        File.WriteAllText(Path.Combine(p.SaveDir, "token_file_name"), "15");
+        string o = p.Run(null, "click StartButton", "wait 6", "tree Hud", "click TokenShopButton", "wait 2",
+            "click \"TokenShopItemButton(Clone)#1\"", "wait 2", "click TokenShopItemBuyComponent(Clone)/okButtonClicked", "wait 2",
+            "click \"TokenShopItemButton(Clone)#2\"", "wait 2", "click TokenShopItemBuyComponent(Clone)/okButtonClicked", "wait 2",
+            "tree TokenShopPopup(Clone)/currentTokenLabel", "tree Hud", "click TokenShopPopup(Clone)/CloseButtonClicked", "wait 2",
+            "click RouletteButton/buttonObject", "wait 2", "click spinButtonSprite", "wait 12", "click okButton", "wait 4", "tree RoulettePanel",
+            "click resetButtonSprite", "wait 12", "click okButton", "wait 4", "tree RoulettePanel");
+        // The hammer (5 tokens) and the reset (10) take the 15 tokens and nothing else.
+        Assert.Contains("currentTokenLabel [UILabel] (0.0, 0.0, 0.0) text=\"0\"", o);
+        string[] huds = o.Split("Hud [");
+        Assert.Equal(Label(huds[1], "labelGem"), Label(huds[2], "labelGem"));
+        Assert.Equal(1, Owned(p, "InGame_RemoveOneBlock") - Owned(game.Run, "InGame_RemoveOneBlock"));
+        // After a spin the reset stands in for the spin button; it spins at once and is used up.
+        string[] panels = o.Split("RoulettePanel [");
+        Assert.Contains("resetButtonLabel [UILabel] (0.0, 0.0, 0.0) text=\"(Available:1)\"", panels[1]);
+        Assert.DoesNotContain("spinButtonSprite", panels[1]);
+        Assert.DoesNotContain("resetButtonSprite", panels[2]);
+        Assert.Contains("labelTime [UILabel] (0.0, 0.0, 0.0) text=\"01:59", panels[2]);
+    }
+
+    [Fact]
     public void ChapterTicketNeedsCoinsAndLastChapterEnds()
     {
         string o = game.Output;
         Assert.Contains("priceLabel [UILabel] (0.0, 0.0, 0.0) text=\"700\"", o);
-        // 600 coins: the coin shop opens; after buying coins the unlock goes through.
-        Assert.Contains("GeneralShopPopup", o.Split("TicketBuyPopup(Clone) [")[1]);
-        Assert.Contains("TicketUnlockedPopup(Clone) [", o);
+        // 550 coins and 49 for each clear of chapter 1 (Mia's +10%): 746, and the unlock takes 700.
+        Assert.Contains("labelCoin [UILabel] (0.3, 0.9, 0.0) text=\"746\"\n", o.Split("TicketBuyPopup(Clone) [")[1]);
+        Assert.Contains("labelCoin [UILabel] (0.3, 0.9, 0.0) text=\"46\"\n", o.Split("TicketUnlockedPopup(Clone) [")[1]);
         Assert.Contains("LastTicketPopup(Clone) [", After(o, "ItemUIPanel ["));
     }
 
@@ -204,13 +251,16 @@ public class RewardTests
             "click CharacterChangeButtonClicked", "wait 2", "click OnSelectButttonClicked#2", "wait 2",
             "click CharacterSelectPopup(Clone)/CloseButtonClicked", "wait 2", "tree GameStartHardPopup(Clone)/spriteCharacterImage",
             "drag CharacterSelectItem_000+000 CharacterSelectItem_000+000", "wait 2", "tree selectedCharacterLevelNameLabel",
-            "click GameStartHardPopup(Clone)/closeButton", "wait 2", "tree labelCoin",
+            "click GameStartHardPopup(Clone)/closeButton", "wait 2", "click BackChapterButton", "wait 4", "click \"INDEX:1/1-2\"", "wait 2", "click CharacterRecommend", "wait 2",
+            "tree selectedCharacterLevelNameLabel", "click GameStartPopup(Clone)/closeButton", "wait 2", "tree labelCoin",
             "click CharacterButton", "wait 2", "click OnUpgradeButttonClicked#1", "wait 2", "click OnSelectButttonClickedAtDetailPopup", "wait 2",
             "tree CharacterLevelUpPopup(Clone)", "tree labelCoin", "click CharacterLevelUpPopup(Clone)/OnCloseButtonClicked", "wait 2",
             "click OnUpgradeButttonClicked#1", "wait 2", "click OnSelectButttonClickedAtDetailPopup", "wait 2", "tree PopupPanel");
         // Leo picked in the character list, then Mia on the start popup's carousel.
         Assert.Contains("spriteName=\"ch_1_full\"", o);
         Assert.Contains("text=\"Lv.1 Mia\"", o);
+        // Stage 2 recommends Leo: its badge turns the carousel to him.
+        Assert.Contains("text=\"Lv.1 Leo\"", o.Split("selectedCharacterLevelNameLabel")[2]);
         int before = int.Parse(o.Split("labelCoin")[1].Split("text=\"")[1].Split('"')[0]);
         Assert.Contains("labelCharacterGrade [UILabel] (0.0, 0.0, 0.0) text=\"Lv 2\"", o.Split("CharacterLevelUpPopup(Clone) [")[1]);
         Assert.Contains("text=\"" + (before - 200) + "\"", o.Split("labelCoin")[2]);
@@ -229,11 +279,17 @@ public class RewardTests
             "click \"INDEX:0/1-1\"", "wait 2", "click GameStartPopup(Clone)/startButton", "wait 10", "drag \"Tile:(2.0, 0.0)\" \"Tile:(3.0, 0.0)\"", "wait 20",
             "click ResultPopup(Clone)/closeButtonTouched", "wait 8",
             "click StarStageButton", "wait 2", "click StarStagePopup(Clone)/startButton", "wait 10", "scene", "tree blockParent",
-            "drag \"Tile:(2.0, 0.0)\" \"Tile:(3.0, 0.0)\"", "wait 20", "tree PopupPanel", "tree TokenGamePanel/tokenLabel");
+            "drag \"Tile:(2.0, 0.0)\" \"Tile:(3.0, 0.0)\"", "wait 20", "tree PopupPanel", "tree TokenGamePanel/tokenLabel",
+            // Its result closes to the map; played again (for coins), its retry opens a start popup.
+            "click StarStageResultPopup(Clone)/OnCloseButtonClicked", "wait 8", "scene", "click StarStageButton", "wait 2",
+            "click StarStagePopup(Clone)/startButton", "wait 10", "drag \"Tile:(2.0, 0.0)\" \"Tile:(3.0, 0.0)\"", "wait 20",
+            "click StarStageResultPopup(Clone)/OnRetryButtonClicked", "wait 3", "tree PopupPanel");
         Assert.Contains("text=\"Collect 1 stars in chapter 1", o);
         Assert.DoesNotContain("startButton [", o.Split("StarStagePopup(Clone) [")[1].Split("messageReceiver")[0]);
         Assert.Contains("TokenBlock [", After(o, "Mobile_Game"));
         Assert.Contains("StarStageResultPopup(Clone) [", o);
         Assert.Contains("tokenLabel [UILabel] (0.0, 0.0, 0.0) text=\"2\"", o);
+        Assert.Contains("Mobile_Map", After(o, "tokenLabel ["));
+        Assert.Contains("GameStartPopup(Clone) [", After(o, "PopupPanel ["));
     }
 }

@@ -47,14 +47,19 @@ public class ShopTests
             // None left: the tap opens the buy popup; 5 gems buy one.
             "click ItemButton0", "wait 2", "tree ItemBuyComponent(Clone)/priceLabel", "click okButtonClicked", "frames 30",
             "tree BuyCompletePopup(Clone)/titleLabel", "wait 2", "tree ItemButton0/countLabel",
+            "click ItemButton0", "wait 1", "drag \"Tile:(4.0, 4.0)\" \"Tile:(4.0, 4.0)\"", "wait 1", "tree \"Tile:(4.0, 4.0)\"",
+            "click UseButton", "frames 20", "tree effectParent",
             "click ExitButton", "wait 1", "click popupOKClicked", "wait 5", "tree labelGem"));
         string[] counts = o.Split('\n').Where(l => l.StartsWith("countLabel")).ToArray();
         Assert.Contains("text=\"1\"", counts[0]);
         Assert.Contains("text=\"\"", counts[1]);
         Assert.Contains("text=\"1\"", counts[2]);
-        // The hammer breaks the block on the chosen tile.
-        string tile = Regex.Match(o, @"Tile:\(2\.0, 2\.0\) .* (local=\([^)]*\))").Groups[1].Value;
-        Assert.Matches(@"BreakEffect \[TrailRenderer, BreakEffect\] \([^)]*\) " + Regex.Escape(tile), o);
+        // Each hammer breaks the block on its chosen tile (the pooled effect of the second starts anew).
+        foreach (string n in new[] { "2", "4" })
+        {
+            string tile = Regex.Match(o, $@"Tile:\({n}\.0, {n}\.0\) .* (local=\([^)]*\))").Groups[1].Value;
+            Assert.Matches(@"BreakEffect \[TrailRenderer, BreakEffect\] \([^)]*\) " + Regex.Escape(tile), o);
+        }
         Assert.Contains("priceLabel [UILabel] (0.0, 0.0, 0.0) text=\"5\"", o);
         Assert.Contains("text=\"Purchase completed\"", o);
         // Back on the map: the 5 gems were taken from the 10 held.
@@ -80,6 +85,7 @@ public class ShopTests
         Assert.Contains("gemTabSprite [UISprite, UIButton, BoxCollider] (0.0, 0.0, 0.0) spriteName=\"tab_on_mobile\"", declined);
         Assert.Contains("ResultPopup(Clone)", declined.Substring(shop));
         Assert.Contains("failObject []", declined);
+        Assert.DoesNotContain("successNextButton", declined.Substring(shop));
     }
 
     [Fact]
@@ -95,8 +101,9 @@ public class ShopTests
             .Concat(Enumerable.Repeat(PlayAndQuit, 5).SelectMany(c => c))
             .Concat(new[] { "tree ItemUIPanel", "click OnGetButtonClicked", "wait 2", "tree HeartManager" }).ToArray());
         Assert.Equal("heartLabel [UILabel] (0.0, 0.9, 0.0) text=\"4\"", Line(o, "heartLabel"));
-        Assert.Equal("timeLabel [UILabel] (0.0, 0.9, 0.0) text=\"29:56\"", Line(o, "timeLabel"));
-        Assert.Equal("timeLabel [UILabel] (0.0, 0.9, 0.0) text=\"29:46\"", Line(o, "timeLabel", 1));
+        // The life's countdown went on during the stage.
+        Assert.Equal("timeLabel [UILabel] (0.0, 0.9, 0.0) text=\"29:45\"", Line(o, "timeLabel"));
+        Assert.Equal("timeLabel [UILabel] (0.0, 0.9, 0.0) text=\"29:35\"", Line(o, "timeLabel", 1));
         Assert.Contains("spriteName=\"tab_on_mobile\"", Line(o, "gemTabSprite"));
         Assert.Equal("heartLabel [UILabel] (0.0, 0.9, 0.0) text=\"5\"", Line(o, "heartLabel", 1));
         Assert.Equal("labelGem [UILabel] (-0.3, 0.9, 0.0) text=\"4\"", Line(o, "labelGem"));
@@ -109,12 +116,13 @@ public class ShopTests
     public void CoinsBoughtForGemsAndTokenShopLacksTokens()
     {
         var p = new PlayerRun();
-        string o = p.Run(null, Then(ToMap, "tree Hud", "click CoinManager", "wait 2", "click \"CoinButton(Clone)\"", "wait 2", "tree Hud",
-            "click TokenShopButton", "wait 2", "tree TokenShopPopup(Clone)", "click \"TokenShopItemButton(Clone)\"", "wait 2",
+        // A touch on the coins opens the coin shop; the second of the three coin packs: 1200 coins for all 10 gems.
+        string o = p.Run(null, Then(ToMap, "tree Hud", "drag CoinManager CoinManager", "wait 2", "click \"CoinButton(Clone)#2\"", "wait 2", "tree Hud",
+            "click TokenShopButton", "wait 2", "tree TokenShopPopup(Clone)", "click \"TokenShopItemButton(Clone)#1\"", "wait 2",
             "click TokenShopItemBuyComponent(Clone)/okButtonClicked", "wait 2", "tree TokenShopPopup(Clone)/messagePopupObject"));
         int coins = int.Parse(Regex.Match(Line(o, "labelCoin"), "text=\"(\\d+)\"").Groups[1].Value);
-        Assert.Equal($"labelCoin [UILabel] (0.3, 0.9, 0.0) text=\"{coins + 500}\"", Line(o, "labelCoin", 1));
-        Assert.Equal("labelGem [UILabel] (-0.3, 0.9, 0.0) text=\"5\"", Line(o, "labelGem", 1));
+        Assert.Equal($"labelCoin [UILabel] (0.3, 0.9, 0.0) text=\"{coins + 1200}\"", Line(o, "labelCoin", 1));
+        Assert.Equal("labelGem [UILabel] (-0.3, 0.9, 0.0) text=\"0\"", Line(o, "labelGem", 1));
         Assert.Equal("currentTokenLabel [UILabel] (0.0, 0.0, 0.0) text=\"0\"", Line(o, "currentTokenLabel"));
         Assert.Contains("spriteName=\"item_hammer\"", Line(o, "spriteItem"));
         Assert.Contains("text=\"Not enough tokens\"", Line(o, "messageLabel"));
@@ -124,12 +132,15 @@ public class ShopTests
     public void StorePurchasesFailUnpaidAndGrantNothing()
     {
         var p = new PlayerRun();
-        string o = p.Run(null, Then(ToMap, "click PackageItemEventButton", "wait 2", "click buyButtonClicked", "wait 2",
+        string o = p.Run(null, Then(ToMap, "click PackageItemEventButton", "wait 2", "tree PackageItemEventPopup(Clone)/priceLabel", "click buyButtonClicked", "wait 2",
             "tree PackageItemEventPopup(Clone)", "click popupClosed", "wait 2",
-            "click FirstPurchaseEventButton", "wait 2", "click \"GemButton(Clone)\"", "wait 1", "tree \"GemButton(Clone)/priceLabel\"",
+            "click FirstPurchaseEventButton", "wait 2", "tree \"GemButton(Clone)/priceLabel\"", "click \"GemButton(Clone)\"", "wait 1", "tree \"GemButton(Clone)/priceLabel\"",
             "click \"GemButton(Clone)\"", "wait 2", "tree \"GemButton(Clone)/priceLabel\"", "tree Hud"));
         Assert.Contains("loadingObject", o);
-        Assert.Equal("priceLabel [UILabel] (0.0, 0.0, 0.0) text=\"Buy?\"", Line(o, "priceLabel"));
+        // The store's prices show before a purchase is asked for.
+        Assert.Equal("priceLabel [UILabel] (0.0, 0.0, 0.0) text=\"$19.99\"", Line(o, "priceLabel"));
+        Assert.Equal("priceLabel [UILabel] (0.0, 0.0, 0.0) text=\"$4.99\"", Line(o, "priceLabel", 1));
+        Assert.Equal("priceLabel [UILabel] (0.0, 0.0, 0.0) text=\"Buy?\"", Line(o, "priceLabel", 2));
         // The store answers a frame later: the failure display replaces the spinner.
         Assert.Contains("priceLabel [UILabel] (0.0, 0.0, 0.0) text=\"RELOAD\"", o);
         Assert.Equal("labelGem [UILabel] (-0.3, 0.9, 0.0) text=\"10\"", Line(o, "labelGem"));

@@ -13,10 +13,13 @@ using Xunit;
 public class SocialTests
 {
     static readonly string[] toMap = { "click StartButton", "wait 3", "click DailyBonusCell0/getButton", "wait 6", "click closeButton", "wait 2" };
-    // Facebook login on the title, then the map (the invite popup opens after a login that reaches the server).
-    static readonly string[] loginToMap = { "wait 1", "click FacebookButton", "wait 2", "click StartButton", "wait 4", "click CloseButtonClicked", "wait 2" };
+    // Facebook login on the title, then the map as a new user sees it: the daily bonus, the invite
+    // popup (it opens after a login that reaches the server) and stage 1's start popup.
+    static readonly string[] loginToMap = { "wait 1", "click FacebookButton", "wait 2", "click StartButton", "wait 4", "click DailyBonusCell0/getButton", "wait 6",
+        "click CloseButtonClicked", "wait 2", "click closeButton", "wait 2" };
     // The same where the login does not reach the server: no invite popup opens.
-    static readonly string[] loginToMapOffline = { "wait 1", "click FacebookButton", "wait 2", "click StartButton", "wait 6" };
+    static readonly string[] loginToMapOffline = { "wait 1", "click FacebookButton", "wait 2", "click StartButton", "wait 4", "click DailyBonusCell0/getButton", "wait 8",
+        "click closeButton", "wait 2" };
 
     /// <summary>The server stand-in on a free port; its log (one line a call) is kept.</summary>
     sealed class Server : IDisposable
@@ -91,12 +94,18 @@ public class SocialTests
         using (var server = new Server())
         {
             var p = server.Player("1001:Alice");
-            string o = p.Run(null, Concat(loginToMap, "tree FacebookButton", "tree GemManager", "tree ItemUIPanel"));
+            string o = p.Run(null, Concat(loginToMap, "tree FacebookButton", "tree GemManager", "tree ItemUIPanel", "tree \"INDEX:1/1-2\""));
             Assert.Contains("labelButton [UILabel] (-0.3, -0.8, 0.0) text=\"Disconnect\"", o);
+            // A new user has cleared nothing: stage 2 stays locked.
+            Assert.Contains("spriteName=\"btn_stage_mon_off\"", o);
             // One-time login reward of 10 gems on top of the start gems; no friends: the invite popup says so.
             Assert.Contains("labelGem [UILabel] (-0.3, 0.9, 0.0) text=\"20\"", o);
             foreach (string call in new[] { "access -> 200", "selectUserDataForMobile -> 200", "updatePropertyForMobile -> 200", "selectFriends -> 200" })
                 Assert.Contains(call, server.Log);
+            // A restart with the same save is still logged in and syncs again.
+            o = p.Run(null, "wait 3", "tree FacebookButton");
+            Assert.Contains("text=\"Disconnect\"", o);
+            Assert.Equal(2, server.Log.Split("selectUserDataForMobile -> 200").Length - 1);
         }
         // No FB_USER: login reports cancelled, the button still offers to connect, the game goes on.
         var q = new PlayerRun();
@@ -119,13 +128,18 @@ public class SocialTests
     }
 
     [Fact]
-    public void PauseWithLivesMissingSchedulesRefillNotice()
+    public void LivesMissingScheduleRefillNoticeAndAskFriends()
     {
+        // A life lost: pausing schedules the refill notice; after a login the life shop asks friends.
         var p = new PlayerRun();
-        p.Run(null, "click StartButton", "wait 3", "click DailyBonusCell0/getButton", "wait 6", "click startButton", "wait 11",
-            "click ExitButton", "wait 1", "click popupOKClicked", "wait 6", "pause", "resume");
+        p.Env["FB_USER"] = "1001:Alice";
+        // The pause comes in a stage, with the life it took missing.
+        string o = p.Run(null, "click StartButton", "wait 3", "click DailyBonusCell0/getButton", "wait 6", "click startButton", "wait 11", "pause", "resume",
+            "click ExitButton", "wait 1", "click popupOKClicked", "wait 6", "click FacebookButton", "wait 4",
+            "click CloseButtonClicked", "wait 2", "click HeartManager", "wait 2", "click requestButtonObject", "wait 2", "tree InviteFriendsPopup(Clone)");
         Assert.Contains("[LocalNotification] schedule", p.Log);
-        Assert.Contains("refill_local_notification", p.Log);
+        Assert.Contains(" / Your lives are full. Time to play!", p.Log);
+        Assert.Contains("lableTitle [UILabel] (0.0, 0.0, 0.0) text=\"Ask friends for lives\"", o);
     }
 
     [Fact]
@@ -181,10 +195,12 @@ public class SocialTests
     {
         var p = new PlayerRun();
         string o = p.Run(null, Concat(toMap, "click MapOptionButton", "wait 1", "key Escape", "wait 1", "tree PopupPanel",
-            "key Escape", "wait 3", "scene", "key Escape", "wait 1"));
+            "key Escape", "wait 3", "scene", "key Escape", "scene"));
         Assert.DoesNotContain("OptionPopup", o);
         Assert.Contains("Mobile_Intro", o);
         Assert.Contains("Application.Quit", p.Log);
+        // The title's back key ends the player: the last command is not run.
+        Assert.Single(o.Split('\n'), l => l == "Mobile_Intro");
         // In a stage: ignored under the mission popup; then it opens the exit popup.
         var q = new PlayerRun();
         o = q.Run(null, "click StartButton", "wait 3", "click DailyBonusCell0/getButton", "wait 6", "click startButton", "wait 4",
@@ -209,8 +225,8 @@ public class SocialTests
             Assert.Contains("Submit Start Count : 3", p.Log);
             Assert.Contains("labelScore [UILabel] (0.3, 0.0, 0.0) text=\"3\"", o);
             // Another device: the login brings the cleared stage back from the server.
-            o = server.Player("1001:Alice").Run(null, Concat(loginToMap, "tree \"INDEX:0/1-1\""));
-            Assert.Contains("star [UISprite] (-0.2, -0.4, 0.0) spriteName=\"ui_stage_star_3\"", o);
+            o = server.Player("1001:Alice").Run(null, "wait 1", "click FacebookButton", "wait 2", "click StartButton", "wait 4", "tree \"INDEX:0/1-1\"");
+            Assert.Matches("\n  star \\[UISprite\\] .* spriteName=\"ui_stage_star_3\"", o);
         }
     }
 
@@ -219,10 +235,9 @@ public class SocialTests
     {
         using (var server = new Server())
         {
-            // Logged in on the title; the map's notice is closed, stage 1 opened from its button.
+            // Logged in on the title; stage 1 opened from its button.
             var p = server.Player("1001:Alice");
-            p.Run(null, Concat(loginToMap, "click DailyBonusCell0/getButton", "wait 6", "click okButton", "wait 4",
-                "click \"INDEX:0/1-1\"", "wait 2", "click startButton", "wait 10",
+            p.Run(null, Concat(loginToMap, "click \"INDEX:0/1-1\"", "wait 2", "click startButton", "wait 10",
                 "drag \"Tile:(2.0, 0.0)\" \"Tile:(2.0, 1.0)\"", "wait 4", "drag \"Tile:(4.0, 0.0)\" \"Tile:(4.0, 1.0)\"", "wait 25",
                 "click successNextButton", "wait 6"));
             Assert.Contains("updateStageScoreForMobile -> 200", server.Log);
