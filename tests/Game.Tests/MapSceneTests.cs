@@ -31,7 +31,7 @@ public class MapSceneTests
         // The plate scrolls up to its edge, and the button brings stage 1 back to the middle.
         Assert.Contains("Background [UITexture] (0.0, 0.0, 0.0)\nBackground [UITexture] (0.0, -0.5, 0.0)\n", o);
         // The top menu drops from above the screen; its dim lifts it again.
-        Assert.Contains("objectTopMenuContainer [TweenPosition] (0.0, 0.0, 0.0)\n  NotificationButton", o);
+        Assert.Contains("objectTopMenuContainer [TweenPosition] (0.0, 0.0, 0.0) disabled=TweenPosition\n  NotificationButton", o);
         Assert.Contains("objectTopMenuContainer [TweenPosition] (0.0, 2.0, 0.0) local=(0, 1280)", o);
         // The event buttons are stacked, and hidden while the option fan is open.
         Assert.Contains("PackageItemEventButton [PackageItemEventButton, UIButton, BoxCollider] (-0.4, 0.3, 0.0) local=(0, -90)", o);

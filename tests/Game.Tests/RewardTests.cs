@@ -137,7 +137,7 @@ public class RewardTests : IClassFixture<PlayedGame>
         Assert.Equal(Number(huds[1], "labelGem") + 5, Number(huds[2], "labelGem"));
         string[] inbox = o.Split("ScrollView [");
         Assert.Contains("text=\"sent you a life\"", inbox[1]);
-        Assert.Contains("text=\"message_dailymission_reward\"", inbox[1]);
+        Assert.Contains("text=\"Daily mission reward\"", inbox[1]);
         Assert.DoesNotContain("MessageBoxItemCell", inbox[2]);
         Assert.Equal(items + 1, Owned(p, "BGame_AddMoveCount"));
     }
