@@ -53,7 +53,7 @@ public static class Config
         BUILD_VERSION = "1";
         IS_TEST_MODE = false;
 
-        MAX_CHAPTER_COUNT = 2;
+        MAX_CHAPTER_COUNT = 3;
 
         LIFE_CHARGE_TIME_MIN = 30f;
         FREE_UNLIMIT_LIFE_STAGE = 10;

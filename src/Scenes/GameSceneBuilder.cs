@@ -18,6 +18,12 @@ public static class GameSceneBuilder
             Resources.RegisterPrefab("Prefab/Character/" + n, () => CharacterPrefab(n));
         }
         Resources.RegisterPrefab("Prefab/Character/Boss_0", BossPrefab);
+        // The guide popups' animations (art is blank).
+        foreach (GuidePopupData guide in CSVReader.Read<GuidePopupData>("CSV/guidePopupdata"))
+        {
+            string n = guide.PrefabName;
+            Resources.RegisterPrefab("Prefab/Animation/" + n, () => { GameObject go = new GameObject(n); go.AddComponent<Animator>(); ViewBuilder.Child<UISprite>(go, "Sprite"); return go; });
+        }
     }
 
     static GameObject CharacterPrefab(string name)
@@ -244,7 +250,7 @@ public static class GameSceneBuilder
             tile.collider = tile.gameObject.AddComponent<SphereCollider>();
             BoxCollider box = tile.gameObject.AddComponent<BoxCollider>();
             box.size = new Vector3(Tile.width, Tile.height, 1f);
-            if (tile is NormalTile) tile.gameObject.AddComponent<UILabel>();
+            if (tile is NormalTile || tile is PortalTile) tile.gameObject.AddComponent<UILabel>();
             EdgeTile edge = tile as EdgeTile;
             if (edge != null)
             {

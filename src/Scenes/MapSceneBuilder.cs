@@ -8,7 +8,7 @@ using UnityEngine.SceneManagement;
 public static class MapSceneBuilder
 {
     // Guide points on the plate; a chapter uses as many as it has stages.
-    const int MaxStagesPerChapter = 8;
+    const int MaxStagesPerChapter = 11;
 
     [RuntimeInitializeOnLoadMethod]
     static void Register()

@@ -1,3 +1,4 @@
+using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Text.RegularExpressions;
@@ -106,5 +107,37 @@ public class GameSceneTests
         Assert.Contains("text=\"Stage Failed\"", trees[2]);
         Assert.Contains("ResultPopup(Clone)", trees[3]);
         Assert.DoesNotContain("BuyMoreChancePopup", trees[3]);
+    }
+
+    [Fact]
+    public void ObstacleBreaksAndBossThrowsRocks()
+    {
+        // A save that reached the last stage (chapter 3): the rock stage, then the boss stage.
+        Func<PlayerRun> reached = () =>
+        {
+            var run = new PlayerRun();
+            System.IO.Directory.CreateDirectory(run.SaveDir);
+            System.IO.File.WriteAllText(System.IO.Path.Combine(run.SaveDir, "max_stage"), "21");
+            return run;
+        };
+        string[] start = { "click StartButton", "wait 8", "click DailyBonusCell0/getButton", "wait 6" };
+        var p = reached();
+        string o = p.Run(null, start.Concat(new[] { "click \"INDEX:10/3-1\"", "wait 3", "click startButton", "wait 10", "tree PopupPanel",
+            "click okButton", "wait 2", "tree blockParent", Drag(1, 4, 2, 4), "wait 6", "tree blockParent", "tree DashboardPanelNormal" }).ToArray());
+        // The stage's guide opens at the first input; a match beside the rocks cracks and breaks them.
+        Assert.Contains("titleLabel [UILabel] (0.0, 0.0, 0.0) text=\"Rocks\"", o);
+        string[] trees = o.Split("blockParent [");
+        Assert.Equal(6, Regex.Matches(trees[1], "RockBlock ").Count);
+        Assert.Equal(3, Regex.Matches(trees[2], "RockBlock ").Count);
+        Assert.Matches("label .* text=\"3\"", o.Split("DashboardPanelNormal [")[1]);
+        Assert.DoesNotContain("Exception", p.Log);
+        p = reached();
+        o = p.Run(null, start.Concat(new[] { "click \"INDEX:20/3-11\"", "wait 3", "click startButton", "wait 10", "click okButton", "wait 2",
+            "tree blockParent", Drag(4, 5, 4, 6), "wait 6", "tree blockParent" }).ToArray());
+        // The boss throws a rock onto the board.
+        trees = o.Split("blockParent [");
+        Assert.DoesNotContain("RockBlock", trees[1]);
+        Assert.Contains("RockBlock", trees[2]);
+        Assert.DoesNotContain("Exception", p.Log);
     }
 }

@@ -187,7 +187,8 @@ public class RewardTests : IClassFixture<PlayedGame>
         // 600 coins: the coin shop opens; after buying coins the unlock goes through.
         Assert.Contains("GeneralShopPopup", o.Split("TicketBuyPopup(Clone) [")[1]);
         Assert.Contains("TicketUnlockedPopup(Clone) [", o);
-        Assert.Contains("LastTicketPopup(Clone) [", After(o, "ItemUIPanel ["));
+        // Chapter 3 waits behind the next ticket.
+        Assert.Contains("TicketBuyPopup(Clone) [", After(o, "ItemUIPanel ["));
     }
 
     [Fact]
