@@ -277,8 +277,10 @@ public static class GameSceneBuilder
                 Block block = c as Block;
                 if (block != null)
                 {
-                    block.widget = c.gameObject.AddComponent<UIWidget>();
+                    // The widget is a child, as Block.SpriteEnabled hides all widgets in the block
+                    // (GetComponentsInChildren) and must not deactivate the block itself.
                     block.sprite = ViewBuilder.Child<UISprite>(c.gameObject, "sprite");
+                    block.widget = ViewBuilder.Child<UIWidget>(c.gameObject, "widget");
                     // Points per destroyed block (MissionManager adds point * Score).
                     block.point = 10;
                 }
