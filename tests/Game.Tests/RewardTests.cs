@@ -227,14 +227,15 @@ public class RewardTests : IClassFixture<PlayedGame>
     }
 
     [Fact]
-    public void ChapterTicketNeedsCoinsAndLastChapterEnds()
+    public void ChapterTicketIsPaidInCoinsAndTheNextWaits()
     {
         string o = game.Output;
         Assert.Contains("priceLabel [UILabel] (0.0, 0.0, 0.0) text=\"700\"", o);
         // 550 coins and 49 for each clear of chapter 1 (Mia's +10%): 746, and the unlock takes 700.
         Assert.Contains("labelCoin [UILabel] (0.3, 0.9, 0.0) text=\"746\"\n", o.Split("TicketBuyPopup(Clone) [")[1]);
         Assert.Contains("labelCoin [UILabel] (0.3, 0.9, 0.0) text=\"46\"\n", o.Split("TicketUnlockedPopup(Clone) [")[1]);
-        Assert.Contains("LastTicketPopup(Clone) [", After(o, "ItemUIPanel ["));
+        // Chapter 3 waits behind the next ticket.
+        Assert.Contains("TicketBuyPopup(Clone) [", After(o, "ItemUIPanel ["));
     }
 
     [Fact]
