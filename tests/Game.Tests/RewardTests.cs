@@ -146,7 +146,7 @@ public class RewardTests
         Assert.Equal(Number(huds[1], "labelGem") + 5, Number(huds[2], "labelGem"));
         string[] inbox = o.Split("ScrollView [");
         Assert.Contains("text=\"sent you a life\"", inbox[1]);
-        Assert.Contains("text=\"message_dailymission_reward\"", inbox[1]);
+        Assert.Contains("text=\"Daily mission reward\"", inbox[1]);
         Assert.DoesNotContain("MessageBoxItemCell", inbox[2]);
         Assert.Equal(items + 1, Owned(p, "BGame_AddMoveCount"));
     }
@@ -232,14 +232,15 @@ public class RewardTests
     }
 
     [Fact]
-    public void ChapterTicketNeedsCoinsAndLastChapterEnds()
+    public void ChapterTicketIsPaidInCoinsAndTheNextWaits()
     {
         string o = game.Output;
         Assert.Contains("priceLabel [UILabel] (0.0, 0.0, 0.0) text=\"700\"", o);
         // 550 coins and 49 for each clear of chapter 1 (Mia's +10%): 746, and the unlock takes 700.
         Assert.Contains("labelCoin [UILabel] (0.3, 0.9, 0.0) text=\"746\"\n", o.Split("TicketBuyPopup(Clone) [")[1]);
         Assert.Contains("labelCoin [UILabel] (0.3, 0.9, 0.0) text=\"46\"\n", o.Split("TicketUnlockedPopup(Clone) [")[1]);
-        Assert.Contains("LastTicketPopup(Clone) [", After(o, "ItemUIPanel ["));
+        // Chapter 3 waits behind the next ticket.
+        Assert.Contains("TicketBuyPopup(Clone) [", After(o, "ItemUIPanel ["));
     }
 
     [Fact]
