@@ -12,14 +12,13 @@ public static class MapGuideSceneBuilder
     static void Register()
     {
         SceneManager.RegisterScene("Mobile_MapGuideBuilder", Build);
-        // The backgrounds that the map guides name (blank art), listed as the tool lists map_bg.
-        foreach (string bg in new[] { "map_bg_1", "map_bg_2" })
-            Resources.RegisterAsset("map_bg/" + bg, () => new Texture2D(512, 512) { name = bg });
     }
 
     public static void Build()
     {
         SceneBasics s = new SceneBasics();
+        // The map's backgrounds, which the tool lists from map_bg.
+        MapSceneBuilder.Backgrounds();
 
         UITexture bg = ViewBuilder.Child<UITexture>(s.panel, "BGTexture");
         bg.width = bg.height = 480;

@@ -102,6 +102,19 @@ public static class MapSceneBuilder
     }
 
     /// <summary>
+    /// The chapters' backgrounds (map_bg_N in MapGuide/m_guide_N), blank: 480 wide as the guides are,
+    /// and at the map's scale taller than the screen, so the plate scrolls over the stage buttons.
+    /// </summary>
+    public static void Backgrounds()
+    {
+        for (int c = 1; c <= Config.MAX_CHAPTER_COUNT; c++)
+        {
+            string n = "map_bg_" + c;
+            Resources.RegisterAsset("map_bg/" + n, () => new Texture2D(480, SceneBasics.ScreenHeight) { name = n });
+        }
+    }
+
+    /// <summary>
     /// The plate: its background, the guide points named stage_1.., the avatar, the chapter buttons
     /// and the stage button template.
     /// </summary>
@@ -113,9 +126,7 @@ public static class MapSceneBuilder
         bg.width = 480;
         bg.height = 480;
         plate.backgrounds = new System.Collections.Generic.List<UITexture> { bg };
-        // The chapters' backgrounds (map_bg_N in MapGuide/m_guide_N): 480 wide as the guides are, and
-        // at the map's scale taller than the screen, so the plate scrolls over the stage buttons.
-        for (int c = 1; c <= Config.MAX_CHAPTER_COUNT; c++) Resources.RegisterAsset("map_bg/map_bg_" + c, () => new Texture2D(480, SceneBasics.ScreenHeight));
+        Backgrounds();
         plate.guideObject = ViewBuilder.Child(go, "MapButtonGuide");
         for (int i = 1; i <= MaxStagesPerChapter; i++) ViewBuilder.Child(plate.guideObject, "stage_" + i);
 
