@@ -64,13 +64,9 @@ namespace UnityEngine
         public static bool GetKey(KeyCode key) { return s_KeysNow.Contains(key); }
         public static bool GetKeyDown(KeyCode key) { return s_KeysNow.Contains(key) && !s_KeysBefore.Contains(key); }
         public static bool GetKeyUp(KeyCode key) { return !s_KeysNow.Contains(key) && s_KeysBefore.Contains(key); }
-        public static bool anyKey { get { return s_KeysNow.Count > 0 || s_Now[0] || s_Now[1] || s_Now[2]; } }
-        public static bool anyKeyDown { get { return !s_KeysNow.SetEquals(s_KeysBefore) && s_KeysNow.Count > 0 || GetMouseButtonDown(0) || GetMouseButtonDown(1) || GetMouseButtonDown(2); } }
         public static int touchCount { get { return s_TouchesNow; } }
         public static Touch GetTouch(int index) { return new Touch { position = s_Mouse }; }
-        public static bool multiTouchEnabled { get; set; }
         public static string inputString { get { return s_TypedNow; } }
-        public static Vector2 mouseScrollDelta { get { return Vector2.zero; } }
     }
 
     public enum KeyCode
