@@ -1,4 +1,5 @@
 public enum EItemDisplayType
 {
-    ITEM = 0,
+    // MessageBoxItemCell.initItem draws display type 2 as an inventory item (0 coins, 1 lives, 3 gems).
+    ITEM = 2,
 }

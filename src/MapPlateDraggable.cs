@@ -1540,6 +1540,7 @@ public class MapPlateDraggable : MonoBehaviour
 					UserDataManager.Instance.canShowInviteFriendsPopup = false;
 					
 					gameReady();
+					MapScenePopupUIManager.Instance.currentAppearedPopup = popup;
 					return true;
 				}
 			}

@@ -375,9 +375,8 @@ public class MessageBoxItemCell : MonoBehaviour {
 			RemoveMessageItemCell ();
 		} else if(messgeType == MessageData.EMessageType.MT_LOCAL_GIFT && gift != null) {
 
-			// The item category here is taken from display_item_type, whereas initItem uses
-			// item_kind to build the icon.
-			EItemUID itemUid = Utility.FindItemType(gift.item_index, (EItemCategory)gift.display_item_type);
+			// The item category is item_kind, as initItem builds the icon from it.
+			EItemUID itemUid = Utility.FindItemType(gift.item_index, (EItemCategory)gift.item_kind);
 			// Get Local Gift
 			SceneSingleton<ItemManager>.Instance.AddItemToInventory(itemUid);
 			SoundManager.PlayMapSceneSound(EMapSceneSound.LifeGet);

@@ -147,6 +147,8 @@ public class RewardTests
         string[] inbox = o.Split("ScrollView [");
         Assert.Contains("text=\"sent you a life\"", inbox[1]);
         Assert.Contains("text=\"Daily mission reward\"", inbox[1]);
+        // The item gift shows the item's icon from itemMetaData, not coins.
+        Assert.Contains("spriteName=\"item_addmove\"", inbox[1]);
         Assert.DoesNotContain("MessageBoxItemCell", inbox[2]);
         Assert.Equal(items + 1, Owned(p, "BGame_AddMoveCount"));
     }

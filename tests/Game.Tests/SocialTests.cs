@@ -94,7 +94,11 @@ public class SocialTests
         using (var server = new Server())
         {
             var p = server.Player("1001:Alice");
-            string o = p.Run(null, Concat(loginToMap, "tree FacebookButton", "tree GemManager", "tree ItemUIPanel", "tree \"INDEX:1/1-2\""));
+            string o = p.Run(null, Concat(Concat(loginToMap[..7], "tree ItemUIPanel"), Concat(loginToMap[7..], "tree FacebookButton", "tree GemManager", "tree \"INDEX:1/1-2\"")));
+            // The invite popup holds the map's entry queue: stage 1's start popup waits until it closes.
+            string panel = o.Split("ItemUIPanel [")[1];
+            Assert.Contains("InviteFriendsPopup(Clone)", panel);
+            Assert.DoesNotContain("GameStartPopup(Clone)", panel);
             Assert.Contains("labelButton [UILabel] (-0.3, -0.8, 0.0) text=\"Disconnect\"", o);
             // A new user has cleared nothing: stage 2 stays locked.
             Assert.Contains("spriteName=\"btn_stage_mon_off\"", o);
