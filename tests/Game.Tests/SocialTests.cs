@@ -14,10 +14,10 @@ public class SocialTests
 {
     static readonly string[] toMap = { "click StartButton", "wait 3", "click DailyBonusCell0/getButton", "wait 6", "click closeButton", "wait 2" };
     // Facebook login on the title, then the map as a new user sees it: the daily bonus, the invite
-    // popup (it opens after a login that reaches the server) and stage 1's start popup.
+    // popup (it opens after any Facebook login) and stage 1's start popup.
     static readonly string[] loginToMap = { "wait 1", "click FacebookButton", "wait 2", "click StartButton", "wait 4", "click DailyBonusCell0/getButton", "wait 6",
         "click CloseButtonClicked", "wait 2", "click closeButton", "wait 2" };
-    // The same where the login does not reach the server: no invite popup opens.
+    // The same where the login is cancelled (no FB_USER): no invite popup opens.
     static readonly string[] loginToMapOffline = { "wait 1", "click FacebookButton", "wait 2", "click StartButton", "wait 4", "click DailyBonusCell0/getButton", "wait 8",
         "click closeButton", "wait 2" };
 
@@ -125,7 +125,7 @@ public class SocialTests
         var p = new PlayerRun();
         p.Env["GAME_SERVER_URL"] = "http://127.0.0.1:9/";
         p.Env["FB_USER"] = "1001:Alice";
-        string o = p.Run(null, Concat(loginToMapOffline, "tree GemManager", "scene"));
+        string o = p.Run(null, Concat(loginToMap, "tree GemManager", "scene"));
         Assert.Contains("labelGem [UILabel] (-0.3, 0.9, 0.0) text=\"10\"", o);
         Assert.Contains("Mobile_Map", o);
         Assert.DoesNotContain("Exception", p.Log);
@@ -166,7 +166,7 @@ public class SocialTests
         Assert.DoesNotContain("RankItemCell", o);
         var q = new PlayerRun();
         q.Env["FB_USER"] = "1001:Alice";
-        o = q.Run(null, Concat(loginToMapOffline, "click LeaderBoardButton", "wait 2", "tree OptionLeaderBoardPopup(Clone)"));
+        o = q.Run(null, Concat(loginToMap, "click LeaderBoardButton", "wait 2", "tree OptionLeaderBoardPopup(Clone)"));
         Assert.Contains("labelName [UILabel] (0.3, 0.0, 0.0) text=\"Alice\"", o);
         Assert.DoesNotContain("facebookLoginObject", o);
     }
