@@ -2,6 +2,7 @@ using System.IO;
 using System.Linq;
 using System.Text.RegularExpressions;
 using Xunit;
+using static PlayerRun;
 
 /// <summary>
 /// The map (issue 10) through the player from the title: the stage buttons, a stage started from
@@ -10,14 +11,6 @@ using Xunit;
 /// </summary>
 public class MapSceneTests
 {
-    // Title -> map; on a new save the daily bonus is taken and the avatar's first walk opens stage 1.
-    static readonly string[] ToStartPopup = { "click StartButton", "wait 3", "click DailyBonusCell0/getButton", "wait 6" };
-
-    static string[] Then(string[] first, params string[] more)
-    {
-        return first.Concat(more).ToArray();
-    }
-
     [Fact]
     public void StartOpensTheMapWithItsStageButtons()
     {

@@ -13,6 +13,15 @@ using Xunit;
 /// </summary>
 public class PlayerRun
 {
+    /// <summary>Title -> map on a new save: the daily bonus is taken, and the avatar's first walk opens stage 1's start popup.</summary>
+    public static readonly string[] ToStartPopup = { "click StartButton", "wait 3", "click DailyBonusCell0/getButton", "wait 6" };
+
+    /// <summary>One list of commands, then more.</summary>
+    public static string[] Then(string[] first, params string[] more)
+    {
+        return first.Concat(more).ToArray();
+    }
+
     public readonly string SaveDir = Path.Combine(Path.GetTempPath(), "game-test-" + Guid.NewGuid().ToString("N"));
 
     /// <summary>Settings for the player's process (GAME_SERVER_URL, FB_USER).</summary>

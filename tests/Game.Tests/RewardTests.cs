@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using Xunit;
+using static PlayerRun;
 
 /// <summary>
 /// Plays the whole game once as a new player: the daily bonus, chapter 1 (stage 2 gives Leo),
@@ -69,10 +70,6 @@ public class PlayedGameCollection : ICollectionFixture<PlayedGame>
 [Collection("PlayedGame")]
 public class RewardTests
 {
-    // Intro -> map: the daily bonus is claimed, and the first-run walk opens stage 1's start popup,
-    // whose carousel selects the first character.
-    static readonly string[] toMap = { "click StartButton", "wait 3", "click DailyBonusCell0/getButton", "wait 6" };
-
     readonly PlayedGame game;
 
     public RewardTests(PlayedGame game)
@@ -96,7 +93,7 @@ public class RewardTests
     public void SkillFillsFromMatchesAndCanBeBought()
     {
         var p = new PlayerRun();
-        p.Run(null, toMap);
+        p.Run(null, ToStartPopup);
         // Colour 0 is the skill's colour: three of them fill the gauge; the skill makes a bomb.
         string o = p.Run("Mobile_Game", "wait 6", "drag \"Tile:(0.0, 4.0)\" \"Tile:(1.0, 4.0)\"", "wait 5",
             "tree labelActiveSkillCondition", "click skillButtonObject", "wait 4", "tree blockParent",
@@ -170,7 +167,7 @@ public class RewardTests
     {
         string[] open = { "click OptionButton", "wait 2", "click achieveButtonClicked", "wait 2", "click OnAchievementTabButtonClicked", "wait 2", "tree AchievementItemCell(Clone)" };
         var p = new PlayerRun();
-        string o = p.Run(null, toMap.Concat(new[] { "click GameStartPopup(Clone)/closeButton", "wait 2" }).Concat(open).Concat(new[] {
+        string o = p.Run(null, ToStartPopup.Concat(new[] { "click GameStartPopup(Clone)/closeButton", "wait 2" }).Concat(open).Concat(new[] {
             "click AchievementMissionPopup(Clone)/OnCloseButtonClicked", "wait 2",
             "click \"INDEX:0/1-1\"", "wait 2", "click GameStartPopup(Clone)/startButton", "wait 10",
             "drag \"Tile:(2.0, 0.0)\" \"Tile:(3.0, 0.0)\"", "wait 20", "click ResultPopup(Clone)/closeButtonTouched", "wait 8",

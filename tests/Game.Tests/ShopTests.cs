@@ -2,6 +2,7 @@ using System.Linq;
 using System.Text.RegularExpressions;
 using UnityEngine.Purchasing;
 using Xunit;
+using static PlayerRun;
 
 /// <summary>
 /// Lives, shops, purchases, items and buying more moves, played through the player. A new save
@@ -29,11 +30,6 @@ public class ShopTests
     static string Line(string output, string start, int n = 0)
     {
         return output.Split('\n').Where(l => l.TrimStart().StartsWith(start)).ElementAt(n).Trim();
-    }
-
-    static string[] Then(string[] first, params string[] more)
-    {
-        return first.Concat(more).ToArray();
     }
 
     [Fact]

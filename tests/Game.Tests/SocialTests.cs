@@ -6,6 +6,7 @@ using System.Net.Http;
 using System.Net.Sockets;
 using System.Collections.Generic;
 using Xunit;
+using static PlayerRun;
 
 /// <summary>
 /// Inbox, Facebook and the server stand-in, leaderboard, options, ads, push, back key.
@@ -74,7 +75,7 @@ public class SocialTests
             server.Call("sendMail", "{\"fbid\":\"1002\",\"target_fbids\":[\"1001\"],\"message_type\":0,\"chapter\":-1}");
             server.Call("sendMail", "{\"fbid\":\"1002\",\"target_fbids\":[\"1001\"],\"message_type\":1,\"chapter\":-1}");
             var p = server.Player("1001:Alice");
-            string o = p.Run(null, Concat(loginToMap, "click NotificationButton", "wait 2", "tree MessageBoxPopup(Clone)", "click objGetButton", "wait 2",
+            string o = p.Run(null, Then(loginToMap, "click NotificationButton", "wait 2", "tree MessageBoxPopup(Clone)", "click objGetButton", "wait 2",
                 "click objSendButton", "wait 2", "tree MessageBoxPopup(Clone)", "tree HeartManager/heartLabel"));
             Assert.Contains("text=\"sent you a life\"", o);
             Assert.Contains("text=\"asks for a life\"", o);
@@ -94,7 +95,7 @@ public class SocialTests
         using (var server = new Server())
         {
             var p = server.Player("1001:Alice");
-            string o = p.Run(null, Concat(Concat(loginToMap[..7], "tree ItemUIPanel"), Concat(loginToMap[7..], "tree FacebookButton", "tree GemManager", "tree \"INDEX:1/1-2\"")));
+            string o = p.Run(null, Then(Then(loginToMap[..7], "tree ItemUIPanel"), Then(loginToMap[7..], "tree FacebookButton", "tree GemManager", "tree \"INDEX:1/1-2\"")));
             // The invite popup holds the map's entry queue: stage 1's start popup waits until it closes.
             string panel = o.Split("ItemUIPanel [")[1];
             Assert.Contains("InviteFriendsPopup(Clone)", panel);
@@ -113,7 +114,7 @@ public class SocialTests
         }
         // No FB_USER: login reports cancelled, the button still offers to connect, the game goes on.
         var q = new PlayerRun();
-        string o2 = q.Run(null, Concat(loginToMapOffline, "tree FacebookButton", "scene"));
+        string o2 = q.Run(null, Then(loginToMapOffline, "tree FacebookButton", "scene"));
         Assert.Contains("labelButton [UILabel] (-0.3, -0.8, 0.0) text=\"Connect\"", o2);
         Assert.Contains("Mobile_Map", o2);
     }
@@ -125,7 +126,7 @@ public class SocialTests
         var p = new PlayerRun();
         p.Env["GAME_SERVER_URL"] = "http://127.0.0.1:9/";
         p.Env["FB_USER"] = "1001:Alice";
-        string o = p.Run(null, Concat(loginToMap, "tree GemManager", "scene"));
+        string o = p.Run(null, Then(loginToMap, "tree GemManager", "scene"));
         Assert.Contains("labelGem [UILabel] (-0.3, 0.9, 0.0) text=\"10\"", o);
         Assert.Contains("Mobile_Map", o);
         Assert.DoesNotContain("Exception", p.Log);
@@ -161,12 +162,12 @@ public class SocialTests
     public void LeaderboardShowsMeOnlyWhenLoggedIn()
     {
         var p = new PlayerRun();
-        string o = p.Run(null, Concat(toMap, "click LeaderBoardButton", "wait 2", "tree OptionLeaderBoardPopup(Clone)"));
+        string o = p.Run(null, Then(toMap, "click LeaderBoardButton", "wait 2", "tree OptionLeaderBoardPopup(Clone)"));
         Assert.Contains("facebookLoginObject", o);
         Assert.DoesNotContain("RankItemCell", o);
         var q = new PlayerRun();
         q.Env["FB_USER"] = "1001:Alice";
-        o = q.Run(null, Concat(loginToMap, "click LeaderBoardButton", "wait 2", "tree OptionLeaderBoardPopup(Clone)"));
+        o = q.Run(null, Then(loginToMap, "click LeaderBoardButton", "wait 2", "tree OptionLeaderBoardPopup(Clone)"));
         Assert.Contains("labelName [UILabel] (0.3, 0.0, 0.0) text=\"Alice\"", o);
         Assert.DoesNotContain("facebookLoginObject", o);
     }
@@ -175,7 +176,7 @@ public class SocialTests
     public void OptionsSaveSoundSwitchesAndLabelSize()
     {
         var p = new PlayerRun();
-        string o = p.Run(null, Concat(toMap, "click MapOptionButton", "wait 1", "click bgmButtonClicked", "tree OptionPopup(Clone)/bgmIconSprite"));
+        string o = p.Run(null, Then(toMap, "click MapOptionButton", "wait 1", "click bgmButtonClicked", "tree OptionPopup(Clone)/bgmIconSprite"));
         Assert.Contains("spriteName=\"icon_option_bgm_off\"", o);
         // Saved: the game's sound buttons start from it; the magnifier toggles the HUD labels' size.
         o = p.Run("Mobile_Game", "wait 8", "tree OptionUIManager", "click LabelSizeUpButton", "tree LabelSizeUpButton");
@@ -198,7 +199,7 @@ public class SocialTests
     public void BackKeyByScene()
     {
         var p = new PlayerRun();
-        string o = p.Run(null, Concat(toMap, "click MapOptionButton", "wait 1", "key Escape", "wait 1", "tree PopupPanel",
+        string o = p.Run(null, Then(toMap, "click MapOptionButton", "wait 1", "key Escape", "wait 1", "tree PopupPanel",
             "key Escape", "wait 3", "scene", "key Escape", "scene"));
         Assert.DoesNotContain("OptionPopup", o);
         Assert.Contains("Mobile_Intro", o);
@@ -225,7 +226,7 @@ public class SocialTests
         using (var server = new Server())
         {
             var p = server.Player("1001:Alice");
-            string o = p.Run(null, Concat(clearStage1, "click FacebookButton", "wait 5", "click LeaderBoardButton", "wait 2", "tree OptionLeaderBoardPopup(Clone)/ScrollView"));
+            string o = p.Run(null, Then(clearStage1, "click FacebookButton", "wait 5", "click LeaderBoardButton", "wait 2", "tree OptionLeaderBoardPopup(Clone)/ScrollView"));
             Assert.Contains("Submit Start Count : 3", p.Log);
             Assert.Contains("labelScore [UILabel] (0.3, 0.0, 0.0) text=\"3\"", o);
             // Another device: the login brings the cleared stage back from the server.
@@ -241,7 +242,7 @@ public class SocialTests
         {
             // Logged in on the title; stage 1 opened from its button.
             var p = server.Player("1001:Alice");
-            p.Run(null, Concat(loginToMap, "click \"INDEX:0/1-1\"", "wait 2", "click startButton", "wait 10",
+            p.Run(null, Then(loginToMap, "click \"INDEX:0/1-1\"", "wait 2", "click startButton", "wait 10",
                 "drag \"Tile:(2.0, 0.0)\" \"Tile:(2.0, 1.0)\"", "wait 4", "drag \"Tile:(4.0, 0.0)\" \"Tile:(4.0, 1.0)\"", "wait 25",
                 "click successNextButton", "wait 6"));
             Assert.Contains("updateStageScoreForMobile -> 200", server.Log);
@@ -255,7 +256,7 @@ public class SocialTests
     public void StageEventNoticeShowsOnceAndPointsAtButton()
     {
         var p = new PlayerRun();
-        string o = p.Run(null, Concat(clearStage1, "tree ItemUIPanel", "wait 2", "click okButton", "wait 4", "tree ItemUIPanel", "tree NotificationButton"));
+        string o = p.Run(null, Then(clearStage1, "tree ItemUIPanel", "wait 2", "click okButton", "wait 4", "tree ItemUIPanel", "tree NotificationButton"));
         Assert.Contains("labelTitle [UILabel] (0.0, 0.0, 0.0) text=\"New: Inbox\"", o);
         Assert.DoesNotContain("NotiEventPopup", After(o, "ItemUIPanel ["));
         Assert.Contains("NotificationButton [NotificationButton, BoxCollider, TransformBehaviour]", o);
@@ -276,13 +277,6 @@ public class SocialTests
         string[] panels = o.Split("ItemUIPanel [");
         Assert.DoesNotContain("GameStartPopup", panels[1]);
         Assert.Contains("GameStartPopup", panels[2]);
-    }
-
-    static string[] Concat(string[] a, params string[] b)
-    {
-        var l = new List<string>(a);
-        l.AddRange(b);
-        return l.ToArray();
     }
 }
 
