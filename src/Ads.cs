@@ -1,4 +1,5 @@
 using System;
+using System.Threading;
 using UnityEngine;
 using AudienceNetwork;
 
@@ -29,6 +30,7 @@ public class FacebookNativeAdsCacheData
     private DateTime cacheTime; //캐시 데이터 생성 시간
     private Texture iconTexture;    //아이콘 텍스처
     private Texture coverTexture;   //커버 텍스처
+    private readonly SynchronizationContext mainContext = SynchronizationContext.Current;
 
     public bool hasIcon = false;    //아이콘 유무
     public bool hasCover = false;   //커버 유무
@@ -37,23 +39,34 @@ public class FacebookNativeAdsCacheData
     private bool coverDownload = false; //커버 다운로드 상태
 
     /// <summary>
-    /// Runs on the GC finalizer thread at an unpredictable time, and calls into scene objects from
-    /// there.
+    /// Runs on the GC finalizer thread at an unpredictable time, and posts the release of scene
+    /// objects to the thread that created this entry.
     /// </summary>
     ~FacebookNativeAdsCacheData()
     {
-        if (iconTexture != null)
+        SendOrPostCallback release = _ =>
         {
-            SceneSingleton<WebTextureCacheManager>.Instance.RemoveTexture(iconTexture as Texture2D);
-        }
-        if (coverTexture != null)
-        {
-            SceneSingleton<WebTextureCacheManager>.Instance.RemoveTexture(coverTexture as Texture2D);
-        }
+            if (iconTexture != null)
+            {
+                SceneSingleton<WebTextureCacheManager>.Instance.RemoveTexture(iconTexture as Texture2D);
+            }
+            if (coverTexture != null)
+            {
+                SceneSingleton<WebTextureCacheManager>.Instance.RemoveTexture(coverTexture as Texture2D);
+            }
         
-        if (nativeAd != null)
+            if (nativeAd != null)
+            {
+                nativeAd.Dispose();
+            }
+        };
+        if (mainContext != null)
         {
-            nativeAd.Dispose();
+            mainContext.Post(release, null);
+        }
+        else
+        {
+            release(null);
         }
     }
 
