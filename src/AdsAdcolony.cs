@@ -64,8 +64,8 @@ public class AdsAdcolony : MonoBehaviour, IAdsPlatform
     }
 
     /// <summary>
-    /// Returns null when the manager has no "adcolony" entry, and Initialize then dereferences
-    /// zoneIds.Length.
+    /// Returns null when the manager has no "adcolony" entry, and Initialize then requests no
+    /// zones.
     /// </summary>
     string[] GetZoneIds()
     {
@@ -166,7 +166,7 @@ public class AdsAdcolony : MonoBehaviour, IAdsPlatform
             manager.AdsCallbackhandler(EAdsResult.Finished);
         };
 
-        for (int i = 0; i < zoneIds.Length; i++)
+        for (int i = 0; zoneIds != null && i < zoneIds.Length; i++)
         {
             RequestAd(zoneIds[i]);
         }
