@@ -102,13 +102,17 @@ public class AdsFacebook : MonoBehaviour, IAdsPlatform
 
     public void Show()
     {
-        // Throws if the ad was cleared after a load failure.
+        // Does nothing if the ad was cleared after a load failure.
+        if (this.interstitialAd == null)
+        {
+            return;
+        }
         this.interstitialAd.Show();
     }
 
     public void Show(string placement)
     {
-        this.interstitialAd.Show();
+        Show();
     }
 
     public void Load(string zoneId)
