@@ -314,7 +314,8 @@ public class AdsManager : MonoBehaviour
         {
             case EAdsResult.Finished:
                 Debug.Log("AdsManager :: Ad Finished. Rewarding player...");
-                IncreaseWatchCount(currentZoneId);
+                if (currentZoneId != null)
+                    IncreaseWatchCount(currentZoneId);
                 break;
 
             case EAdsResult.Skipped:
