@@ -76,11 +76,14 @@ public class BgmSoundManager : MonoBehaviour
         
         currentBGMAudioSource = NGUITools.PlaySound(clip, volume, 1.0f);
         // The source is stopped and replayed so looping and volume apply from the first sample.
-        currentBGMAudioSource.loop = true;
-        currentBGMAudioSource.clip = clip;
-        currentBGMAudioSource.Stop();
-        currentBGMAudioSource.volume = volume;
-        currentBGMAudioSource.Play();
+        if (currentBGMAudioSource != null)
+        {
+            currentBGMAudioSource.loop = true;
+            currentBGMAudioSource.clip = clip;
+            currentBGMAudioSource.Stop();
+            currentBGMAudioSource.volume = volume;
+            currentBGMAudioSource.Play();
+        }
 
         if(currentBGMAudioSource)
         {
@@ -188,7 +191,7 @@ public class BgmSoundManager : MonoBehaviour
                  }
                  else
                  {
-                     currentBGMAudioSource.Play();
+                     PlayBGM(lestBGMAudioClip);
                 }
             }
         }
