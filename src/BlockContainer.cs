@@ -273,10 +273,14 @@ public class BlockContainer : TransformBehaviour
     {
         if (blockList.Contains(originBlock))
         {
+            int index = blockList.IndexOf(originBlock);
             blockList.Remove(originBlock);
-            // The replacement is always put on top, whatever position originBlock had in the
-            // stack.
-            blockList.Insert(0, newBlock);
+            // The replacement takes the position originBlock had in the stack.
+            blockList.Insert(index, newBlock);
+            if (index > 0)
+            {
+                blockList[index - 1].UnderneathBlock = newBlock;
+            }
 
             newBlock.UnderneathBlock = originBlock.UnderneathBlock;
             originBlock.UnderneathBlock = null;
@@ -411,13 +415,18 @@ public class BlockContainer : TransformBehaviour
 
     public void ClearBlockListWithOut(Block keepBlock)
     {
-        // Each pass destroys and removes the block at index i, and the i-- cancels the i++, so the
-        // loop always works on index 0 until blockList is empty. keepBlock is not consulted.
-        for (int i = 0; i < blockList.Count; i--, i++)
+        // Each block other than keepBlock is destroyed and removed; i is stepped back after a
+        // removal so the block shifted into index i is not skipped. keepBlock stays in blockList.
+        for (int i = 0; i < blockList.Count; i++)
         {
             var block = blockList[i];
+            if (block == keepBlock)
+            {
+                continue;
+            }
             block.Destroy();
             blockList.Remove(block);
+            i--;
         }
     }
 
@@ -465,8 +474,8 @@ public class BlockContainer : TransformBehaviour
     ///</summary>
     public void Hit()
     {
-        // A block removed at HP <= 0 shifts the next block down to index i, so after the loop's
-        // i++ that block is skipped for this hit.
+        // A block removed at HP <= 0 shifts the next block down to index i, so i is stepped back
+        // and that block is hit next.
         for (int i = 0; i < blockList.Count; i++)
         {
             var block = blockList[i];
@@ -496,6 +505,7 @@ public class BlockContainer : TransformBehaviour
                 {
                     blockList.Remove(block);
                     block.Destroy();
+                    i--;
                 }
 
                 ///通知被击成功
@@ -860,6 +870,7 @@ public class BlockContainer : TransformBehaviour
     ///</summary>
     private IEnumerator MoveToCoroutine(object obj)
     {
+        isMoving = true;
         moveTargetTile = (Tile)obj;
         var gra = (Vector3)GravityManager.gravity;
         ///在队列中寻找出一个符合当前重力方向的格子
