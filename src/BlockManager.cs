@@ -2304,7 +2304,7 @@ public class BlockManager : SceneSingleton<BlockManager>
             var bombName = consumeBlockNameList[0] + consumeBlockNameList[1];
             bombName = bombName.Replace("BombBlock", string.Empty);
 
-            if (bombName == "VerticalHorizonatal" || bombName == "HorizontalVertical"
+            if (bombName == "VerticalHorizontal" || bombName == "HorizontalVertical"
                                                   || bombName == "VerticalVertical" || bombName == "HorizontalHorizontal")
             {
                 CreateBlockOnTile(originTile, typeof(CrossBombBlock).ToString(), 1, -1);
