@@ -140,7 +140,7 @@ public class CharacterCard : MonoBehaviour
 
             // The lock overlay is kept only for stage rewards. Gacha, Buy and TokenBuy cards hide
             // it again and rely on the button label instead.
-            if(characterData.CollectionType != CharacterData.ECharacterCollectionType.StageReward)
+            if(characterData != null && characterData.CollectionType != CharacterData.ECharacterCollectionType.StageReward)
             {
                 objectUnlockCharacter.SetActive(false);
             }
@@ -171,6 +171,10 @@ public class CharacterCard : MonoBehaviour
         else
         {
             var characterData = Singleton<CharacterManager>.Instance.GetCharacterData(index);
+            if(characterData == null)
+            {
+                return;
+            }
             if(characterData.CollectionType == CharacterData.ECharacterCollectionType.StageReward)
             {
                 spriteSelectButtonBG.spriteName = "btn_gray";
