@@ -61,9 +61,8 @@ public class CharacterCollectPopup : PopupNormalShort
         mRawCharacterData = rawCharacterData;
         mCharacterIndex = index;
 
-        // The name is shown as the raw value, not passed through Localization.Get as the card
-        // does.
-        labelChracterName.text = mRawCharacterData.name;
+        // The name is passed through Localization.Get as the card does.
+        labelChracterName.text = Localization.Get(mRawCharacterData.name);
         labeCharacterLevel.text = string.Format("Lv.{0}", rawCharacterData.grade);
         spriteCharacterImage.spriteName = mRawCharacterData.full_image;
         for (int i = 0; i < listCharacterGradeSprite.Count; i++)

@@ -47,7 +47,7 @@ public class CharacterLevelUpPopup : PopupNormalShort
         mRawCharacterData = rawCharacterData;
         mCharacterIndex = index;
 
-        labelChracterName.text = mRawCharacterData.name;
+        labelChracterName.text = Localization.Get(mRawCharacterData.name);
         spriteCharacterImage.spriteName = mRawCharacterData.full_image;
 
         // The level shown comes from the player's collected level, not from the raw grade, so it

@@ -246,7 +246,7 @@ public class RewardTests
     public void CharactersCollectSelectAndUpgrade()
     {
         // Leo is the stage 2 reward.
-        Assert.Contains("labelChracterName [UILabel] (0.0, 0.0, 0.0) text=\"character_1\"", game.Output.Split("CharacterCollectPopup(Clone) [")[1]);
+        Assert.Contains("labelChracterName [UILabel] (0.0, 0.0, 0.0) text=\"Leo\"", game.Output.Split("CharacterCollectPopup(Clone) [")[1]);
         string o = game.Continue().Run(null, "click StartButton", "wait 6", "click \"INDEX:5/2-2\"", "wait 2",
             "click CharacterChangeButtonClicked", "wait 2", "click OnSelectButttonClicked#2", "wait 2",
             "click CharacterSelectPopup(Clone)/CloseButtonClicked", "wait 2", "tree GameStartHardPopup(Clone)/spriteCharacterImage",
