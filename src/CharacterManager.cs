@@ -457,7 +457,10 @@ public class CharacterManager : Singleton<CharacterManager>
 				{
 					RawCharacterData rawData = GetRawCharacterData(index);		
 					// rawData is null for an index no longer in the table.
-					collectedCharacterIndexLevelDict.Add(index, rawData.grade);
+					if (rawData != null)
+					{
+						collectedCharacterIndexLevelDict.Add(index, rawData.grade);
+					}
 				}
 			}
 		}

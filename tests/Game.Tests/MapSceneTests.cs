@@ -47,6 +47,16 @@ public class MapSceneTests
     }
 
     [Fact]
+    public void OldCharacterListWithAnUnknownIndexStillOpensTheStartPopup()
+    {
+        // The list that older saves kept (collect_character_list) names character 99, which the table lacks.
+        var p = new PlayerRun();
+        Directory.CreateDirectory(p.SaveDir);
+        File.WriteAllText(Path.Combine(p.SaveDir, "collect_character_list"), "99,");
+        Assert.Contains("GameStartPopup(Clone)", p.Run(null, Then(ToStartPopup, "tree ItemUIPanel")));
+    }
+
+    [Fact]
     public void StageFromMapShowsGoalSpendsLifeAndPlays()
     {
         string o = new PlayerRun().Run(null, Then(ToStartPopup, "tree \"GameStartPopup(Clone)/uiTagetSpriteGroup\"", "tree HeartManager/heartLabel",
