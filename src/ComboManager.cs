@@ -169,6 +169,7 @@ public class ComboManager : SceneSingleton<ComboManager> {
 				isStartExplosion = false;
 				
 				comboCount ++;
+				SetCombo ();
 			}
 			
 		}
@@ -189,6 +190,7 @@ public class ComboManager : SceneSingleton<ComboManager> {
 	
 	void On_Item_Block_Activate (Notification notification) {
 		comboCount ++;
+		SetCombo ();
 	}
 
 	void On_UIBlockThrowEffect_Move_End (Notification notification) {
