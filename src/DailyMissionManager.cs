@@ -757,9 +757,9 @@ public class DailyMissionManager : Singleton<DailyMissionManager>
 		while (true)
 		{
 			remainTickDouble -= UnityEngine.Time.deltaTime;
-			// The cast binds before the multiply, so the remaining time is cut to whole seconds.
-			// For example, 12.7 s becomes 12 s, which is 120,000,000 ticks.
-			remainTick = (long)remainTickDouble * TimeSpan.TicksPerSecond;
+			// The remaining seconds are converted to ticks before the cast, so fractions of a
+			// second are kept. For example, 12.7 s becomes 127,000,000 ticks.
+			remainTick = (long)(remainTickDouble * TimeSpan.TicksPerSecond);
 
 			if (remainTick > 0)
 			{
