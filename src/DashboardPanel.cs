@@ -78,15 +78,14 @@ public class DashboardPanel : MonoBehaviour
 		}
 	}
 
-	void Awake()
+	void OnEnable()
 	{
 		NotificationCenter.Instance.AddObserver(On_UIBlockCollectEffect_Move_End, Message.UIBlockCollectEffect_Move_End);
 		NotificationCenter.Instance.AddObserver(On_UIMissionMatchEffect_Move_End, Message.UIMissionMatchEffect_Move_End);
 	}
 
 	/// <summary>
-	/// Observers are added in Awake but removed here, so re-enabling the object does not add them
-	/// again.
+	/// Observers are added in OnEnable and removed here, so re-enabling the object adds them again.
 	/// </summary>
 	void OnDisable()
 	{
