@@ -12,6 +12,7 @@ public class DataLoaderComponent : MonoBehaviour {
 
 	int dataLoadCount=0;
 	int dataLoadReqCount=0;
+	bool dataLoadFailed=false;
 
 	/// <summary>
 	/// Fetches one map XML by name, from the map_test folder when isTestVersion is set; e.g.
@@ -29,11 +30,18 @@ public class DataLoaderComponent : MonoBehaviour {
 
 		WWW webObject = new WWW(url);
 		yield return (webObject);
-		// A request that failed or did not finish returns before being counted.
+		// A request that did not finish returns before being counted.
 		if (webObject.isDone == false)
 			yield break;
 		
 		if (webObject.error != null) {
+			dataLoadFailed = true;
+			errorLabel.text += webObject.error + "\n\n";
+			dataLoadCount++;
+			if(dataLoadCount==dataLoadReqCount){
+				dataLoadEnded();
+				sendMessageLoadEnded();
+			}
 			yield break;
 		}
 
@@ -64,6 +72,6 @@ public class DataLoaderComponent : MonoBehaviour {
 		cam.useTouch = true;
 		darkness.alpha = 0F;
 		label.alpha = 0F;
-		errorLabel.alpha = 0F;
+		errorLabel.alpha = dataLoadFailed ? 1F : 0F;
 	}
 }
