@@ -160,6 +160,19 @@ public class DecayActor : MonoBehaviour
 				yield return new WaitForSeconds(decayMoveTime);
 			}
 		}
+
+		if (count == 0)
+		{
+			if (explosiveBlock != null)
+			{
+				aimingTile.CheckAndDestroyExplosiveBlock(explosiveBlock);
+			}
+
+			Dictionary<string, object> userInfo_Finish = new Dictionary<string, object>();
+			userInfo_Finish.Add("decayActor", this);
+			SceneSingleton<NotificationCenter>.Instance.SendNotification(Message.DecayActor_Decay_Finish, userInfo_Finish);
+			GameObjectPool.Destroy(gameObject);
+		}
 	}
 
 	IEnumerator PlayDecayWithExplosiveBlockCoroutine()
@@ -179,7 +192,7 @@ public class DecayActor : MonoBehaviour
 		{
 			decayBlockCallbackList.Remove(block);
 			// The finish is sent once, when the last tracked block ends; if nothing was tracked it
-			// is never sent.
+			// is sent when the decay coroutine ends.
 			if (decayBlockCallbackList.Count == 0)
 			{
 				if (explosiveBlock != null)
