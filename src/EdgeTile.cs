@@ -295,7 +295,7 @@ public class EdgeTile : Tile
                             BlockLimitData blockLimitData = null;
                             string blockLimitKey = String.Empty;
                             // Redraws until a key has no limit entry or its limit is not reached;
-                            // if every key in the table is limited this loop never exits.
+                            // after a limited key it waits a frame before drawing again.
                             while (true)
                             {
                                 string blockKey = ticketMachinByGravity.GetItem();
@@ -308,6 +308,7 @@ public class EdgeTile : Tile
                                     {
                                         break;
                                     }
+                                    yield return null;
                                 }
                                 else
                                 {
