@@ -200,7 +200,7 @@ public enum EZIndexGame
     Bubble = 15,
     FrontPortal = 16,
     UI = 17,
-    Crosshair = 15,
+    Crosshair = 18,
     Effect = 20,
     Popup = 100,
     AimArea = 301,
