@@ -1260,6 +1260,11 @@ public class GameManager : SceneSingleton<GameManager>
             if (inputController.leftState == InputController.InputState.drag)
             {
                 GameObject go = inputController.LeftHitObject;
+                if (go == null)
+                {
+                    yield return null;
+                    continue;
+                }
 
                 // The finger is over the background collider and not over a tile, so the target is
                 // guessed from distance alone: the best far tile (aiming area minus neighbours)
@@ -1814,7 +1819,7 @@ public class GameManager : SceneSingleton<GameManager>
                     else
                     {
                         ChangeState(GameState.Check_MoveCount);
-                        if (moveCount > 0)
+                        if (moveCount > 0 || (moveType == GameMoveType.Time && !gameEnd))
                         {
                             ChangeState(GameState.Check_Gravity);
                             // The gravity change runs once per turn. isGravityChanged is set
@@ -1866,14 +1871,14 @@ public class GameManager : SceneSingleton<GameManager>
             else
             {
                 // This is the no-player-action path, reached at stage start or after a cascade. A
-                // completed mission goes to the win sequence first, before any item or shuffle
-                // check.
+                // completed mission goes to the win sequence and skips the item and shuffle checks.
                 if (missionComplete)
                 {
                     if (CheckWickedPartyProcess(bombBlockTileCount))
                     {
                         return;
                     }
+                    return;
                 }
 
                 // Items equipped before the game are applied on the first idle board.
