@@ -23,7 +23,7 @@ public class GaugeSpriteFilled : MonoBehaviour {
         if (animating && percent<1.0f) {
             float dt = Time.deltaTime;
             // x = 1/2 at^2 + vt
-            float dx = velocity * dt * direction;
+            float dx = velocity * dt;
             percent += dx;
             // Compares the fill value from before this frame's step, so the fill can go one frame
             // past the target before it snaps back.
