@@ -102,7 +102,7 @@ public class HomingBombBlock : ExplosiveBlock
 			} else {
 				// The shuffle only breaks ties between equal scores; because List.Sort is
 				// unstable, the order of equal scores is not fixed anyway.
-				int k = Random.Range(0,sortedTileList.Count);
+				int k = Random.Range(0,i+1);
 				Tile tempTile = sortedTileList[k];
 				sortedTileList[k] = sortedTileList[i];
 				sortedTileList[i] = tempTile;
