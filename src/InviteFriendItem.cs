@@ -76,9 +76,10 @@ public class InviteFriendItem : MonoBehaviour {
 		bool selected = (bool)notification.userInfo["selected"];
 
 		if(selected) {
-			// Adds without checking, so a row that is already selected puts its id in the list a
-			// second time.
-			FacebookManager.Instance._listSelectedFbFriendId.Add(id);
+			// Adds only when missing, so a row that is already selected keeps a single entry.
+			if(FacebookManager.Instance._listSelectedFbFriendId.Contains(id) == false) {
+				FacebookManager.Instance._listSelectedFbFriendId.Add(id);
+			}
 			spriteSelectFrame.gameObject.SetActive(true);
 		}
 		else{
