@@ -371,6 +371,8 @@ public class MapGuideBuilder : MonoBehaviour
             // height of 1520.
             bgTexture.height = 760 * tex.height / tex.width;
         }
+
+        ResetTextureColliderSize();
     }
 
     #region File Client
