@@ -226,6 +226,8 @@ public class MapPlateDraggable : MonoBehaviour
 		{
 			NotificationCenter.Instance.RemoveObserver(OnBuddyListUpdated);
 			NotificationCenter.Instance.RemoveObserver(OnFacebookConnected);
+			NotificationCenter.Instance.RemoveObserver(OnFacebookMyInfoLoaded);
+			NotificationCenter.Instance.RemoveObserver(On_StageRankPopup_InviteFriendButton_Clicked);
 			NotificationCenter.Instance.RemoveObserver(OnFacebookDisconnected);
 			NotificationCenter.Instance.RemoveObserver(OnFacebookFriendsLoaded);
 			NotificationCenter.Instance.RemoveObserver(OnNetworkHandler_LoginCompleted);
@@ -1150,7 +1152,7 @@ public class MapPlateDraggable : MonoBehaviour
 		}
 		else
 		{
-			MapSelectButton before = buttons[_buttonIndex - 1];
+			MapSelectButton before = buttons[buttons.Count - 1];
 			moveTo = before.transform.localPosition;
 		}
 		
@@ -1172,6 +1174,10 @@ public class MapPlateDraggable : MonoBehaviour
 		int recentIndex = UserDataManager.Instance.LastPlayedStageNumber;
 		
 		MapData mapData = GameDataManager.Instance.GetMapData( recentIndex );
+		if ( mapData == null || mapData.Chapter != currentChapter )
+		{
+			return;
+		}
 		
 		MapSelectButton button = buttons[ mapData.Level-1 ];
 		SetZoom(true, button);
@@ -1181,7 +1187,13 @@ public class MapPlateDraggable : MonoBehaviour
 	{
 		int currentIndex = UserDataManager.Instance.MaxReachedStageNumber;
 		
-		MapSelectButton button = buttons[ currentIndex ];
+		MapData mapData = GameDataManager.Instance.GetMapData( currentIndex );
+		if ( mapData == null || mapData.Chapter != currentChapter )
+		{
+			return;
+		}
+		
+		MapSelectButton button = buttons[ mapData.Level-1 ];
 		SetZoom(true, button);
 	}
 	
