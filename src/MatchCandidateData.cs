@@ -48,9 +48,8 @@ public class MatchCandidateData
 		this.keyTile = keyTile;
 		if (keyTile.Block != null && targetTile.Block != null) {
 			if (!keyTile.Block.IsFixed && !targetTile.Block.IsFixed) {
-				// Only a and b are compared by color; c is checked for matchability only.
-				// IsSwitchMatch does check every color.
-				this.switchMatch = a.Color == keyTile.Color && b.Color == keyTile.Color && a.Block.IsMatchable && b.Block.IsMatchable && c.Block.IsMatchable && keyTile.Block.IsMatchable && targetTile.Block.IsMatchable;
+				// a, b and c are all compared by color and checked for matchability, as IsSwitchMatch does.
+				this.switchMatch = a.Color == keyTile.Color && b.Color == keyTile.Color && c.Color == keyTile.Color && a.Block.IsMatchable && b.Block.IsMatchable && c.Block.IsMatchable && keyTile.Block.IsMatchable && targetTile.Block.IsMatchable;
 			}
 		}
 	}
