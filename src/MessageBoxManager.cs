@@ -84,6 +84,10 @@ public class MessageBoxManager : SceneSingleton<MessageBoxManager>
     public void AddMessageAtLocal(MessageData.EMessageType message_type, string message_id, string user_id, string name, string photo_url, long remain_time, string meta_data)
     {
         // 로컬 메세지를 로드
+        if (null != totalMessageDataList && null == localMessageDataList)
+        {
+            LoadLocalMessage();
+        }
         if (null == localMessageDataList)
         {
             // The local list is loaded lazily on first add. A missing or unreadable file gives an
@@ -125,6 +129,10 @@ public class MessageBoxManager : SceneSingleton<MessageBoxManager>
     public void AddMessageAtLocalWithGift(MessageData.EMessageType message_type, string message_id, string user_id, string name, string photo_url, long remain_time, string meta_data, Gift gift)
     {
         // 로컬 메세지를 로드
+        if (null != totalMessageDataList && null == localMessageDataList)
+        {
+            LoadLocalMessage();
+        }
         if (null == localMessageDataList)
         {
             localMessageDataList = Utility.LoadDataFromJSON<List<MessageData>>(LOCAL_MESSAGE_FILENAME);
