@@ -121,7 +121,7 @@ public class MissionManager : SceneSingleton<MissionManager>
 
     /// <summary>
     /// The result is in 0..1 for collect missions, for example 6 of 20 gives 0.3. The boss branch
-    /// divides maxHP by itself, so it gives 1 whenever maxHP is non-zero. Match missions give the
+    /// gives attackCount over maxHP whenever maxHP is non-zero. Match missions give the
     /// finished step index over the step count, for example 2 of 5 gives 0.4.
     /// </summary>
     public float GetTotalCollectionCountRate()
@@ -137,7 +137,7 @@ public class MissionManager : SceneSingleton<MissionManager>
         {
             if (enemyData.maxHP != 0)
             {
-                return (float)enemyData.maxHP / (float)enemyData.maxHP;
+                return (float)enemyData.attackCount / (float)enemyData.maxHP;
             }
         }
         else if (null != missionMatchDataList)
