@@ -112,10 +112,13 @@ public class MoneyAniManager : TransformBehaviour {
 		// x % 1 is always 0 for an int, so the tiny count always equals the remainder.
 		int _tinyCount = (_bigRemainValue % 1 == 0) ? _bigRemainValue : _bigRemainValue + 1;
 		
-		// Counters are reset on each call, so overlapping calls share one counter and the end
-		// callback can fire early or never.
-		moneyAniCount = 0;
-		moneyMaxAniCount = _hugeCount + _bigCount + _tinyCount;
+		// Counters are reset only when no sprites are in flight, so overlapping calls add to one
+		// shared count and the end callback fires once, after the last sprite arrives.
+		if( moneyAniCount >= moneyMaxAniCount ) {
+			moneyAniCount = 0;
+			moneyMaxAniCount = 0;
+		}
+		moneyMaxAniCount += _hugeCount + _bigCount + _tinyCount;
 		
 		for( int i=0; i<_hugeCount; i++ ) {
 			MakeMoneyAnimation( _currencyType, _start, EMoneyEffectUnit.Huge, i, _hugeCount, saveMoneyAfterAnimation );
@@ -154,8 +157,11 @@ public class MoneyAniManager : TransformBehaviour {
 		
 		int _tinyCount = (_bigRemainValue % 1 == 0) ? _bigRemainValue : _bigRemainValue + 1;
 		
-		moneyAniCount = 0;
-		moneyMaxAniCount = _hugeCount + _bigCount + _tinyCount;
+		if( moneyAniCount >= moneyMaxAniCount ) {
+			moneyAniCount = 0;
+			moneyMaxAniCount = 0;
+		}
+		moneyMaxAniCount += _hugeCount + _bigCount + _tinyCount;
 		
 		for( int i=0; i<_hugeCount; i++ ) {
 			MakeMoneyAnimation( _currencyType, _start, EMoneyEffectUnit.Huge, i, _hugeCount, false );
