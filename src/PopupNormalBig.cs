@@ -44,6 +44,7 @@ public class PopupNormalBig : PopupBase
 	{
 		if (gameObject != null)
 		{
+			CancelInvoke("MoveDown");
 			base.MoveOut(_destroy);
 
 			var tween = TweenPosition.Begin(popupObject, moveTime - 0.05f, popupDisappearPos);
