@@ -39,6 +39,7 @@ public class PopupDrawMove : PopupBase
 	/// </summary>
 	public override void MoveOut(bool _destroy) 
 	{
+		CancelInvoke("MoveAppear");
 		destoryWhenDisappear = _destroy;
 		TweenPosition tween = TweenPosition.Begin(popupObject, moveTime - 0.01f, popupDisappearPos);
 		tween.steeperCurves = true;

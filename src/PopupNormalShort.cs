@@ -35,6 +35,7 @@ public class PopupNormalShort : PopupBase
 	public override void MoveOut(bool _destroy)
 	{
 		base.MoveOut(_destroy);
+		CancelInvoke("moveDown");
 		popupObject.transform.localPosition = popupDisappearPos;
 	}
 }

@@ -41,6 +41,7 @@ public class PopupSideAppear : PopupBase
 	public override void MoveOut(bool _destroy)
 	{
 		base.MoveOut(_destroy);
+		CancelInvoke("moveDown");
 
 		var tween = TweenPosition.Begin(popupObject, moveTime - 0.01f, popupDisappearPos);
 		tween.steeperCurves = true;
