@@ -55,6 +55,7 @@ public class ResultPopup : PopupNormalBig
     /// result.
     /// </summary>
     protected bool isCompleteCollectCoin = false;
+    private bool isPostedCollectStar = false;
 
     protected MapData mMapData;
     
@@ -230,8 +231,8 @@ public class ResultPopup : PopupNormalBig
         int score = SceneSingleton<MissionManager>.Instance.missionScore;
         
         int resultScore = score;
-        // resultScore receives the score with the character's bonus, but the success callback
-        // saves the raw score.
+        // resultScore receives the score with the character's bonus, and the success callback
+        // saves that score.
         int rewardCoin = GetRewardCoin(score, true, ref resultScore);
         
         SceneSingleton<NetworkHandler>.Instance.afterGame(
@@ -255,7 +256,7 @@ public class ResultPopup : PopupNormalBig
 
                     UserDataManager userData = UserDataManager.Instance;
 
-                    userData.SaveScore(SceneSingleton<GameManager>.Instance.rawMapData.index, score);
+                    userData.SaveScore(SceneSingleton<GameManager>.Instance.rawMapData.index, resultScore);
 
                     Singleton<LeaderboardManager>.Instance.SubmitStarCount(UserDataManager.Instance.TotalStarCount);
                     Singleton<AchievementExManager>.Instance.SetValue(AchievementExManager.ACHIV_CATEGORY_STAR, userData.TotalStarCount);
@@ -301,7 +302,7 @@ public class ResultPopup : PopupNormalBig
             {
                 RawCharacterData rawCharacterData = CharacterManager.Instance.GetRawCharacterData(lastPlayedCharacterIndex);
                 // Assumes that GetRawCharacterData returns non-null for a valid index and that
-                // passiveSkillData is set. Other passive types leave coin at 0.
+                // passiveSkillData is set. Other passive types get the base reward only.
                 if (rawCharacterData.passiveSkillData.type.Equals("score"))
                 {
                     float plusValue = (float)score * rawCharacterData.passiveSkillData.IncreaseValue;
@@ -318,6 +319,10 @@ public class ResultPopup : PopupNormalBig
 
                     float plusCoin = (float)coin * rawCharacterData.passiveSkillData.IncreaseValue;
                     coin += (int)plusCoin;
+                }
+                else
+                {
+                    coin = CalcRewardWithScore(score);
                 }
             }
             else
@@ -359,8 +364,12 @@ public class ResultPopup : PopupNormalBig
             int collectCount = currentStarCount - prevStarCount;
             var paramDict = new Dictionary<string, object>();
             paramDict.Add("star", collectCount);
-            // Posted each time this is called; GetRewardCoin can run several times for one result.
-            SceneSingleton<NotificationCenter>.Instance.PostNotification(Message.ResultPopup_CollectStar,  paramDict);
+            // Posted once per result, although GetRewardCoin can run several times for it.
+            if (isPostedCollectStar == false)
+            {
+                isPostedCollectStar = true;
+                SceneSingleton<NotificationCenter>.Instance.PostNotification(Message.ResultPopup_CollectStar,  paramDict);
+            }
         }
 
         return coin;
@@ -440,8 +449,6 @@ public class ResultPopup : PopupNormalBig
                 }
             }
             
-            isCompleteCollectCoin = false;
-
             moneyLabel.alpha = 1f;
             
             if ( isFirstStageCharacterUnlock == false )
@@ -558,7 +565,7 @@ public class ResultPopup : PopupNormalBig
         UIRollingNumberLabel scoreNumberText = successScoreLabel.GetComponent<UIRollingNumberLabel>();
         scoreNumberText.SetNumberWithTime(score, 1f);
 
-        // Runs GetRewardCoin again, which posts the collect-star notification again.
+        // Runs GetRewardCoin again; the collect-star notification is still posted only once.
         int reward = GetRewardCoin(score, true, ref passiveScore);
 
         UIRollingNumberLabel rewardNumberText = moneyLabel.GetComponent<UIRollingNumberLabel>();
