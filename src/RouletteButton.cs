@@ -53,7 +53,6 @@ public class RouletteButton : MonoBehaviour {
 		// -1 means no recorded spin. The notice sprite then shows instead of a countdown.
 		if (UserDataManager.Instance.lastRouletteTime != -1)
 		{
-			labelTime.gameObject.SetActive (true);
 			double tTimeDifference = Singleton<ServerTimeManager>.Instance.serverTime - UserDataManager.Instance.lastRouletteTime;
 			double tRemainSec = (RoulettePanel.ROULETTE_COOL_TIME*60*60) - tTimeDifference;
 			if( tRemainSec < 0 )
