@@ -403,10 +403,15 @@ public class RoulettePanel : TransformBehaviour {
 						}
 						else
 						{
-							// On failure the spin is stopped mid-loop, so isSpinning stays true
-							// and the close, OK and reset buttons keep returning early.
+							// On failure the spin is stopped mid-loop and the panel is unlocked
+							// so the close, OK and reset buttons work again.
 							networkReturn = true;
 							StopCoroutine("SpinBoard");
+							SoundManager.StopMapSceneSound(EMapSceneSound.Roulette_Spin);
+							isSpinning = false;
+							CancelInvoke("HideButtons");
+							StopCoroutine("TimerOn");
+							StartCoroutine("TimerOn");
 						}
 					});
 			} else {
