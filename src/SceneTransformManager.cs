@@ -258,7 +258,8 @@ public class SceneTransformManager : MonoBehaviour
         Resources.UnloadUnusedAssets();
         System.GC.Collect();
 
-        StartCoroutine(DelayLoadCoroutine());
+        System.Func<IEnumerator> delayLoadCoroutine = DelayLoadCoroutine;
+        StartCoroutine(delayLoadCoroutine.Method.Name);
     }
 
     private bool isWaiting = false;
@@ -275,8 +276,8 @@ public class SceneTransformManager : MonoBehaviour
 
             skipped = true;
             System.Func<IEnumerator> delayLoad = DelayLoadCoroutine;
-            // StopCoroutine by name only stops coroutines started by name; this one was started
-            // from an IEnumerator.
+            // StopCoroutine by name only stops coroutines started by name; ShowLoadingTip starts
+            // this one by name.
             StopCoroutine(delayLoad.Method.Name);
             newSceneName = loadSceneName;
             LoadSceneAsync();
