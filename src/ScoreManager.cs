@@ -34,6 +34,7 @@ public class ScoreManager
         addScoreOnDic("match6big",  EScoreAddType.Match6Big);
 
         addScoreOnDic("m4shoot",      EScoreAddType.ShootM4);
+        addScoreOnDic("m5shoot",      EScoreAddType.ShootM5);
         addScoreOnDic("m6shoot",      EScoreAddType.ShootM6);
         addScoreOnDic("m6big_shoot",  EScoreAddType.ShootM6Big);
 
