@@ -500,6 +500,11 @@ public class StageRankPopup : PopupBottomAppear {
 	protected void OnNetworkHandler_LoginCompleted(Notification notification)
 	{
 		if(FacebookManager.Instance.IsLogin()) {
+			_listRank.Clear();
+			foreach(Transform item in grid.GetChildList()) {
+				grid.RemoveChild(item);
+				NGUITools.Destroy(item.gameObject);
+			}
 			List<Buddy> cacheListRank = UserDataManager.Instance.getStageRankCache(_stage);
 			if(cacheListRank != null) {
 				Buddy me = SceneSingleton<BuddyManager>.Instance.Me();
