@@ -71,7 +71,8 @@ public class StartSceneDataLoader : MonoBehaviour
         loadGameDataManagerWithSrc( _obj.ToString(), url.text );
 
         // Saves the raw bytes to the cache that loadSavedXMLData reads on the next launch.
-        NGUITools.Save( _obj.ToString(), url.bytes );
+        if( string.IsNullOrEmpty( url.error ) && url.bytes != null && url.bytes.Length > 0 )
+            NGUITools.Save( _obj.ToString(), url.bytes );
 
         // The button turns on only after every download has come back.
         loadCount--;
