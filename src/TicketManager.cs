@@ -261,7 +261,7 @@ public class TicketManager : Singleton<TicketManager> {
 				// Looks up the ticket by the reached stage number. A stage with no ticket gives
 				// null here.
 				TicketData tdata = GetTicketData( stageNumber );
-				IncreaseAdsViewCount( tdata.Index );
+				if( tdata != null ) IncreaseAdsViewCount( tdata.Index );
 			}
 		}
 	}
