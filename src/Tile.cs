@@ -744,6 +744,9 @@ public class Tile : MonoBehaviour
                     matchCarpetBlock.Color = blockColor;
                 }
                 nonKinematicBlockContainer.Hit ();
+                // An explosive block in the layer can destroy the container on this hit and clear
+                // the field.
+                if (nonKinematicBlockContainer == null) return;
                 hp = nonKinematicBlockContainer.HP;
                 if (hp <= 0) {
                     bool ret = nonKinematicBlockContainer.CheckAndDestroy();
@@ -894,6 +897,9 @@ public class Tile : MonoBehaviour
             var ret = container.CheckAndDestroy ();
             if (ret) {
                 RemoveBlockContainer (container);
+                if (nonKinematicBlockContainer == container) {
+                    nonKinematicBlockContainer = null;
+                }
             }
         }
     }
