@@ -1478,6 +1478,8 @@ public class TileManager : SceneSingleton<TileManager>
 	private void StartDropBlockContainer()
 	{
 		StopCoroutine("DropBlockContainerToEmptyTileCoroutine");
+		dropDict.Clear();
+		modifiedDropDirectionTileHashSet.Clear();
 		StartCoroutine("DropBlockContainerToEmptyTileCoroutine");
 	}
 
@@ -2640,8 +2642,7 @@ public class TileManager : SceneSingleton<TileManager>
 
 	private void On_Debug_DropBlock(Notification notification)
 	{
-		StopCoroutine("DropBlockContainerToEmptyTileCoroutine");
-		StartCoroutine("DropBlockContainerToEmptyTileCoroutine");
+		StartDropBlockContainer();
 	}
 
 	private void On_ExplosionActor_Enabled(Notification notification)
