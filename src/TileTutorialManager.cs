@@ -155,7 +155,7 @@ public class TileTutorialManager : SceneSingleton<TileTutorialManager>
 			isShowingTouchableTutorial = false;
 			return false;
 		}
-		if (currentTutorialIndex >= tutorialDataList.Count)
+		if (currentTutorialIndex < 0 || currentTutorialIndex >= tutorialDataList.Count)
 		{
 			TutorialEnd();
 			return false;
@@ -189,6 +189,7 @@ public class TileTutorialManager : SceneSingleton<TileTutorialManager>
 			// 선택한 캐릭터가 아니면 실행하지 않는다.
 			if (!allowed) {
 				// Status and index stay as they are, so a later call moves past this step.
+				isShowingTouchableTutorial = false;
 				return false;
 			}
 
