@@ -11,7 +11,7 @@ public class TimerMatchBlock : TimerBlock {
 		set {
 			this.color = value;
 
-			sprite.name = string.Format ("timer_bomb_{0}", color);
+			sprite.spriteName = string.Format ("timer_bomb_{0}", color);
 		}
 	}
 
