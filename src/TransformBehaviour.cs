@@ -197,14 +197,12 @@ public class TransformBehaviour : MonoBehaviour
         if (tData.target != null)
             target = tData.target;
 
+        // The loop reads the moved target's transform as the current position.
         target.transform.position = originPosition;
-        // This also moves this component's own transform, which the loop reads as the current
-        // position even when another target is moved.
-        transform.position = originPosition;
 
 		while(true)
 		{
-			dir = (targetPosition - transform.position).normalized * totalDistance;
+			dir = (targetPosition - target.transform.position).normalized * totalDistance;
 
 			// Each frame advances totalDistance * deltaTime / time, so the full distance is
 			// covered in about time seconds; a time of zero divides by zero.
@@ -245,9 +243,8 @@ public class TransformBehaviour : MonoBehaviour
         {
             accumTime += Time.deltaTime;
 
-            // Rotation is applied at angle degrees per second about the Z axis, on this transform
-            // rather than on tData.target.
-            transform.RotateAround(point, Vector3.forward, angle * Time.deltaTime);
+            // Rotation is applied at angle degrees per second about the Z axis, on the target.
+            target.transform.RotateAround(point, Vector3.forward, angle * Time.deltaTime);
 
             yield return null;
         }
@@ -273,19 +270,21 @@ public class TransformBehaviour : MonoBehaviour
 
         float startAngle = Vector3.Angle(point, target.transform.position);
         float targetAngle = startAngle + angle;
+        float prevAngle = startAngle;
 
         while (accumTime < time)
         {
             accumTime += Time.deltaTime;
 
-            // Each frame rotates by the whole interpolated angle, not by a delta, so the turns add
-            // up from frame to frame.
-            transform.RotateAround(point, Vector3.forward, Mathf.LerpUnclamped(startAngle, targetAngle, tData.Evaludate(accumTime)));
+            // Each frame rotates by the change in the interpolated angle since the previous frame.
+            float curAngle = Mathf.LerpUnclamped(startAngle, targetAngle, tData.Evaludate(accumTime));
+            target.transform.RotateAround(point, Vector3.forward, curAngle - prevAngle);
+            prevAngle = curAngle;
 
             yield return null;
         }
 
-        transform.RotateAround(point, Vector3.forward, Mathf.LerpUnclamped(startAngle, targetAngle, tData.Evaludate(tData.time)));
+        target.transform.RotateAround(point, Vector3.forward, Mathf.LerpUnclamped(startAngle, targetAngle, tData.Evaludate(tData.time)) - prevAngle);
 
         tData.Release();
 
