@@ -240,7 +240,7 @@ public class MapGuideBuilder : MonoBehaviour
     string PointString(GameObject guide)
     {
         Vector3 pos = guide.transform.localPosition;
-        return string.Format("{0},{1}", pos.x, pos.y);
+        return string.Format(System.Globalization.CultureInfo.InvariantCulture, "{0},{1}", pos.x, pos.y);
     }
 
     /// <summary>
@@ -275,8 +275,8 @@ public class MapGuideBuilder : MonoBehaviour
         {
             string[] pointString = points[i].Split(',');
             
-            float x = Convert.ToSingle(pointString[0]);
-            float y = Convert.ToSingle(pointString[1]);
+            float x = Convert.ToSingle(pointString[0], System.Globalization.CultureInfo.InvariantCulture);
+            float y = Convert.ToSingle(pointString[1], System.Globalization.CultureInfo.InvariantCulture);
 
             Vector3 pos = new Vector3(x, y, -10);
             UISprite sprite = CreateGuide();
@@ -292,8 +292,8 @@ public class MapGuideBuilder : MonoBehaviour
             if (!string.IsNullOrEmpty(pointString))
             {
                 string[] splittedString = pointString.Split(',');
-                float x = Convert.ToSingle(splittedString[0]);
-                float y = Convert.ToSingle(splittedString[1]);
+                float x = Convert.ToSingle(splittedString[0], System.Globalization.CultureInfo.InvariantCulture);
+                float y = Convert.ToSingle(splittedString[1], System.Globalization.CultureInfo.InvariantCulture);
 
                 Vector3 pos = new Vector3(x, y, -10);
 
@@ -307,8 +307,8 @@ public class MapGuideBuilder : MonoBehaviour
             if (!string.IsNullOrEmpty(pointString))
             {
                 string[] splittedString = pointString.Split(',');
-                float x = Convert.ToSingle(splittedString[0]);
-                float y = Convert.ToSingle(splittedString[1]);
+                float x = Convert.ToSingle(splittedString[0], System.Globalization.CultureInfo.InvariantCulture);
+                float y = Convert.ToSingle(splittedString[1], System.Globalization.CultureInfo.InvariantCulture);
 
                 Vector3 pos = new Vector3(x, y, -10);
 
@@ -322,8 +322,8 @@ public class MapGuideBuilder : MonoBehaviour
             if (!string.IsNullOrEmpty(pointString))
             {
                 string[] splittedString = pointString.Split(',');
-                float x = Convert.ToSingle(splittedString[0]);
-                float y = Convert.ToSingle(splittedString[1]);
+                float x = Convert.ToSingle(splittedString[0], System.Globalization.CultureInfo.InvariantCulture);
+                float y = Convert.ToSingle(splittedString[1], System.Globalization.CultureInfo.InvariantCulture);
 
                 Vector3 pos = new Vector3(x, y, -10);
 

@@ -38,7 +38,7 @@ public class StartSceneDataLoader : MonoBehaviour
                 if (bytes == null)
                     return false;
 
-                string txt = System.Text.Encoding.Default.GetString(bytes);
+                string txt = System.Text.Encoding.UTF8.GetString(bytes);
                 loadGameDataManagerWithSrc(filename, txt);
         }
         return true;

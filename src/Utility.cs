@@ -259,9 +259,9 @@ public static class Utility
         }
         
         try{
-            // float.Parse uses the current culture, so the decimal separator it accepts depends on
-            // the device locale.
-            float value = float.Parse(_node[_key].InnerText);
+            // float.Parse uses the invariant culture, so '.' is the decimal separator regardless
+            // of the device locale.
+            float value = float.Parse(_node[_key].InnerText, System.Globalization.CultureInfo.InvariantCulture);
             return value;
         }
         catch( System.Exception e )
@@ -551,7 +551,7 @@ public static class Utility
             return null;
         }
 
-        string value = System.Text.Encoding.Default.GetString( bytes );
+        string value = System.Text.Encoding.UTF8.GetString( bytes );
 
         return value;
     }
@@ -826,8 +826,8 @@ public static class Utility
         for( int i=0; i<splitted.Length; i++ )
         {
             string[] splittedPos = splitted[i].Split(',');
-            float x = System.Convert.ToSingle(splittedPos[0]);
-            float y = System.Convert.ToSingle(splittedPos[1]);
+            float x = System.Convert.ToSingle(splittedPos[0], System.Globalization.CultureInfo.InvariantCulture);
+            float y = System.Convert.ToSingle(splittedPos[1], System.Globalization.CultureInfo.InvariantCulture);
 
             Vector3 pos = new Vector3(x,y,-10f);
             positionList.Add(pos);
@@ -844,8 +844,8 @@ public static class Utility
             if( !string.IsNullOrEmpty( prevLine ) )
             {
                 string[] prevSplittedSplitted = prevLine.Split(',');
-                float x = System.Convert.ToSingle(prevSplittedSplitted[0]);
-                float y = System.Convert.ToSingle(prevSplittedSplitted[1]);
+                float x = System.Convert.ToSingle(prevSplittedSplitted[0], System.Globalization.CultureInfo.InvariantCulture);
+                float y = System.Convert.ToSingle(prevSplittedSplitted[1], System.Globalization.CultureInfo.InvariantCulture);
                 
                 Vector3 prevPos = new Vector3(x,y,-10f);
                 prevChapterPos = prevPos;
@@ -857,8 +857,8 @@ public static class Utility
             if( !string.IsNullOrEmpty( nextLine ) )
             {
                 string[] nextSplittedSplitted = nextLine.Split(',');
-                float x = System.Convert.ToSingle(nextSplittedSplitted[0]);
-                float y = System.Convert.ToSingle(nextSplittedSplitted[1]);
+                float x = System.Convert.ToSingle(nextSplittedSplitted[0], System.Globalization.CultureInfo.InvariantCulture);
+                float y = System.Convert.ToSingle(nextSplittedSplitted[1], System.Globalization.CultureInfo.InvariantCulture);
                 
                 Vector3 nextPos = new Vector3(x,y,-10f);
                 nextChapterPos = nextPos;
@@ -891,8 +891,8 @@ public static class Utility
             if( !string.IsNullOrEmpty( nativeAdLine ) )
             {
                 string[] nativeAdSplittedSplitted = nativeAdLine.Split(',');
-                float x = System.Convert.ToSingle(nativeAdSplittedSplitted[0]);
-                float y = System.Convert.ToSingle(nativeAdSplittedSplitted[1]);
+                float x = System.Convert.ToSingle(nativeAdSplittedSplitted[0], System.Globalization.CultureInfo.InvariantCulture);
+                float y = System.Convert.ToSingle(nativeAdSplittedSplitted[1], System.Globalization.CultureInfo.InvariantCulture);
                 
                 Vector3 nextPos = new Vector3(x,y,-10f);
                 facebookNativeAdPos = nextPos;
