@@ -52,6 +52,8 @@ public class WebTextureCacheManager : SceneSingleton<WebTextureCacheManager>
 
     public void RemoveWaitingJob()
     {
+        foreach (string url in this.waitingJobList)
+            this.reqeustTextureCallbackDict.Remove(url);
         this.waitingJobList.Clear();
     }
 
@@ -107,9 +109,10 @@ public class WebTextureCacheManager : SceneSingleton<WebTextureCacheManager>
 
 	public void GetTexture (String url, WebTextureCacheCallback callback)
 	{
-		// A cached texture with a null callback falls through to the file or download path.
-		if (textureCacheDict.ContainsKey (url) && callback != null) {
-			callback.Invoke (textureCacheDict [url]);
+		// A cached texture is handed back at once; a null callback is simply not invoked.
+		if (textureCacheDict.ContainsKey (url)) {
+			if (callback != null)
+				callback.Invoke (textureCacheDict [url]);
 		} else {
 			String filename = this.MD5Sum (url);
 			String path = Application.persistentDataPath + "/" + filename;
@@ -153,6 +156,7 @@ public class WebTextureCacheManager : SceneSingleton<WebTextureCacheManager>
 		using (WWW www = new WWW( url )) {
 			yield return www;
 			
+			Texture2D texture = (www.error == null || www.error == String.Empty) ? www.texture : null;
 			// On error every waiting callback receives null; only successful results are cached
 			// and written to disk.
 			if (this.reqeustTextureCallbackDict.ContainsKey (url)) {
@@ -162,16 +166,16 @@ public class WebTextureCacheManager : SceneSingleton<WebTextureCacheManager>
 					    callback.Invoke (null);
                     }
                     else {
-                        callback.Invoke(www.texture);
+                        callback.Invoke(texture);
                     }
 				}
 				callbackList.Clear ();
 				this.reqeustTextureCallbackDict.Remove (url);
 			}
 			if (www.error == null || www.error == String.Empty) {
-				this.AddTexture (url, www.texture);
+				this.AddTexture (url, texture);
 				String filename = MD5Sum (url);
-				this.SaveFile (www.texture, filename);
+				this.SaveFile (texture, filename);
 			}
 			CurrentCoroutineCount--;
 			// Waits one frame before starting the next queued download.
@@ -220,15 +224,16 @@ public class WebTextureCacheManager : SceneSingleton<WebTextureCacheManager>
 		using (WWW www = new WWW( "file://" + path )) {
 			yield return www;
 			
+			Texture2D texture = www.texture;
 			if (this.reqeustTextureCallbackDict.ContainsKey (key)) {
 				List<WebTextureCacheCallback> callbackList = this.reqeustTextureCallbackDict [key];
   			    foreach (WebTextureCacheCallback callback in callbackList) {
-					callback.Invoke (www.texture);
+					callback.Invoke (texture);
 				}
 				callbackList.Clear ();
 				this.reqeustTextureCallbackDict.Remove (key);
 			}
-			this.AddTexture (key, www.texture);
+			this.AddTexture (key, texture);
 
 			CurrentLoadingCoroutineCount--;
 			
