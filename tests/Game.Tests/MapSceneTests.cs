@@ -5,7 +5,7 @@ using Xunit;
 using static PlayerRun;
 
 /// <summary>
-/// The map (issue 10) through the player from the title: the stage buttons, a stage started from
+/// The map through the player from the title: the stage buttons, a stage started from
 /// the map, a clear that pays its coins and comes back with its stars saved (the commands of
 /// examples/first-stage.txt), and the next stage started from the result.
 /// </summary>
