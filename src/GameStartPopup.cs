@@ -287,11 +287,10 @@ public class GameStartPopup : PopupNormalBig {
                 LoadingPanel.Show();
                 LoadingPanel.Status(Localization.Get("loading"));
 
-                // The canvas request always sends character index 1, whatever character is
-                // selected.
-                int characterIndex = 1;
+                // One heart is used; beforeGame sends the selected character itself.
+                int useHeartCount = 1;
 
-                SceneSingleton<NetworkHandler>.Instance.beforeGame(characterIndex, stageIndex, result => {
+                SceneSingleton<NetworkHandler>.Instance.beforeGame(useHeartCount, stageIndex, result => {
                     LoadingPanel.Hide();
 
                     if (NetworkHandlerCallback.onBeforePlay(result)) {
