@@ -163,15 +163,7 @@ public class DecayActor : MonoBehaviour
 
 		if (count == 0)
 		{
-			if (explosiveBlock != null)
-			{
-				aimingTile.CheckAndDestroyExplosiveBlock(explosiveBlock);
-			}
-
-			Dictionary<string, object> userInfo_Finish = new Dictionary<string, object>();
-			userInfo_Finish.Add("decayActor", this);
-			SceneSingleton<NotificationCenter>.Instance.SendNotification(Message.DecayActor_Decay_Finish, userInfo_Finish);
-			GameObjectPool.Destroy(gameObject);
+			FinishDecay();
 		}
 	}
 
@@ -195,17 +187,22 @@ public class DecayActor : MonoBehaviour
 			// is sent when the decay coroutine ends.
 			if (decayBlockCallbackList.Count == 0)
 			{
-				if (explosiveBlock != null)
-				{
-					// The explosive block is removed only after the whole wave has ended.
-					aimingTile.CheckAndDestroyExplosiveBlock(explosiveBlock);
-				}
-
-				Dictionary<string, object> userInfo = new Dictionary<string, object>();
-				userInfo.Add("decayActor", this);
-				SceneSingleton<NotificationCenter>.Instance.SendNotification(Message.DecayActor_Decay_Finish, userInfo);
-				GameObjectPool.Destroy(gameObject);
+				FinishDecay();
 			}
 		}
+	}
+
+	void FinishDecay()
+	{
+		if (explosiveBlock != null)
+		{
+			// The explosive block is removed only after the whole wave has ended.
+			aimingTile.CheckAndDestroyExplosiveBlock(explosiveBlock);
+		}
+
+		Dictionary<string, object> userInfo = new Dictionary<string, object>();
+		userInfo.Add("decayActor", this);
+		SceneSingleton<NotificationCenter>.Instance.SendNotification(Message.DecayActor_Decay_Finish, userInfo);
+		GameObjectPool.Destroy(gameObject);
 	}
 }
