@@ -369,7 +369,7 @@ public class MessageBoxItemCell : MonoBehaviour {
 	public void GetHeartButtonClicked() {
 
 		// Local messages are granted on the device with no server call.
-		if (messgeType == MessageData.EMessageType.MT_LOCAL_HEART_1) {
+		if (messgeType == MessageData.EMessageType.MT_LOCAL_HEART_1 || messgeType == MessageData.EMessageType.MT_LOCAL_HEART_2) {
 			UserDataManager.Instance.AddLife (1);
 			SoundManager.PlayMapSceneSound (EMapSceneSound.LifeGet);
 			RemoveMessageItemCell ();
@@ -387,11 +387,6 @@ public class MessageBoxItemCell : MonoBehaviour {
 			LoadingPanel.Status(Localization.Get("loading"));
 			
 			SceneSingleton<NetworkHandler>.Instance.receiveMail(messageid, new OnNetworkResult(handleParseReceiveMail));			
-			
-			// A received heart adds a life locally right away, except in the canvas build.
-			if(messgeType == MessageData.EMessageType.MT_RECV_HEART && !Utility.IS_CANVAS_VERSION) {
-				UserDataManager.Instance.AddLife(1);
-			}
 		}
 	}
 
@@ -433,6 +428,10 @@ public class MessageBoxItemCell : MonoBehaviour {
 			// removed by that request's callback instead of here.
 			if(messgeType == MessageData.EMessageType.MT_RECV_HEART) {
 				
+				// A received heart adds a life locally once the server has given it, except in the canvas build.
+				if(!Utility.IS_CANVAS_VERSION) {
+					UserDataManager.Instance.AddLife(1);
+				}
 				SendHeartButtonClickedEx (true);
 				return;
 			} else if(messgeType == MessageData.EMessageType.MT_RECV_MASTER_GIFT || messgeType == MessageData.EMessageType.MT_RECV_DAILYMISSION_REWARD) {

@@ -3,7 +3,9 @@ using System.Diagnostics;
 using System.IO;
 using System.Linq;
 using System.Reflection;
+using System.Text;
 using System.Text.RegularExpressions;
+using System.Threading;
 using Xunit;
 
 [assembly: CollectionBehavior(DisableTestParallelization = true)]
@@ -33,6 +35,15 @@ public class PlayerRun
 
     public string Run(string scene, params string[] commands)
     {
+        return Run(scene, commands, null, null);
+    }
+
+    /// <summary>
+    /// Runs the commands up to "# between", waits until the output shows the marker, calls between
+    /// (as another device would, meanwhile), then runs the rest.
+    /// </summary>
+    public string Run(string scene, string[] commands, string marker, Action between)
+    {
         string dir = AppContext.BaseDirectory;
         ProcessStartInfo info = new ProcessStartInfo("dotnet", "\"" + Path.Combine(dir, "Player.dll") + "\"" + (scene != null ? " --scene " + scene : ""))
         {
@@ -49,11 +60,22 @@ public class PlayerRun
         using (Process p = Process.Start(info))
         {
             var err = p.StandardError.ReadToEndAsync();
-            var output = p.StandardOutput.ReadToEndAsync();
-            p.StandardInput.Write(string.Join("\n", commands) + "\n");
+            StringBuilder output = new StringBuilder();
+            p.OutputDataReceived += (s, e) => { if (e.Data != null) lock (output) output.Append(e.Data).Append('\n'); };
+            p.BeginOutputReadLine();
+            int cut = between != null ? Array.IndexOf(commands, "# between") : commands.Length;
+            p.StandardInput.Write(string.Join("\n", commands.Take(cut)) + "\n");
+            if (between != null)
+            {
+                p.StandardInput.Flush();
+                Assert.True(SpinWait.SpinUntil(() => { lock (output) return output.ToString().Contains(marker); }, 300000), "the player did not show " + marker);
+                between();
+                p.StandardInput.Write(string.Join("\n", commands.Skip(cut)) + "\n");
+            }
             p.StandardInput.Close();
             Assert.True(p.WaitForExit(300000), "the player did not end");
-            Output = output.Result;
+            p.WaitForExit();
+            Output = output.ToString();
             Log = err.Result;
         }
         return Checked();

@@ -74,18 +74,29 @@ public class SocialTests
             server.Player("1002:Bob").Run(null, loginToMap);
             server.Call("sendMail", "{\"fbid\":\"1002\",\"target_fbids\":[\"1001\"],\"message_type\":0,\"chapter\":-1}");
             server.Call("sendMail", "{\"fbid\":\"1002\",\"target_fbids\":[\"1001\"],\"message_type\":1,\"chapter\":-1}");
+            server.Call("sendMail", "{\"fbid\":\"1002\",\"target_fbids\":[\"1001\"],\"message_type\":0,\"chapter\":-1}");
             var p = server.Player("1001:Alice");
-            string o = p.Run(null, Then(loginToMap, "click NotificationButton", "wait 2", "tree MessageBoxPopup(Clone)", "click objGetButton", "wait 2",
-                "click objSendButton", "wait 2", "tree MessageBoxPopup(Clone)", "tree HeartManager/heartLabel"));
+            // A life of the second local kind waits on the device.
+            Directory.CreateDirectory(p.SaveDir);
+            File.WriteAllText(Path.Combine(p.SaveDir, "local_message_data"), "[{\"_message_type\":\"MT_LOCAL_HEART_2\",\"_msg_id\":\"message_recv_life\",\"_user_id\":\"\",\"_name\":\"Wicked OZ\",\"_photo_url\":\"\",\"_remain_time\":90000000000,\"_read\":false,\"_meta_data\":\"\"}]");
+            // Rows: the local life, Bob's heart, his request, his second heart. That one is taken on
+            // Alice's other device while this inbox is open.
+            string o = p.Run(null, Then(loginToMap, "click NotificationButton", "wait 2", "tree MessageBoxPopup(Clone)", "# between", "click objGetButton#1", "wait 2",
+                "click objGetButton#1", "wait 2", "click objGetButton", "wait 2", "click objSendButton", "wait 2", "tree MessageBoxPopup(Clone)", "tree HeartManager/heartLabel"),
+                "MessageBoxPopup(Clone) [", () => server.Call("receiveMail", "{\"fbid\":\"1001\",\"message_id\":\"3\"}"));
             Assert.Contains("text=\"sent you a life\"", o);
             Assert.Contains("text=\"asks for a life\"", o);
-            Assert.Contains("labelName [UILabel] (0.0, 0.0, 0.0) text=\"Bob\"", o);
-            Assert.DoesNotContain("MessageBoxItemCell", After(o, "MessageBoxPopup(Clone) ["));
-            Assert.Contains("heartLabel [UILabel] (0.0, 0.9, 0.0) text=\"6\"", o);
-            // Both rows were taken from the mailbox; the answer and the thank-you went to Bob.
+            Assert.Contains("labelName [UILabel] (0.0, 0.0, 0.0) text=\"Wicked OZ\"", o);
+            // Only the heart taken elsewhere is left: the server no longer held it, so it gave no life.
+            string[] left = After(o, "MessageBoxPopup(Clone) [").Split("MessageBoxItemCell(Clone) [");
+            Assert.Equal(2, left.Length);
+            Assert.Contains("labelName [UILabel] (0.0, 0.0, 0.0) text=\"Bob\"", left[1]);
+            Assert.Contains("heartLabel [UILabel] (0.0, 0.9, 0.0) text=\"7\"", o);
+            // The local life needed no server; the answer and the thank-you went to Bob.
             Assert.Contains("[FB] AppRequest \"A life for you\" \"Here is a life!\" to [1002]", p.Log);
-            Assert.Equal(2, server.Log.Split("receiveMail -> 200").Length - 1);
-            Assert.Equal(4, server.Log.Split("sendMail -> 200").Length - 1);
+            Assert.Equal(3, server.Log.Split("receiveMail -> 200").Length - 1);
+            Assert.Equal(1, server.Log.Split("receiveMail -> 404").Length - 1);
+            Assert.Equal(5, server.Log.Split("sendMail -> 200").Length - 1);
         }
     }
 
