@@ -108,6 +108,7 @@ public class AchievementExManager : Singleton<AchievementExManager>
 			center.AddObserver(On_DailyMissionManager_Reward_Complete, Message.DailyMissionManager_Reward_Complete);
 			center.AddObserver(On_GameManager_State_Changed, Message.GameManager_State_Changed);
 			center.AddObserver(On_AdsManager_Ads_WatchFinished, Message.AdsManager_Ads_WatchFinished);
+			center.AddObserver(On_InGameItem_Use, Message.InGameItem_Use);
 
 		}
 	}

@@ -165,14 +165,15 @@ public class RewardTests
     [Fact]
     public void AchievementRewardAfterClearingAStage()
     {
-        string[] open = { "click OptionButton", "wait 2", "click achieveButtonClicked", "wait 2", "click OnAchievementTabButtonClicked", "wait 2", "tree AchievementItemCell(Clone)" };
+        // The stage-clear row, the first of the tab.
+        string[] open = { "click OptionButton", "wait 2", "click achieveButtonClicked", "wait 2", "click OnAchievementTabButtonClicked", "wait 2", "tree AchievementItemCell(Clone)#1" };
         var p = new PlayerRun();
         string o = p.Run(null, ToStartPopup.Concat(new[] { "click GameStartPopup(Clone)/closeButton", "wait 2" }).Concat(open).Concat(new[] {
             "click AchievementMissionPopup(Clone)/OnCloseButtonClicked", "wait 2",
             "click \"INDEX:0/1-1\"", "wait 2", "click GameStartPopup(Clone)/startButton", "wait 10",
             "drag \"Tile:(2.0, 0.0)\" \"Tile:(3.0, 0.0)\"", "wait 20", "click ResultPopup(Clone)/closeButtonTouched", "wait 8",
             "click NotiEventPopup(Clone)/closeButtonClicked", "wait 2", "tree labelCoin" }).Concat(open).Concat(new[] {
-            "click objectRewardButton", "wait 4", "tree AchievementItemCell(Clone)", "tree labelCoin" }).ToArray());
+            "click objectRewardButton", "wait 4", "tree AchievementItemCell(Clone)#1", "tree labelCoin" }).ToArray());
         string[] cells = o.Split("AchievementItemCell(Clone) [");
         // Before any clear: 0/1 and no reward button.
         Assert.Contains("text=\"0/1\"", cells[1]);
@@ -183,6 +184,23 @@ public class RewardTests
         // 200 coins paid; the next step (4 stages) shows.
         Assert.Contains("text=\"1/4\"", cells[3]);
         Assert.Contains("text=\"" + (before + 200) + "\"", After(o, "labelCoin"));
+    }
+
+    [Fact]
+    public void ItemUsedInPlayCountsTowardItsAchievement()
+    {
+        // A save that has come to stage 3-8, whose item bar first offers the add-block item.
+        var p = new PlayerRun();
+        Directory.CreateDirectory(p.SaveDir);
+        File.WriteAllText(Path.Combine(p.SaveDir, "max_stage"), "17");
+        string[] take = { "click \"ItemUnlockPopup(Clone)/buttonSmall\"", "wait 2" };
+        string o = p.Run(null, ToStartPopup.Concat(new[] { "click \"INDEX:17/3-8\"", "wait 3", "click startButton", "wait 12" })
+            .Concat(take).Concat(take).Concat(take).Concat(new[] { "click ItemButton2", "wait 1", "click UseButton", "wait 3",
+            "click ExitButton", "wait 1", "click popupOKClicked", "wait 5", "click OptionButton", "wait 2", "click achieveButtonClicked", "wait 2",
+            "click OnAchievementTabButtonClicked", "wait 2", "tree AchievementItemCell(Clone)#2" }).ToArray());
+        string item = o.Split("AchievementItemCell(Clone) [")[1];
+        Assert.Contains("text=\"Item User\"", item);
+        Assert.Contains("text=\"1/3\"", item);
     }
 
     [Fact]
