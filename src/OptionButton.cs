@@ -61,6 +61,9 @@ public class OptionButton : MonoBehaviour {
 		panel = UIPanelFinder.Panel;
 
 		buttonOrgPosition = this.gameObject.transform.localPosition;
+
+		SceneSingleton<NotificationCenter>.Instance.AddObserver(new NotificationCenter.Observer(OnHideOptionUI), Message.HideOptionUI, null);
+		SceneSingleton<NotificationCenter>.Instance.AddObserver(new NotificationCenter.Observer(OnShowOptionUI), Message.ShowOptionUI, null);
 	}
 
 	public void OnClick() {
