@@ -139,11 +139,7 @@ public class GameSceneSound : SoundManager
 
 	public void StopSound(EGameSceneSound sound)
 	{
-		// With SFX off this returns without stopping, so a loop started earlier keeps playing.
-		if (!OptionManager.Instance.SFX)
-		{
-			return;
-		}
+		// Stops even with SFX off, so a loop started before SFX was turned off ends.
 		if (!this.sfxClipDict.ContainsKey(sound))
 		{
 			return;

@@ -96,10 +96,7 @@ public class MapSceneSound : SoundManager
 
 	public void StopSound(EMapSceneSound sound)
 	{
-		if (!OptionManager.Instance.SFX)
-		{
-			return;
-		}
+		// Stops even with SFX off, so a loop started before SFX was turned off ends.
 		if (!sfxClipDict.ContainsKey(sound))
 		{
 			return;
