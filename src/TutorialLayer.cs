@@ -119,8 +119,9 @@ public class TutorialLayer : MonoBehaviour {
 					} else {
 						maskWidget.gameObject.SetActive (false);
 						Debug.LogWarning ("마스크를 씌울 오브젝트를 찾지 못했음(동일한 이름 없음)  " + tutorialData.Mask);
-						// If the named object is missing, the step ends at once. SetTutorialData
-						// keeps running after this return.
+						// If the named object is missing, the step is to end at once. SetTutorialData
+						// runs before the manager is set, so this end reaches no manager and the step
+						// goes on without its mask.
 						TutorialEnd ();
 						return;
 					}
@@ -153,7 +154,7 @@ public class TutorialLayer : MonoBehaviour {
 	/// </summary>
 	protected void TutorialEnd()
 	{
-		if (tutorialData.PauseGame) {
+		if (tutorialData.PauseGame && parentManager != null) {
 			
 			parentManager.ChangeTimeStatus (false);
 		}
