@@ -255,7 +255,7 @@ public class ItemUnlockPopup : PopupSmallAppear {
 		{
 			yield return null;
 			
-			// The poll stops only at Ready; Loading shows the ad layout again but keeps polling.
+			// Ready or Loading shows the ad layout once and ends the poll, as nextButtonAppear does.
 			if (watchAdsButton.adsReadyState == EAdsReadyState.Ready)
 			{
 				SetHasAds ();
@@ -264,6 +264,7 @@ public class ItemUnlockPopup : PopupSmallAppear {
 			else if (watchAdsButton.adsReadyState == EAdsReadyState.Loading)
 			{
 				SetHasAds ();
+				yield break;
 			}
 		}
 	}
