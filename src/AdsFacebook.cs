@@ -61,8 +61,6 @@ public class AdsFacebook : MonoBehaviour, IAdsPlatform
         this.interstitialAd.InterstitialAdDidClick = (() =>
         {
             Debug.Log("Interstitial ad clicked.");
-            // A click, not a completed view, is what is reported as Finished.
-            manager.AdsCallbackhandler(EAdsResult.Finished);
         });
 
         this.interstitialAd.InterstitialAdWillClose = (() =>
@@ -73,6 +71,8 @@ public class AdsFacebook : MonoBehaviour, IAdsPlatform
         this.interstitialAd.InterstitialAdDidClose = (() =>
         {
             Debug.Log("Interstitial ad did close.");
+            // An interstitial has no end-of-view event; its close, clicked or not, is the completed view.
+            manager.AdsCallbackhandler(EAdsResult.Finished);
             // Reloads after every close, so the next show needs no explicit Load.
             this.interstitialAd.LoadAd();
         });
