@@ -74,6 +74,7 @@ public class PlayerRun
             }
             p.StandardInput.Close();
             Assert.True(p.WaitForExit(300000), "the player did not end");
+            // Without a timeout it also waits until the last output line has been received.
             p.WaitForExit();
             Output = output.ToString();
             Log = err.Result;

@@ -162,11 +162,14 @@ public class RewardTests
         return !File.Exists(file) ? 0 : File.ReadAllText(file).Split('^').Where(e => e.StartsWith(item + ",")).Select(e => int.Parse(e.Split(',')[1])).Sum();
     }
 
+    // The achievements tab, opened from the map's option button.
+    static readonly string[] ToAchievements = { "click OptionButton", "wait 2", "click achieveButtonClicked", "wait 2", "click OnAchievementTabButtonClicked", "wait 2" };
+
     [Fact]
     public void AchievementRewardAfterClearingAStage()
     {
         // The stage-clear row, the first of the tab.
-        string[] open = { "click OptionButton", "wait 2", "click achieveButtonClicked", "wait 2", "click OnAchievementTabButtonClicked", "wait 2", "tree AchievementItemCell(Clone)#1" };
+        string[] open = Then(ToAchievements, "tree AchievementItemCell(Clone)#1");
         var p = new PlayerRun();
         string o = p.Run(null, ToStartPopup.Concat(new[] { "click GameStartPopup(Clone)/closeButton", "wait 2" }).Concat(open).Concat(new[] {
             "click AchievementMissionPopup(Clone)/OnCloseButtonClicked", "wait 2",
@@ -196,8 +199,7 @@ public class RewardTests
         string[] take = { "click \"ItemUnlockPopup(Clone)/buttonSmall\"", "wait 2" };
         string o = p.Run(null, ToStartPopup.Concat(new[] { "click \"INDEX:17/3-8\"", "wait 3", "click startButton", "wait 12" })
             .Concat(take).Concat(take).Concat(take).Concat(new[] { "click ItemButton2", "wait 1", "click UseButton", "wait 3",
-            "click ExitButton", "wait 1", "click popupOKClicked", "wait 5", "click OptionButton", "wait 2", "click achieveButtonClicked", "wait 2",
-            "click OnAchievementTabButtonClicked", "wait 2", "tree AchievementItemCell(Clone)#2" }).ToArray());
+            "click ExitButton", "wait 1", "click popupOKClicked", "wait 5" }).Concat(Then(ToAchievements, "tree AchievementItemCell(Clone)#2")).ToArray());
         string item = o.Split("AchievementItemCell(Clone) [")[1];
         Assert.Contains("text=\"Item User\"", item);
         Assert.Contains("text=\"1/3\"", item);
